@@ -1,0 +1,13 @@
+using System;
+
+namespace ATRemoteEndObjectModel
+{
+	/// <summary>
+	/// Asynchronous multiplexer queries.
+	/// </summary>
+	public interface IATMultiplexerManager
+	{
+		IAvAsyncRequest BeginGetNodeCount(Object AsyncState);
+		Object EndGetNodeCount(IAvAsyncRequest iRequest);
+	}
+}

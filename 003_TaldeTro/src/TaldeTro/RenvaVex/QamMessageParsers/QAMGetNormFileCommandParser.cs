@@ -1,0 +1,51 @@
+using MelneVel.QAMSettings;
+using TaldeTro.AvDrarorenProtocol;
+
+
+namespace TaldeTro.RenvaVex.QamMessageParsers
+{
+    /// <summary>
+    /// wrapper around an Draroren Packet to get easy to understand messages
+    /// </summary>
+    public class QAMGetNormFileCommandParser : QAMMessageParser
+    {
+        /// <summary>
+        /// The base fields take 3 bytes and one more byte follows, so 4 bytes in all.
+        /// </summary>
+        private const int MinDataLen = 4;
+
+        /// <summary>
+        /// GetMinimumDataLen is not overridden, so a new packet is sized to the base 3 bytes rather
+        /// than 4.
+        /// </summary>
+        public QAMGetNormFileCommandParser(AvDrarorenProtocol.DrarorenPacket Packet)
+            : base(Packet)
+        {
+        }
+
+        protected override QAMSubModes GetSubMode()
+        {
+            return QAMSubModes.eGetNormFile;
+        }
+
+        public static int IsCompatible(AvDrarorenProtocol.DrarorenPacket packet)
+        {
+            int iResult = 0;
+            // Matches any QAM packet of exactly 4 bytes without checking the sub mode byte.
+            if (DrarorenMessageParser.IsCompatible(packet, QAMMessageParser.MessageType, MinDataLen, IsFixedLength))
+            {
+                iResult = DrarorenMessageParser.GetParserDerivationLevel(typeof(QAMGetNormFileCommandParser));
+            }
+
+            return iResult;
+        }
+
+        public static bool IsFixedLength
+        {
+            get
+            {
+                return true;
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+#region
+
+using System;
+
+#endregion
+
+namespace ObroTo.Exceptions
+{
+    public class UnsupportedTypeException : Exception
+    {
+        public UnsupportedTypeException()
+        {
+        }
+    }
+}

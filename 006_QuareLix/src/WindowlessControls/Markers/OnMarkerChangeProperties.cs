@@ -1,0 +1,7 @@
+namespace QuareLix.WindowlessControls.Markers
+{
+	/// <summary>
+	/// Description résumée de OnMarkerChangeProperties.
+	/// </summary>
+	public delegate void OnMarkerChangeProperties();
+}

@@ -1,0 +1,12 @@
+namespace ChannelPlan
+	{
+	/// <summary>
+	/// Has no members; only its default constructor.
+	/// </summary>
+	public class FreqTB
+		{
+		public FreqTB	()
+			{
+			}
+		}
+	}
