@@ -6,8 +6,6 @@ using System.Security.Permissions;
 using System.Xml.Serialization; 
 
 using ObroTo.Xml;
-using ObroTo.DesignTime;
-using ObroTo.EnumerationHelpers;
 
 namespace ObroTo
 {

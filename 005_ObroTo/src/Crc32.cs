@@ -189,7 +189,7 @@ namespace ObroTo
                         do
                         {
                             // how much data wanted this time at maximum
-                            nbRead = Math.Min(buff.Length, availableSize);
+                            nbRead = System.Math.Min(buff.Length, availableSize);
                             // read from the stream
                             nbRead = stream.Read(buff, 0, (int)nbRead);
                             // Once availableSize reaches 0 the next read asks for 0 bytes, returns

@@ -286,7 +286,7 @@ namespace ObroTo.Asynchronous
                         if ((iAdditionsNeeded = (mPendingRequests.Count / miPendingRequestBeforeNewProcessor)) > 0
                             || (iAdditionsNeeded = mRequestProcessorList.Count + 1) == 1)
                         {
-                            int iLimit = Math.Min(iMaxAdditionsAllowed, iAdditionsNeeded);
+                            int iLimit = System.Math.Min(iMaxAdditionsAllowed, iAdditionsNeeded);
                             for (int i = 0; i < iLimit; ++i)
                             {
                                 AsyncRequestProcessor processor = null;

@@ -24,7 +24,10 @@ namespace ObroTo.Attributes
 			ActiveInactive,
 			CompletedNotCompleted,
 			PendingDone,
-			CompletedPending
+			CompletedPending,
+			OnOff,
+			Yes_No = YesNo,
+			True_False = None
 		};
 		
 		#endregion
@@ -134,6 +137,11 @@ namespace ObroTo.Attributes
                     case DefaultBooleanFormats.CompletedPending:
                         mTrueText = avResource.InstMgr.GetString("Completed");
                         mFalseText = avResource.InstMgr.GetString("Pending");
+                        break;
+
+                    case DefaultBooleanFormats.OnOff:
+                        mTrueText = avResource.InstMgr.GetString("On");
+                        mFalseText = avResource.InstMgr.GetString("Off");
                         break;
 				}
 			}

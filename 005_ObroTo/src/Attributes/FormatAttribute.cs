@@ -25,7 +25,12 @@ namespace ObroTo.Attributes
 			LongTime,
 			FloatWith1Decimal,
 			FloatWith2Decimals,
-			FloatWith3Decimals
+			FloatWith3Decimals,
+			Double_3_Digits_WithUnit,
+			Numeric3,
+			UInt32,
+			F2,
+			ExtendedDateTime
 		}
 		
 
@@ -131,7 +136,21 @@ namespace ObroTo.Attributes
 					formatString = "0.00";
 					break;
 				case FormatAttribute.DefaultFormats.FloatWith3Decimals :
+				case FormatAttribute.DefaultFormats.Double_3_Digits_WithUnit :
 					formatString = "0.000";
+					break;
+				case FormatAttribute.DefaultFormats.Numeric3 :
+					formatString = "N3";
+					break;
+				case FormatAttribute.DefaultFormats.UInt32 :
+					formatString = "0";
+					break;
+				case FormatAttribute.DefaultFormats.F2 :
+					formatString = "F2";
+					break;
+				case FormatAttribute.DefaultFormats.ExtendedDateTime :
+					formatString = DateTimeFormatInfo.CurrentInfo.LongDatePattern + " " +
+						DateTimeFormatInfo.CurrentInfo.LongTimePattern;
 					break;
 			}
 

@@ -36,6 +36,21 @@ namespace ObroTo.Attributes
                                                .None);
         }
 
+        public UnitsAttribute(DefaultUnits units)
+        {
+            mUnits = new UnitDefinition(units);
+        }
+
+        public UnitsAttribute(string unitsName)
+        {
+            mUnits = new UnitDefinition(unitsName);
+        }
+
+        public UnitsAttribute(string unitsName, string unitsAbbreviation)
+        {
+            mUnits = new UnitDefinition(unitsName, unitsAbbreviation);
+        }
+
         public string Abbreviation
         {
             get

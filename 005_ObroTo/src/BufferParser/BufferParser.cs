@@ -91,7 +91,7 @@ namespace ObroTo.BufferParser
 			// One byte is reserved for the terminator, so at most SizeIncludingNull - 1 characters
 			// are stored. "ABCDE" with size 4 stores "ABC\0". Non-ASCII characters are encoded as
 			// '?'.
-			int SizeExcludingNull = Math.Min(SizeIncludingNull - 1, StringToSet.Length);
+			int SizeExcludingNull = System.Math.Min(SizeIncludingNull - 1, StringToSet.Length);
 
 			encoding.GetBytes(StringToSet, 0, SizeExcludingNull, indata, Position);
 			// Pad the rest with 0

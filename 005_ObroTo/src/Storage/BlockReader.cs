@@ -286,7 +286,7 @@ namespace ObroTo.Storage
 				{
 					// Depth-first count of pending blocks. Each child read uses up one and adds
 					// its own children, so a whole subtree is skipped without recursion.
-					long lPending = Math.Max(0, mLastReadBlock.ChildCount);
+					long lPending = System.Math.Max(0, mLastReadBlock.ChildCount);
 					while (lPending > 0)
 					{
 						// on recupere le bloc enfant (connaissant le bloc parent)
@@ -298,7 +298,7 @@ namespace ObroTo.Storage
 						}
 						lPending--;
 						// on passe par dessus ses propres descendants
-						lPending += Math.Max(0, child.ChildCount);
+						lPending += System.Math.Max(0, child.ChildCount);
 					}
 				}
 			}

@@ -943,7 +943,7 @@ namespace ObroTo.Storage
 				// FileTypes give Unknown.
 				int magic = (int)this.MagicNumber;
 
-				if(Enum.IsDefined(typeof(FileTypes), magic))
+				if(Enum.IsDefined(typeof(FileTypes), (ushort)magic))
 				{
 					type = (FileTypes)(ushort)magic;
 				}

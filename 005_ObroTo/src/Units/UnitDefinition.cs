@@ -18,127 +18,127 @@ namespace ObroTo.Units
         /// <summary>
         /// No defined unit, this is used for null transformations
         /// </summary>
-        public static readonly UnitDefinition None = new UnitDefinition(DefaultUnits.None);
+        public static readonly UnitDefinition None = new UnitDefinition("None", "", UnitsTypes.Unknown, DefaultUnits.None);
         
         /// <summary>
         /// Logarithmic Unit dB, the base reference is system dependant
         /// </summary>
-        public static readonly UnitDefinition dB = new UnitDefinition(DefaultUnits.dB);
+        public static readonly UnitDefinition dB = new UnitDefinition("Decibels", "dB", UnitsTypes.Unknown, DefaultUnits.dB);
         
         /// <summary>
         /// Logaritmic Power dBm, converted to a 1mW base equation
         /// </summary>
-        public static readonly UnitDefinition dBm = new UnitDefinition(DefaultUnits.dBm);
+        public static readonly UnitDefinition dBm = new UnitDefinition("dBm", "dBm", UnitsTypes.Unknown, DefaultUnits.dBm);
         
         /// <summary>
         /// Logarithmic Voltage dBmV, converted to a 1mV base equation
         /// </summary>
-        public static readonly UnitDefinition dBmV = new UnitDefinition(DefaultUnits.dBmV);
+        public static readonly UnitDefinition dBmV = new UnitDefinition("dBmV", "dBmV", UnitsTypes.Tension, DefaultUnits.dBmV);
         
         /// <summary>
         /// Logarithmic Voltage dBuV, converted to a 1uV base equation
         /// </summary>
-        public static readonly UnitDefinition dBuV = new UnitDefinition(DefaultUnits.dBuV);
+        public static readonly UnitDefinition dBuV = new UnitDefinition("dBuV", "dBuV", UnitsTypes.Tension, DefaultUnits.dBuV);
         
         /// <summary>
         /// Voltage defined to be mV, where box dependant conversions are required to convert to dBm or dBmV
         /// </summary>
-        public static readonly UnitDefinition mV = new UnitDefinition(DefaultUnits.mV);
+        public static readonly UnitDefinition mV = new UnitDefinition("Millivolts", "mV", UnitsTypes.Tension, DefaultUnits.mV);
         
         /// <summary>
         /// Power defined to be mW, where DUT dependant conversions are required to convert to dBm or dBmV
         /// </summary>
-        public static readonly UnitDefinition mW = new UnitDefinition(DefaultUnits.mW);
+        public static readonly UnitDefinition mW = new UnitDefinition("Milliwatts", "mW", UnitsTypes.Unknown, DefaultUnits.mW);
         
         /// <summary>
         /// Frequency defined to be base of 1 GHz
         /// </summary>
-        public static readonly UnitDefinition GHz = new UnitDefinition(DefaultUnits.GHz);
+        public static readonly UnitDefinition GHz = new UnitDefinition("Gigahertz", "GHz", UnitsTypes.Unknown, DefaultUnits.GHz);
         
         /// <summary>
         /// Frequency defined to be base of 1 MHz
         /// </summary>
-        public static readonly UnitDefinition MHz = new UnitDefinition(DefaultUnits.MHz);
+        public static readonly UnitDefinition MHz = new UnitDefinition("Megahertz", "MHz", UnitsTypes.Unknown, DefaultUnits.MHz);
         
         /// <summary>
         /// Frequency defined to be base of 1 KHz
         /// </summary>
-        public static readonly UnitDefinition KHz = new UnitDefinition(DefaultUnits.KHz);
+        public static readonly UnitDefinition KHz = new UnitDefinition("Kilohertz", "kHz", UnitsTypes.Unknown, DefaultUnits.KHz);
         
         /// <summary>
         /// Frequency defined to be base of 1 Hz
         /// </summary>
-        public static readonly UnitDefinition Hz = new UnitDefinition(DefaultUnits.Hz);
+        public static readonly UnitDefinition Hz = new UnitDefinition("Hertz", "Hz", UnitsTypes.Unknown, DefaultUnits.Hz);
         
         /// <summary>
         /// Electrical Current
         /// </summary>
-        public static readonly UnitDefinition Amperes = new UnitDefinition(DefaultUnits.Amperes);
+        public static readonly UnitDefinition Amperes = new UnitDefinition("Amperes", "A", UnitsTypes.Unknown, DefaultUnits.Amperes);
         
         /// <summary>
         /// Duration measurements in Days
         /// </summary>
-        public static readonly UnitDefinition Days = new UnitDefinition(DefaultUnits.Days);
+        public static readonly UnitDefinition Days = new UnitDefinition("Days", "d", UnitsTypes.Unknown, DefaultUnits.Days);
         
         /// <summary>
         /// Duration measurements in Hours
         /// </summary>
-        public static readonly UnitDefinition Hours = new UnitDefinition(DefaultUnits.Hours);
+        public static readonly UnitDefinition Hours = new UnitDefinition("Hours", "h", UnitsTypes.Unknown, DefaultUnits.Hours);
         
         /// <summary>
         /// Duration measurements in Minutes
         /// </summary>
-        public static readonly UnitDefinition Minutes = new UnitDefinition(DefaultUnits.Minutes);
+        public static readonly UnitDefinition Minutes = new UnitDefinition("Minutes", "min", UnitsTypes.Unknown, DefaultUnits.Minutes);
         
         /// <summary>
         /// Duration measurements in Seconds
         /// </summary>
-        public static readonly UnitDefinition Seconds = new UnitDefinition(DefaultUnits.Seconds);
+        public static readonly UnitDefinition Seconds = new UnitDefinition("Seconds", "s", UnitsTypes.Unknown, DefaultUnits.Seconds);
         
         /// <summary>
         /// Duration measurements in MiliSeconds
         /// </summary>
-        public static readonly UnitDefinition MilliSeconds = new UnitDefinition(DefaultUnits.MilliSeconds);
+        public static readonly UnitDefinition MilliSeconds = new UnitDefinition("Milliseconds", "ms", UnitsTypes.Unknown, DefaultUnits.MilliSeconds);
         
         /// <summary>
         /// Duration measurements in MicroSeconds
         /// </summary>
-        public static readonly UnitDefinition MicroSeconds = new UnitDefinition(DefaultUnits.MicroSeconds);
+        public static readonly UnitDefinition MicroSeconds = new UnitDefinition("Microseconds", "us", UnitsTypes.Unknown, DefaultUnits.MicroSeconds);
         
         /// <summary>
         /// Raw Wattage, base 1 volt may be required to convert to dBm / dBmV
         /// </summary>
-        public static readonly UnitDefinition Watts = new UnitDefinition(DefaultUnits.Watts);
+        public static readonly UnitDefinition Watts = new UnitDefinition("Watts", "W", UnitsTypes.Unknown, DefaultUnits.Watts);
         
         /// <summary>
         /// Percentages which are translated from 0 to 100
         /// </summary>
-        public static readonly UnitDefinition Percents = new UnitDefinition(DefaultUnits.Percents);
+        public static readonly UnitDefinition Percents = new UnitDefinition("Percents", "%", UnitsTypes.Unknown, DefaultUnits.Percents);
         
         /// <summary>
         /// Angle measurements for 360 degree circle
         /// </summary>
-        public static readonly UnitDefinition Degrees = new UnitDefinition(DefaultUnits.Degrees);
+        public static readonly UnitDefinition Degrees = new UnitDefinition("Degrees", "°", UnitsTypes.Angle, DefaultUnits.Degrees);
         
         /// <summary>
         /// Angle measurements for 2PI value
         /// </summary>
-        public static readonly UnitDefinition Radians = new UnitDefinition(DefaultUnits.Radians);
+        public static readonly UnitDefinition Radians = new UnitDefinition("Radians", "rad", UnitsTypes.Angle, DefaultUnits.Radians);
         
         /// <summary>
         /// Temperature measurement
         /// </summary>
-        public static readonly UnitDefinition Celsius = new UnitDefinition(DefaultUnits.Celsius);
+        public static readonly UnitDefinition Celsius = new UnitDefinition("Celsius", "°C", UnitsTypes.Temperature, DefaultUnits.Celsius);
         
         /// <summary>
         /// Temperature measurement
         /// </summary>
-        public static readonly UnitDefinition Farenheits = new UnitDefinition(DefaultUnits.Farenheits);
+        public static readonly UnitDefinition Farenheits = new UnitDefinition("Fahrenheit", "°F", UnitsTypes.Temperature, DefaultUnits.Farenheits);
         
         /// <summary>
         /// Default Unknown Measure
         /// </summary>
-        public static readonly UnitDefinition Unknown = new UnitDefinition(DefaultUnits.Unknown);
+        public static readonly UnitDefinition Unknown = new UnitDefinition("Unknown", "", UnitsTypes.Unknown, DefaultUnits.Unknown);
         #endregion
         
         #region Properties

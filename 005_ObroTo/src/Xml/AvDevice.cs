@@ -43,6 +43,11 @@ namespace ObroTo.Xml
             AT1602,
             TPS,
             RPS,
+            AT4500,
+            AV900,
+            AT2500LX,
+            AT2500,
+            WinCom2000,
             Unknown
         };
 
@@ -369,7 +374,7 @@ namespace ObroTo.Xml
         {
             // The channel stores this delay in seconds, and it is exposed in milliseconds.
             // Example: 3 becomes 3000.
-            get { return Channel.RetryDelay * 1000; }
+            get { return (uint)(Channel.RetryDelay * 1000); }
         }
 
         #endregion

@@ -7,7 +7,6 @@ using System.Runtime.Remoting.Lifetime;
 using System.Threading;
 
 using ObroTo.Storage;
-using ObroTo.Storage.Data;
 using ObroTo.Asynchronous;
 
 namespace ObroTo.Storage.Database

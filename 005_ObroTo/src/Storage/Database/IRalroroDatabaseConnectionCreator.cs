@@ -1,0 +1,9 @@
+using System.Data;
+
+namespace ObroTo.Storage.Database
+{
+    public interface IRalroroDatabaseConnectionCreator
+    {
+        IDbConnection CreateDatabaseConnection();
+    }
+}
