@@ -98,7 +98,7 @@ namespace SystemFile
     /// each list.
     /// </summary>
     [Column("Test", 380, 2),
-    CaptionValueList(new object[]
+    CaptionValueList(arrValue: new object[]
                      {
                        TestType.SmartTest,
                        TestType.AnalogCarrierFrequency,
@@ -136,7 +136,7 @@ namespace SystemFile
                        TestType.VideoSNUnweighted,
                        TestType.MaxLeakageLevel
    },
-                     new string[]
+                     arrCaption: new string[]
                      {
                        "Smart Test", 
                        "Analog Carrier Frequency", 
@@ -190,8 +190,8 @@ namespace SystemFile
     }
 
     [Column("Enable", 100, 3),
-    CaptionValueList(new object[] { false, true },
-                     new string[] { "No", "Yes" })]
+    CaptionValueList(arrValue: new object[] { false, true },
+                     arrCaption: new string[] { "No", "Yes" })]
     public bool Enable
     {
       get

@@ -1,7 +1,7 @@
 using System;
 using ObroTo.Attributes;
 using ObroTo.Storage;
-using AvType;
+using static SystemFile.AvType;
 
 namespace SystemFile
 {
@@ -9,7 +9,7 @@ namespace SystemFile
 	/// One setup entry record: a numeric setup id, a data type byte and a text value, stored at
 	/// fixed offsets in the block.
 	/// </summary>
-	public unsafe class AvSetup : JalsaFenData
+	public class AvSetup : JalsaFenData
 	{
 		#region SetupType Enumeration
 
@@ -91,7 +91,7 @@ namespace SystemFile
 			[Caption("User Select UCD")]
 			UserSelectUCD					= 5032,
 			[Caption("Favorite MAC")]
-			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.Mac)]
+			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.MAC_ADDRESS)]
 			FavoriteMAC 				= 5033,
 			[Caption("Upstream Ping Delay")]
 			UpstrmPingDelay 			= 5034,
@@ -100,7 +100,7 @@ namespace SystemFile
 			[Caption("Ping Address")]
 			PingAddress 				= 5036,
 			[Caption("Throughput IP")]
-			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.Ipv4)]
+			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.IP_ADDRESS)]
 			ThroughputIP 				= 5037,
 			[Caption("Throughput Tx File Length")]
 			ThroughputTxFileLength 		= 5038,
@@ -113,7 +113,7 @@ namespace SystemFile
 			[Caption("Throughput Port")]
 			ThroughputPort 				= 5042,
 			[Caption("Throughput Server IP")]
-			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.Ipv4)]
+			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.IP_ADDRESS)]
 			DownloadServerIP 			= 5043,
 			[Caption("Throughput Server User")]
 			DownloadServerUser 			= 5044,
@@ -124,7 +124,7 @@ namespace SystemFile
 			[Caption("Download Via")]
 			DownloadVia 				= 5047,
 			[Caption("Upload Server IP")]
-			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.Ipv4)]
+			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.IP_ADDRESS)]
 			UploadServerIP 				= 5048,
 			[Caption("Upload Server User")]
 			UploadServerUser 			= 5049,
@@ -135,7 +135,7 @@ namespace SystemFile
 			[Caption("Upload Via")]
 			UploadVia 					= 5052,
 			[Caption("Firmware Upgrade IP")]
-			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.Ipv4)]
+			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.IP_ADDRESS)]
 			FirmwareUpgradeIP 			= 5053,
 			[Caption("Firmware Upgrade User")]
 			FirmwareUpgradeUser 		= 5054,
@@ -148,7 +148,7 @@ namespace SystemFile
 			[Caption("Realview Location")]
 			RealviewLocation 			= 5058,
 			[Caption("Realview IP")]
-			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.Ipv4)]
+			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.IP_ADDRESS)]
 			RealviewIP 					= 5059,
 			[Caption("Realview Port")]
 			RealviewPort 				= 5060,
@@ -182,7 +182,7 @@ namespace SystemFile
 			/// </summary>
 			[Caption("Upstream M2 Frequency")]
 			[Unit("Megahertz", "MHz")]
-			[Format(ObroTo.Attributes.Format.DefaultFormats.F2)]
+			[Format(ObroTo.Attributes.FormatAttribute.DefaultFormats.F2)]
 			[HzToMHz()]
 			UpstreamM2Frequency 		= 5073,
 			[Caption("Upstream M2 Bandwidth")]
@@ -194,7 +194,7 @@ namespace SystemFile
 			/// </summary>
 			[Caption("Upstream M3 Frequency")]
 			[Unit("Megahertz", "MHz")]
-			[Format(ObroTo.Attributes.Format.DefaultFormats.F2)]
+			[Format(ObroTo.Attributes.FormatAttribute.DefaultFormats.F2)]
 			[HzToMHz()]
 			UpstreamM3Frequency 		= 5076,
 			[Caption("Upstream M3 Bandwidth")]
@@ -228,12 +228,12 @@ namespace SystemFile
 			[Caption("Allow User Edit")]
 			AllowUserEdit 				= 5091,
 			[Caption("VoIP Ping Address")]
-			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.Ipv4)]
+			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.IP_ADDRESS)]
 			VoIPPingAddress 			= 5092,
 			[Caption("VoIP Favorite MAC")]
 			VoIPFavoriteMAC 			= 5093,
 			[Caption("MOS Server IP")]
-			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.Ipv4)]
+			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.IP_ADDRESS)]
 			MOSServerIP 				= 5094,
 			[Caption("MOS Server Port")]
 			MOSServerPort 				= 5095,
@@ -246,7 +246,7 @@ namespace SystemFile
 			[Caption("CPE DHCP Flag")]
 			CPEDHCPFlag					= 5099,
 			[Caption("CPE Static IP")]
-			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.Ipv4)]
+			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.IP_ADDRESS)]
 			CPEStaticIP 				= 5100,
 			[Caption("CPE Static Subnet")]
 			CPEStaticSubnet				= 5101,
@@ -257,7 +257,7 @@ namespace SystemFile
 			[Caption("VoIP DHCP Flag")]
 			VoIPDHCPFlag				= 5104,
 			[Caption("VoIP Static IP")]
-			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.Ipv4)]
+			[FormatValidator(FormatValidatorAttribute.FormatValidatorType.IP_ADDRESS)]
 			VoIPStaticIP 				= 5105,
 			[Caption("VoIP Static Subnet")]
 			VoIPStaticSubnet			= 5106,

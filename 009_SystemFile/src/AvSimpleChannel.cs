@@ -1,7 +1,7 @@
 using System;
 using ObroTo.Attributes;
 using ObroTo.Storage;
-using AvType;
+using static SystemFile.AvType;
 
 namespace SystemFile
 {
@@ -9,7 +9,7 @@ namespace SystemFile
 	/// One channel entry: type, number, name, centre frequency, modulation, J.83 annex and
 	/// bandwidth at fixed block offsets.
 	/// </summary>
-	public unsafe class AvSimpleChannel : JalsaFenData
+	public class AvSimpleChannel : JalsaFenData
 	{
 		#region ChannelType Enumeration
 
@@ -78,7 +78,7 @@ namespace SystemFile
 		[HzToMHz()]
 		[Caption("Center Frequency")]
 		[Unit("Megahertz", "MHz")]
-		[Format(ObroTo.Attributes.Format.DefaultFormats.F2)]
+		[Format(ObroTo.Attributes.FormatAttribute.DefaultFormats.F2)]
 		public uint CenterFrequency
 		{
 			// Stored in Hz as a 32-bit value, for example 705000000 shown as 705.00 MHz, so
@@ -190,7 +190,7 @@ namespace SystemFile
 		[HzToMHz()]
 		[Caption("Bandwidth")]
 		[Unit("Megahertz", "MHz")]
-		[Format(ObroTo.Attributes.Format.DefaultFormats.F2)]
+		[Format(ObroTo.Attributes.FormatAttribute.DefaultFormats.F2)]
 		public uint Bandwidth
 		{
 			// Four bytes at 64-67 in Hz; 6000000 shows as 6.00 MHz.

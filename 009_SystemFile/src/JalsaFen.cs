@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using ObroTo.Attributes;
 using ObroTo.Storage;
+using static SystemFile.AvType;
 
 namespace SystemFile
 {	

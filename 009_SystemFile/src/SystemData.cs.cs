@@ -1,10 +1,9 @@
 using System;
 using System.Text;
 using System.Collections;
-using AvType;
+using static SystemFile.AvType;
 using ObroTo.Attributes;
 using ObroTo.Storage;
-using ObroTo.ExtendMethod;
 
 namespace SystemFile
 {

@@ -88,6 +88,19 @@ namespace DeviceInfo.AT2000
         /// </summary>
         AT1800Level,
         /// <summary>
+        /// Modes of other instruments that the settings replies may name; no settings class reads
+        /// them. The numbers are this project's own.
+        /// </summary>
+        eREM,
+        eHDTV,
+        eOFF,
+        eMicrowave,
+        eCellular,
+        /// <summary>
+        /// Combined monitoring, reported by alarms that name no single mode.
+        /// </summary>
+        AT2000_Combo,
+        /// <summary>
         /// RSA MPEG or MPEG with stateview.
         /// </summary>
         RSA = 100, // Max 255
@@ -123,5 +136,51 @@ namespace DeviceInfo.AT2000
         /// Unknown operating mode.
         /// </summary>
         Unknown = 255,
+
+        // Other names the code uses for the modes above.
+        // Trace files (BrariLin.AT2000Trace):
+        SpecAnalyzer = ISA,
+        Sweep = SS,
+        Balance = BAS,
+        ChannelPower = DCP,
+        FreqCounter = SM1,
+        TVChannel = SM2,
+        Multicarrier = SM6,
+        TestSuite = SMn,
+        HumMeasurement = HUM,
+        DistMeasurement = NI,
+        FrequencyResponse = FR,
+        DepthOfModulation = DM,
+        AutoLevelSet = AT1800Level,
+        // Settings replies (TaldeTro parsers, ATRemoteEndObjectModel):
+        AT2000 = ISA,
+        eSASpectrum = ISA,
+        eDCP = DCP,
+        eSM1 = SM1,
+        eSM2 = SM2,
+        eSM6 = SM6,
+        AT2020 = SMn,
+        AT2000_Hum = HUM,
+        eHUM = HUM,
+        eModeNI = NI,
+        eNI = NI,
+        Free_Run = FR,
+        eFR = FR,
+        eDM = DM,
+        eAT2000Q8900WMode = TDMA,
+        eTDMA = TDMA,
+        AT2002 = QAM,
+        eQAM = QAM,
+        AT2000_Undefined = Unknown,
+        // Alarms (TaldeTro monitoring parsers):
+        NoDevice = Unknown,
+        AT2000_None = Unknown,
+        // Settings converter (AvCommunicationLogicLayer):
+        PassThru = ISA,
+        DCD = DCP,
+        SMC = SM1,
+        SMR = SM2,
+        SMT = SM6,
+        FQRG = FR,
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using AvType;
+using static SystemFile.AvType;
 using ObroTo.Storage;
 using ObroTo.Attributes;
 

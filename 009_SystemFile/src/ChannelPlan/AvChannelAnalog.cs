@@ -5,7 +5,7 @@ namespace SystemFile.ChannelPlan
     using ObroTo;
     using ObroTo.Attributes;
 
-    using AvType;
+    using static SystemFile.AvType;
 
     /// <summary>
     /// Represents Analog channel definition

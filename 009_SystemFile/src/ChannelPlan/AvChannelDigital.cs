@@ -71,7 +71,7 @@ namespace SystemFile.ChannelPlan
     /// different captions.
     /// </summary>
     [CaptionValueList(
-      new object[] 
+      arrValue: new object[] 
       {
         AvType.ModulationType.Unknown, 
         AvType.ModulationType.Qam16,
@@ -90,7 +90,7 @@ namespace SystemFile.ChannelPlan
         AvType.ModulationType.Qpsk, 
         AvType.ModulationType.Cdma
       }, 
-      new string[] 
+      arrCaption: new string[] 
       {
         "Unknown", 
         "Qam 16",
@@ -142,8 +142,8 @@ namespace SystemFile.ChannelPlan
     }
 
     [CaptionValueList(
-      new object[] { PolarityType.Normal, PolarityType.Reverse, PolarityType.Auto },
-      new string[] { "Normal", "Reverse", "Auto" })]
+      arrValue: new object[] { PolarityType.Normal, PolarityType.Reverse, PolarityType.Auto },
+      arrCaption: new string[] { "Normal", "Reverse", "Auto" })]
     public PolarityType Polarity
     {
 
@@ -187,7 +187,7 @@ namespace SystemFile.ChannelPlan
     }
 
     [CaptionValueList(
-      new object[] 
+      arrValue: new object[] 
     { 
       AvType.J83AnnexType.None, 
       AvType.J83AnnexType.A, 
@@ -196,7 +196,7 @@ namespace SystemFile.ChannelPlan
       AvType.J83AnnexType.D, 
       AvType.J83AnnexType.USG 
     }, 
-      new string[] 
+      arrCaption: new string[] 
     { 
       "None", 
       "A", 
@@ -221,8 +221,8 @@ namespace SystemFile.ChannelPlan
     }
 
     [CaptionValueList(
-new object[] { false, true },
-new string[] { "No", "Yes" }),
+arrValue: new object[] { false, true },
+arrCaption: new string[] { "No", "Yes" }),
 Caption("Use FEC")]
     public bool UseFEC
     {
@@ -239,8 +239,8 @@ Caption("Use FEC")]
     }
 
     [CaptionValueList(
-new object[] { false, true },
-new string[] { "No", "Yes" })]
+arrValue: new object[] { false, true },
+arrCaption: new string[] { "No", "Yes" })]
     public bool Equalizer
     {
       get

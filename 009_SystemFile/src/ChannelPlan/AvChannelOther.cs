@@ -62,7 +62,7 @@ namespace SystemFile.ChannelPlan
     /// under different captions.
     /// </summary>
     [CaptionValueList(
-      new object[] { 
+      arrValue: new object[] { 
         AvType.ModulationType.Unknown, 
         AvType.ModulationType.Qam16,
         AvType.ModulationType.Qam32, 
@@ -94,7 +94,7 @@ namespace SystemFile.ChannelPlan
         AvType.ModulationType.Ntsc, 
         AvType.ModulationType.Secam_kl
       }, 
-      new string[] 
+      arrCaption: new string[] 
       { 
         "Unknown", 
         "Qam 16",
@@ -154,12 +154,12 @@ namespace SystemFile.ChannelPlan
     }
 
     [CaptionValueList(
-      new object[] 
+      arrValue: new object[] 
       { 
         BurstType.Continuous, 
         BurstType.Burst 
       }, 
-      new string[] 
+      arrCaption: new string[] 
       { 
         "Continuous", 
         "Burst" 

@@ -71,10 +71,9 @@ namespace DeviceInfo.AT2000.Monitoring
 
         public override string ToString()
         {
-	        // The status name is used as the format string, so the error name only appears where
-	        // that name holds {0}. A resulting key with no resource entry gives null.
-	        return mResMgr.GetString(string.Format(this.Status.ToString(),
-									this.Error.ToString()));
+	        // The status name is the resource key; its text shows the error name where it holds {0}.
+	        return string.Format(mResMgr.GetString(this.Status.ToString()),
+									this.Error.ToString());
         }
         /// <summary>The current status of this instance.</summary>
         private MonitoringStates  mStatus = MonitoringStates.Unknown;
