@@ -365,6 +365,9 @@ namespace BrariLin
 				case "COLOR":
 					return (byte)eAT2000Modes.Video;
 
+				case "LEVEL":
+					return (byte)eAT2000Modes.AutoLevelSet;
+
 				default:
 					return 0xFF;
 			}
@@ -897,7 +900,7 @@ namespace BrariLin
 		private void WriteXRecord(string FileName)
 		{
 			string XFileName = FileName;
-			int OldIndex	 = XFileName.LastIndexOf("\\");
+			int OldIndex	 = XFileName.LastIndexOfAny(new char[] { '\\', Path.DirectorySeparatorChar });
 			
 			if(OldIndex > -1)
 				XFileName = XFileName.Insert(OldIndex+1, "x");

@@ -3,7 +3,6 @@ using System.Xml;
 using System.IO;
 using MelneVel.AvTSDExport;
 
-using ObroTo.XmlParser;
 using BrariLin;
 using ObroTo.Xml;
 using MelneVel.SettingsInterfaces;
@@ -300,13 +299,13 @@ namespace MelneVel
 		{
 			switch (channel.Type)
 			{
-				case AvChannel.ChannelType.AnalogChannel:
+				case AvChannel.ChannelType.Analog:
 					this.CenterFrequency = ((AvChannelAnalog)channel.Channel).VideoFrequency;
 					break;
-				case AvChannel.ChannelType.DigitalChannel:
+				case AvChannel.ChannelType.Digital:
 					this.CenterFrequency = ((AvChannelDigital)channel.Channel).CenterFrequency;
 					break;
-				case AvChannel.ChannelType.GenericChannel:
+				case AvChannel.ChannelType.Other:
 					this.CenterFrequency = ((AvChannelOther)channel.Channel).CenterFrequency;
 					break;
 			}
@@ -325,7 +324,7 @@ namespace MelneVel
 			{
 			}
 
-			if (channel.Type == AvChannel.ChannelType.AnalogChannel)
+			if (channel.Type == AvChannel.ChannelType.Analog)
 			{
 				AvChannelAnalog chn = (AvChannelAnalog)channel.Channel;
 				// A null analog entry leaves IsCW unchanged.
@@ -334,7 +333,7 @@ namespace MelneVel
 					// For a low-power CW hum the measurement frequency is the channel's hum
 					// frequency rather than its video frequency, so this overrides the value set
 					// by the switch above.
-					this.IsCW = (chn.Hum == AvChannelAnalog.HumType.LowPowerCW);
+					this.IsCW = (chn.Hum == AvChannelAnalog.HumType.Cw);
 					if (this.IsCW)
 					{
 						CenterFrequency = chn.HumFrequency;

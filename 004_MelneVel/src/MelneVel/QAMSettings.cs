@@ -10,7 +10,6 @@ using BrariLin;
 using SystemFile;
 using SystemFile.ChannelPlan;
 using MelneVel.SettingsInterfaces;
-using ObroTo.Enumerations;
 
 namespace MelneVel
 {
@@ -2014,13 +2013,13 @@ namespace MelneVel
             // Channel types not listed here leave CenterFrequency unchanged.
             switch (channel.Type)
             {
-                case AvChannel.ChannelType.ANALOG:
+                case AvChannel.ChannelType.Analog:
                     CenterFrequency = ((AvChannelAnalog)channel.Channel).VideoFrequency;
                     break;
-                case AvChannel.ChannelType.DIGITAL:
+                case AvChannel.ChannelType.Digital:
                     CenterFrequency = ((AvChannelDigital)channel.Channel).CenterFrequency;
                     break;
-                case AvChannel.ChannelType.OTHER:
+                case AvChannel.ChannelType.Other:
                     CenterFrequency = ((AvChannelOther)channel.Channel).CenterFrequency;
                     break;
             }
@@ -2036,7 +2035,7 @@ namespace MelneVel
             {
             }
 
-            if (channel.Type == AvChannel.ChannelType.DIGITAL)
+            if (channel.Type == AvChannel.ChannelType.Digital)
             {
                 AvChannelDigital Digital = (AvChannelDigital)channel.Channel;
                 if (Digital != null)
@@ -2046,35 +2045,35 @@ namespace MelneVel
                         // Modulations not listed here leave Modulation unchanged.
                         switch (Digital.Modulation)
                         {
-                            case AvType.ModulationType.QPSK: // QPSK
+                            case AvType.ModulationType.Qpsk: // QPSK
                                 Modulation = QamModulations.QPSK4;
                                 break;
-                            case AvType.ModulationType.QAM16: // QAM16
+                            case AvType.ModulationType.Qam16: // QAM16
                                 Modulation = QamModulations.QAM16;
 
                                 break;
-                            case AvType.ModulationType.QAM32: // QAM32
+                            case AvType.ModulationType.Qam32: // QAM32
                                 Modulation = QamModulations.QAM32;
                                 break;
-                            case AvType.ModulationType.QAM64: // QAM64
+                            case AvType.ModulationType.Qam64: // QAM64
                                 Modulation = QamModulations.QAM64;
                                 break;
-                            case AvType.ModulationType.QAM128: // DVB C Constellations128QAM
+                            case AvType.ModulationType.Qam128: // DVB C Constellations128QAM
                                 Modulation = QamModulations.QAM128;
                                 break;
-                            case AvType.ModulationType.QAM256: // QAM256
+                            case AvType.ModulationType.Qam256: // QAM256
                                 Modulation = QamModulations.QAM256;
                                 break;
-                            case AvType.ModulationType.FSK: // FSK
+                            case AvType.ModulationType.Fsk: // FSK
                                 Modulation = QamModulations.FSK;
                                 break;
-                            case AvType.ModulationType.BPSK: // BPSK
+                            case AvType.ModulationType.Bpsk: // BPSK
                                 Modulation = QamModulations.BPSK;
                                 break;
-                            case AvType.ModulationType.VSB8: // VSB 8
+                            case AvType.ModulationType.Qam8Vsb: // VSB 8
                                 Modulation = QamModulations.VSB8;
                                 break;
-                            case AvType.ModulationType.VSB16: // VSB 16
+                            case AvType.ModulationType.Qam16Vsb: // VSB 16
                                 Modulation = QamModulations.VSB16;
                                 break;
                         }
@@ -2088,19 +2087,19 @@ namespace MelneVel
                     IdealSymbolRate = Digital.SymboleRate;
                     switch (Digital.Polarity)
                     {
-                        case AvChannelDigital.PolarityType.NORMAL:
+                        case AvChannelDigital.PolarityType.Normal:
                             Polarity = QAMSettings.QAMPolarities.Normal;
                             break;
-                        case AvChannelDigital.PolarityType.INVERSED:
+                        case AvChannelDigital.PolarityType.Reverse:
                             Polarity = QAMSettings.QAMPolarities.Reverse;
                             break;
-                        case AvChannelDigital.PolarityType.AUTO:
+                        case AvChannelDigital.PolarityType.Auto:
                             Polarity = QAMSettings.QAMPolarities.Automatic;
                             break;
                     }
                     switch (Digital.J83Annex)
                     {
-                        case AvType.J83AnnexType.NONE:
+                        case AvType.J83AnnexType.None:
                             QamStandard = QamStandards.NoFECDecoding;
                             break;
                         case AvType.J83AnnexType.A: // J83AnnexA                                            

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using SystemFile.ChannelPlan;
-using SystemFile.Common;
 using DeviceInfo.AT2000;
 using BrariLin;
 using ObroTo;

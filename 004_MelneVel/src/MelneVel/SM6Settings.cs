@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using SystemFile.ChannelPlan;
-using SystemFile.Common;
 using System.Xml;
 using MelneVel.SettingsInterfaces;
 using MelneVel.Settings;

@@ -74,6 +74,15 @@ namespace UnitsConversion
 		AvRectangleF SourceRectangle;
 		AvRectangleF mUnitsRectangle;
 
+		/// <summary>
+		/// Maps trace samples (index 0 to 500, amplitude 0 to 1024) onto the given units rectangle.
+		/// </summary>
+		public AT2000TraceConverter(AvRectangleF unitsRectangle)
+		{
+			SourceRectangle = new AvRectangleF(0, 1024, 500, -1024);
+			mUnitsRectangle = unitsRectangle;
+		}
+
 		public float GetXFromIndex(ushort Index)
 		{
     		return ConvertX((float)Index, (RectangleF)SourceRectangle, (RectangleF)UnitsRectangle);

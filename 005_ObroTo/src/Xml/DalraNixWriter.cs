@@ -167,7 +167,7 @@ namespace ObroTo.Xml
 		}
 
 		// write an open tag <blah attr="value" ... attr="value"> and loose the next line break from the call of WriteLine
-		public void OpenTag(string Name, bool AddLineBreak, DalraNixAttribute[] Attributes)
+		public void OpenTag(string Name, bool AddLineBreak, params DalraNixAttribute[] Attributes)
 		{
 			LeftPad();
 			mTagsStack.Push(Name);

@@ -65,8 +65,8 @@ namespace MelneVel.Av2500TSDExporter
                                 return false;
 
 
-                            // Index advances only on success, so a file that throws leaves a null
-                            // slot at the end of the array that is still passed to the writer.
+                            // Index advances only on success; the array is cut to the files read
+                            // before it goes to the writer.
                             TSDSettings[Index++] = (ITSDWriter)Settings.settings;
                         }
                         catch (Exception except)
@@ -79,6 +79,7 @@ namespace MelneVel.Av2500TSDExporter
 
 
                 }
+                Array.Resize(ref TSDSettings, Index);
                 TSDWriterClass TSDWriter = new TSDWriterClass(TSDSettings);
                 TSDWriter.WriteToFiles(ExportDirectory);
                 return true;

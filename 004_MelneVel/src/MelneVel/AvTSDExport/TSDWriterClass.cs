@@ -117,9 +117,7 @@ namespace MelneVel.AvTSDExport
 
 		private string GetTSDFileName(string Identifier)
 		{
-			if (!m_strDirectory.EndsWith("\\"))
-				m_strDirectory += "\\";
-			return m_strDirectory + Identifier + ".tsd";
+			return Path.Combine(m_strDirectory, Identifier + ".tsd");
 		} // end of GetTSDFileName()
 
 		private void WriteFileHeader()

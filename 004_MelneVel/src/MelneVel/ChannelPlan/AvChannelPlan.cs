@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using ObroTo.Storage;
-using ObroTo.AvTypes;
 
 namespace MelneVel.ChannelPlan
 {

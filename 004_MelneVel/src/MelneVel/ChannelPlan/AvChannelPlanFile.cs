@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using ObroTo.Storage;
-using ObroTo.AvTypes;
 
 namespace MelneVel.ChannelPlan
 {
@@ -90,7 +89,7 @@ namespace MelneVel.ChannelPlan
             // Reset so the index stays -1 when no plan matches the stored current name.
             CurrentChannelPlanIndex = -1;
 			BlockReader br = new BlockReader(bs);
-			if (bs.Type == 8553)
+			if (bs.Type == FileTypes.ChannelPlanFile)
 			{
 				Block b = br.GetFirstBlock();
 				// The header block holds the plan count at offset 4 and the current plan name at

@@ -36,4 +36,21 @@ namespace MelneVel.Settings
         AM = 1,
         FM = 2
     }
+
+    /// <summary>
+    /// Mode numbers of the FR (ICR) and DM (TRANS) settings: the same numbers as eAT2000Modes.
+    /// </summary>
+    public enum eMode : short
+    {
+        ICR = (short)DeviceInfo.AT2000.eAT2000Modes.FR,
+        TRANS = (short)DeviceInfo.AT2000.eAT2000Modes.DM
+    }
+
+    /// <summary>
+    /// Video line format byte of the FR and DM status blocks.
+    /// </summary>
+    public enum eLineFormat : byte
+    {
+        Line_525 = 0
+    }
 }
