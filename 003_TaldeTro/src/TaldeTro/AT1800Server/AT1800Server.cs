@@ -3,15 +3,12 @@ using System;
 using DeviceInfo.AT1800;
 
 using ObroTo;
-using MelneVel.XmlFormatter;
-using MelneVel.XmlDecoder;
 
-using TaldeTro.AvException;
-using TaldeTro.AvValidator;
 using TaldeTro.AvChannelManager;
 using TaldeTro.AvCommunicationHandler;
 using TaldeTro.AvPacketManager;
 using TaldeTro.RenvaVex;
+using GeneralCommandParsers = TaldeTro.RenvaVex.GeneralCommandParsers;
 using TaldeTro.AvDrarorenProtocol;
 using TaldeTro.Proxy;
 

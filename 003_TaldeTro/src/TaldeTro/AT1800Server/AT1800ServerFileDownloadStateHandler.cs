@@ -6,6 +6,7 @@ using TaldeTro.AvCommunicationHandler;
 using TaldeTro.AvPacketManager;
 using TaldeTro.AvDrarorenProtocol;
 using TaldeTro.RenvaVex;
+using GeneralCommandParsers = TaldeTro.RenvaVex.GeneralCommandParsers;
 using TaldeTro.RenvaVex.GeneralCommandParsers.FileTransfer;
 
 namespace TaldeTro.AT1800Server
@@ -296,7 +297,7 @@ namespace TaldeTro.AT1800Server
 						close.NumberOfTransferredBlocks = (ushort)(m_nCurrentBlock);
 						close.LenghtOfFile = m_nFileSize;
 
-						SetResult(CurrentState == States.Canceling? eResult.Canceled: eResult.SuccessWithChanges);
+						SetResult(CurrentState == States.Canceling? eResult.LocalAbort: eResult.HostAbort);
 						CurrentState = States.Completed;
 						NewPacket = Packet;
 						break;

@@ -4,6 +4,7 @@ using TaldeTro.AvDrarorenProtocol;
 using TaldeTro.AvCommunicationHandler;
 using TaldeTro.AvPacketManager;
 using TaldeTro.RenvaVex;
+using GeneralCommandParsers = TaldeTro.RenvaVex.GeneralCommandParsers;
 using TaldeTro.RenvaVex.GeneralCommandParsers.FileTransfer;
 using DeviceInfo.AT1800;
 
@@ -362,7 +363,7 @@ namespace TaldeTro.AT1800Server
 					close.BlockPositionInFile = (uint)(m_nCurrentBlock * m_nBlockSize);
 					close.SequenceNumber = (byte)(m_nCurrentBlock % 256);
 
-					SetResult(CurrentState == States.Canceling? eResult.Canceled: eResult.SuccessWithChanges);
+					SetResult(CurrentState == States.Canceling? eResult.LocalAbort: eResult.HostAbort);
 					CurrentState = States.Completed;
 					NewPacket = Packet;
 					break;

@@ -2,6 +2,7 @@ using System;
 using ObroTo;
 using TaldeTro.AvPacketManager;
 using TaldeTro.RenvaVex;
+using GeneralCommandParsers = TaldeTro.RenvaVex.GeneralCommandParsers;
 using TaldeTro.RenvaVex.GeneralCommandParsers.FileTransfer;
 using TaldeTro.AvDrarorenProtocol;
 using TaldeTro.AT2000Communications;

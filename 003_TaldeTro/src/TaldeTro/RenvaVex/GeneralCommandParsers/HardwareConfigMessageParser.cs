@@ -259,6 +259,26 @@ namespace TaldeTro.RenvaVex.GeneralCommandParsers
 			Q256C = 0x40,
 			Q16UP = 0x80
 			}
+
+		/// <summary>
+		/// MaximumFrequency codes: tenths of a GHz.
+		/// </summary>
+		public enum enumFrequency : byte
+			{
+			MHZ_10 = 10,
+			MHZ_15 = 15
+			}
+
+		/// <summary>
+		/// QamOptionType codes: the QAM module fitted, none being 0.
+		/// </summary>
+		public enum enumQamModuleName : ushort
+			{
+			NONE = 0,
+			TELSEY,
+			DRAROREN,
+			DRAROREN_MPEG
+			}
 		#endregion
 	}
 }

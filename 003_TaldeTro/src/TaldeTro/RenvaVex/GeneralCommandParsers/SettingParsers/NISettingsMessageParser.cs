@@ -3,7 +3,6 @@ using System;
 using DeviceInfo.AT2000 ;
 using MelneVel;
 using BrariLin;
-using MelneVel.GraphDataSource;
 
 namespace TaldeTro.RenvaVex.GeneralCommandParsers.SettingParsers
 {
