@@ -2208,7 +2208,7 @@ namespace ATRemoteEndObjectModel {
                     // Modes not listed return the generic parser in oResult.
                     switch (parser.AT2000Mode) {
                         case eAT2000Modes.eSASpectrum:
-                            return new SASettingsMessageParser((DrarorenPacket)result, new SASettings());
+                            return new SASettingsMessageParser((DrarorenPacket)result, new SASettings(), true);
 
                         case eAT2000Modes.eREM:
                         case eAT2000Modes.eHDTV:
@@ -2221,46 +2221,46 @@ namespace ATRemoteEndObjectModel {
 
                         case eAT2000Modes.eDCP:
                             DCPSettingsMessageParser DCPSettingsMessage = new DCPSettingsMessageParser(
-                                (DrarorenPacket)result, new DCPSettings());
+                                (DrarorenPacket)result, new DCPSettings(), true);
                             return DCPSettingsMessage;
 
                         case eAT2000Modes.eSM1:
-                            return new SMxSettingsMessageParser((DrarorenPacket)result, new SM1Settings());
+                            return new SMxSettingsMessageParser((DrarorenPacket)result, new SM1Settings(), true);
 
                         case eAT2000Modes.eSM2:
-                            return new SMxSettingsMessageParser((DrarorenPacket)result, new SM2Settings());
+                            return new SMxSettingsMessageParser((DrarorenPacket)result, new SM2Settings(), true);
 
                         case eAT2000Modes.eSM6:
-                            return new SMxSettingsMessageParser((DrarorenPacket)result, new SM6Settings());
+                            return new SMxSettingsMessageParser((DrarorenPacket)result, new SM6Settings(), true);
 
                         case eAT2000Modes.eHUM:
                             HUMSettingsMessageParser HUMSettingsMessage = new HUMSettingsMessageParser(
-                        (DrarorenPacket)result, new HUMSettings());
+                        (DrarorenPacket)result, new HUMSettings(), true);
                             return HUMSettingsMessage;
 
                         case eAT2000Modes.eNI:
                             NISettingsMessageParser NISettingsMessage = new NISettingsMessageParser(
-                        (DrarorenPacket)result, new NISettings());
+                        (DrarorenPacket)result, new NISettings(), true);
                             return NISettingsMessage;
 
                         case eAT2000Modes.eFR:
                             FRSettingsMessageParser FRSettingsMessage = new FRSettingsMessageParser(
-                        (DrarorenPacket)result, new FRSettings());
+                        (DrarorenPacket)result, new FRSettings(), true);
                             return FRSettingsMessage;
 
                         case eAT2000Modes.eDM:
                             DMSettingsMessageParser DMSettingsMessage = new DMSettingsMessageParser(
-                            (DrarorenPacket)result, new DMSettings());
+                            (DrarorenPacket)result, new DMSettings(), true);
                             return DMSettingsMessage;
 
                         case eAT2000Modes.eTDMA:
                             TDMASettingsMessageParser TDMASettingsMessage = new TDMASettingsMessageParser(
-                                (DrarorenPacket)result, new TDMASettings());
+                                (DrarorenPacket)result, new TDMASettings(), true);
                             return TDMASettingsMessage;
 
                         case eAT2000Modes.eQAM:
                             QAMSettingsMessageParser QAMSettingsMessage = new QAMSettingsMessageParser(
-                                (DrarorenPacket)result, new QAMSettings());
+                                (DrarorenPacket)result, new QAMSettings(), true);
                             return QAMSettingsMessage;
                     }
                 }

@@ -11,7 +11,7 @@ namespace ATRemoteEndObjectModel
 	{
 		ATStreamingReceptionCallback StreamReceptionCallback { set; }
 
-		IAvAsyncRequest BeginChangeMode(AT2000.eAT2000Modes mode, Object AsyncState);
+		IAvAsyncRequest BeginChangeMode(DeviceInfo.AT2000.eAT2000Modes mode, Object AsyncState);
 		Object EndChangeMode(IAvAsyncRequest iRequest);
 
 		IAvAsyncRequest BeginSendSettings(SetSettingsCommandParser Settings, Object AsyncState);

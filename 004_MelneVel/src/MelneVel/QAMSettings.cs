@@ -1687,6 +1687,20 @@ namespace MelneVel
             /// Unknown
             /// </summary>
             Unknown = 14,
+            /// <summary>
+            /// Trace after the equalizer (the TaldeTro QAM trace parsers); the number is this
+            /// project's own.
+            /// </summary>
+            ePostEqualizer = 15,
+            /// <summary>
+            /// Command starting the diagnostic process (QAMStartDiagCommandParser); the number is
+            /// this project's own.
+            /// </summary>
+            StartDiagProcess = 16,
+            /// <summary>
+            /// Any sub mode: a QAM parser that takes every sub mode (QAMMessageParser).
+            /// </summary>
+            eAll = 255,
         };
         /// <summary>
         /// Mode de modulation QAM

@@ -168,11 +168,11 @@ namespace TaldeTro.RenvaVex
 			{
 				Action = NIActions.GatedMeasurement;
 				CCNLine = (byte) analog.CCNGatedLine;
-				CCNField = analog.CCNGatedField;
+				CCNField = (Fields) analog.CCNGatedField;
 				CTBLine = (byte) analog.CTBGatedLine;
-				CTBField = analog.CTBGatedField;
+				CTBField = (Fields) analog.CTBGatedField;
 				CSOLine = (byte) analog.CSOGatedLine;
-				CSOField = analog.CSOGatedField;
+				CSOField = (Fields) analog.CSOGatedField;
 			}
 			catch(Exception)
 			{

@@ -1,5 +1,5 @@
 using System;
-using MelneVel.QAMSettings;
+using static MelneVel.QAMSettings;
 using TaldeTro.AvDrarorenProtocol;
 
 namespace TaldeTro.RenvaVex

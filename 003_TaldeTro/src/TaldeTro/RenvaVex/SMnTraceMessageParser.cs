@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 
 using TaldeTro.AvDrarorenProtocol;
-using MelneVel.SMnSettings;
+using static MelneVel.SMnSettings;
 
 namespace TaldeTro.RenvaVex
 {
@@ -259,7 +259,7 @@ namespace TaldeTro.RenvaVex
 						try {
 							return (eMeasureNumbers)mParent.GetByte(mStartPosition);
 						} catch ( Exception ) {
-							return eMeasureNumbers.NotUsed;
+							return eMeasureNumbers.Unknown;
 						}
 					}
 					set
@@ -285,7 +285,7 @@ namespace TaldeTro.RenvaVex
 						try {
 							return (eDataType)mParent.GetByte(mStartPosition + 2);
 						} catch ( Exception ) {
-							return eDataType.Int8;
+							return eDataType.Byte;
 						}
 					}
 					set
@@ -303,7 +303,7 @@ namespace TaldeTro.RenvaVex
 					{
 						try {
 							switch ( DataType ) {
-								case eDataType.Int8:
+								case eDataType.Byte:
 									return mParent.GetByte(mStartPosition + 3);
 								case eDataType.Char:
 									return (char)mParent.GetByte(mStartPosition + 3);
@@ -311,17 +311,17 @@ namespace TaldeTro.RenvaVex
 									return mParent.GetDouble(mStartPosition + 3);
 								case eDataType.Float:
 									return mParent.GetFloat(mStartPosition + 3);
-								case eDataType.Int16:
+								case eDataType.SWord16:
 									return mParent.GetShort(mStartPosition + 3);
-								case eDataType.Int32:
+								case eDataType.SWord32:
 									return mParent.GetInt32(mStartPosition + 3);
-								case eDataType.Int64:
+								case eDataType.SWord64:
 									return mParent.GetInt64(mStartPosition + 3);
-								case eDataType.UInt16:
+								case eDataType.UWord16:
 									return mParent.GetUInt16(mStartPosition + 3);
-								case eDataType.UInt32:
+								case eDataType.UWord32:
 									return mParent.GetUInt32(mStartPosition + 3);
-								case eDataType.UInt64:
+								case eDataType.UWord64:
 									return mParent.GetUInt64(mStartPosition + 3);
 								case eDataType.Invalid:
 								default:

@@ -1,7 +1,7 @@
 using System;
 
 using TaldeTro.AvDrarorenProtocol;
-using MelneVel.SM1Settings;
+using static MelneVel.SM1Settings;
 using DeviceInfo.AT2000;
 
 

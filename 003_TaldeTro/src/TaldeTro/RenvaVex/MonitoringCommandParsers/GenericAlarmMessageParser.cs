@@ -161,7 +161,7 @@ namespace TaldeTro.RenvaVex.MonitoringCommandParsers
         {
             get
             {
-                return (AlarmLevel == AlarmLevels.NoAlarm_NowarningStatus);
+                return (AlarmLevel == AlarmLevels.NoAlarm);
             }
             set
             {

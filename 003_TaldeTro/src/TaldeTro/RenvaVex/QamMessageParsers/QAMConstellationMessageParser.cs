@@ -1,5 +1,5 @@
 using System.Text;
-using MelneVel.QAMSettings;
+using static MelneVel.QAMSettings;
 using TaldeTro.AvDrarorenProtocol;
 
 
@@ -38,7 +38,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
 
         protected override MelneVel.QAMSettings.QAMSubModes GetSubMode()
         {
-            return MelneVel.QAMSettings.QAMSubModes.eConstellation;
+            return MelneVel.QAMSettings.QAMSubModes.Constellations;
         }
 
         public ushort ConstellationPointCount
@@ -123,7 +123,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
         {
             get
             {
-                return QAMSubModes.eConstellation;
+                return QAMSubModes.Constellations;
             }
         }
 

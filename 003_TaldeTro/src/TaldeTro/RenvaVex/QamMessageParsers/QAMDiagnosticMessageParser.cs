@@ -1,4 +1,4 @@
-using MelneVel.QAMSettings;
+using static MelneVel.QAMSettings;
 using TaldeTro.AvDrarorenProtocol;
 using ObroTo.BufferParser;
 
@@ -79,7 +79,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
 
         protected override MelneVel.QAMSettings.QAMSubModes GetSubMode()
         {
-            return MelneVel.QAMSettings.QAMSubModes.eDiagnosticMode;
+            return MelneVel.QAMSettings.QAMSubModes.Diagnostic;
         }
 
         public DiagnosticError Error

@@ -1,5 +1,5 @@
 using System;
-using MelneVel.QAMSettings;
+using static MelneVel.QAMSettings;
 using TaldeTro.AvDrarorenProtocol;
 
 
@@ -39,7 +39,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
 
         protected override MelneVel.QAMSettings.QAMSubModes GetSubMode()
         {
-            return MelneVel.QAMSettings.QAMSubModes.ePreEqualizer;
+            return MelneVel.QAMSettings.QAMSubModes.Equalizer;
         }
 
         public byte PreTapCount
@@ -164,7 +164,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
         {
             get
             {
-                return QAMSubModes.ePreEqualizer;
+                return QAMSubModes.Equalizer;
             }
         }
 

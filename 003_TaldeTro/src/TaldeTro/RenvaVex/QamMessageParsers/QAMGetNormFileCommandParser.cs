@@ -1,4 +1,4 @@
-using MelneVel.QAMSettings;
+using static MelneVel.QAMSettings;
 using TaldeTro.AvDrarorenProtocol;
 
 
@@ -25,7 +25,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
 
         protected override QAMSubModes GetSubMode()
         {
-            return QAMSubModes.eGetNormFile;
+            return QAMSubModes.GetNormalizationFile;
         }
 
         public static int IsCompatible(AvDrarorenProtocol.DrarorenPacket packet)

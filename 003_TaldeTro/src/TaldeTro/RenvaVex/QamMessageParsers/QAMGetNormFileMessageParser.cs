@@ -1,5 +1,5 @@
 using System.Text;
-using MelneVel.QAMSettings;
+using static MelneVel.QAMSettings;
 using TaldeTro.AvDrarorenProtocol;
 
 
@@ -25,7 +25,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
         /// </summary>
         protected override QAMSubModes GetSubMode()
         {
-            return QAMSubModes.eGetNormFile;
+            return QAMSubModes.GetNormalizationFile;
         }
 
         public string NormalizationFileName

@@ -22,7 +22,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
 
         protected override MelneVel.QAMSettings.QAMSubModes GetSubMode()
         {
-            return MelneVel.QAMSettings.QAMSubModes.SetNormFileValue;
+            return MelneVel.QAMSettings.QAMSubModes.SetNormalizationFile;
         }
 
         public string NormalizationFileName

@@ -23,7 +23,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
 
         protected override MelneVel.QAMSettings.QAMSubModes GetSubMode()
         {
-            return MelneVel.QAMSettings.QAMSubModes.Statistic;
+            return MelneVel.QAMSettings.QAMSubModes.Statistics;
         }
 
         public UInt32 ElapsedTime
@@ -80,7 +80,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
         {
             get
             {
-                return MelneVel.QAMSettings.QAMSubModes.Statistic;
+                return MelneVel.QAMSettings.QAMSubModes.Statistics;
             }
         }
 

@@ -1,4 +1,4 @@
-using MelneVel.QAMSettings;
+using static MelneVel.QAMSettings;
 using TaldeTro.AvDrarorenProtocol;
 
 namespace TaldeTro.RenvaVex.QamMessageParsers
@@ -153,10 +153,10 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
             {
                 QAMMessageParser commonParser = new QAMMessageParser(packet);
 
-                if (commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.eConstellation ||
+                if (commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.Constellations ||
                     commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.ePostEqualizer ||
-                    commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.ePreEqualizer ||
-                    commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.eDiagnosticMode)
+                    commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.Equalizer ||
+                    commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.Diagnostic)
                 {
                     // QAM packet => validate the subtype
                     bResult = true;

@@ -75,7 +75,7 @@ namespace TaldeTro.RenvaVex.GeneralCommandParsers.SettingParsers
         }
 
 
-        protected override AT2000.eAT2000Modes GetMode()
+        protected override DeviceInfo.AT2000.eAT2000Modes GetMode()
         {
             return RemoteModeType;
         }
@@ -94,9 +94,9 @@ namespace TaldeTro.RenvaVex.GeneralCommandParsers.SettingParsers
             }
             return lvl;
         }
-        public static AT2000.eAT2000Modes RemoteModeType
+        public static DeviceInfo.AT2000.eAT2000Modes RemoteModeType
         {
-            get { return AT2000.eAT2000Modes.eAT2000Q8900WMode; }
+            get { return DeviceInfo.AT2000.eAT2000Modes.eAT2000Q8900WMode; }
         }
         public static bool IsFixedLength
         {
