@@ -381,7 +381,7 @@ namespace AvCommunicationLogicLayer
                             if (parser.DHCP == "enabled")
                             {
                                 this.OnStatusChanged("About to reboot the unit. You will be disconnected");
-                                state.ar = m_AT2500RemoteEnd.Connection.BeginReboot(RebootTypes.ReloadConfigFile, false, state);
+                                state.ar = m_AT2500RemoteEnd.Connection.BeginReboot(RebootTypes.NetConfigCommit, false, state);
 
                             }
                             else
@@ -391,7 +391,7 @@ namespace AvCommunicationLogicLayer
                                 // new address.
                                 m_AT2500RemoteEnd.Connection.Host = parser.IpAddress;
                                 this.OnStatusChanged("About to commit the changes and reconnect");
-                                state.ar = m_AT2500RemoteEnd.Connection.BeginReboot(RebootTypes.ReloadConfigFile, true, state);
+                                state.ar = m_AT2500RemoteEnd.Connection.BeginReboot(RebootTypes.NetConfigCommit, true, state);
                             }
                             break;
                         case AvCLLAsyncState.ConfigureRemoteIPOperations.DropConnection:
@@ -1266,17 +1266,17 @@ namespace AvCommunicationLogicLayer
                 if (hr = CreateAsyncState(AvCLLAsyncState.Operations.RebootAT25000, null, UserParam))
                 {
                     bool mappingSucceeded = true;
-                    RebootTypes rebootType = RebootTypes.OperatingSoftware;
+                    RebootTypes rebootType = RebootTypes.Application;
 
                     // Firmware maps to an operating software reboot and System maps to a factory
                     // defaults reboot. Any other value starts no reboot and returns false.
                     switch (eType)
                     {
                         case RebootType.Firmware:
-                            rebootType = RebootTypes.OperatingSoftware;
+                            rebootType = RebootTypes.Application;
                             break;
                         case RebootType.System:
-                            rebootType = RebootTypes.FactoryDefaults;
+                            rebootType = RebootTypes.System;
                             break;
                         default:
                             hr = mappingSucceeded = false;

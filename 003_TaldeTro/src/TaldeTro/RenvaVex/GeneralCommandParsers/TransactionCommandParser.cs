@@ -32,7 +32,7 @@ namespace TaldeTro.RenvaVex.GeneralCommandParsers
                 byte val = GetByte(4);
                 // A byte that is not a defined command value reads back as Unknown instead of an
                 // out-of-range enum.
-                if (System.Enum.IsDefined(typeof(TransactionCommands), val))
+                if (System.Enum.IsDefined(typeof(TransactionCommands), (int)val))
                 {
                     Commands = (TransactionCommands)val;
                 }
