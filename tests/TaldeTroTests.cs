@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using ATRemoteEndObjectModel;
 using DeviceInfo.AT2000;
 using MelneVel;
 using TaldeTro.AvChannelManager;
@@ -182,6 +186,26 @@ namespace Tests
 
             Assert.Equal(eGeneralMessageTypes.SetSettings, GeneralMessageParser.GetSubType(parsed));
             Assert.Equal(eAT2000Modes.DM, new DMSettingsMessageParser(parsed).AT2000Mode);
+        }
+        [Fact]
+        public void RemoteEndConnectsToAListeningInstrument()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            IAT2500RemoteEnd remote = AT2500RemoteEndCreator.CreateIAT2500RemoteEndInstance();
+            Assert.False(remote.Connection.Connected);
+
+            IAvAsyncRequest request = remote.Connection.BeginConnect("127.0.0.1", (ushort)((IPEndPoint)listener.LocalEndpoint).Port, null);
+            for (int i = 0; i < 50 && !request.IsCompleted(); i++)
+                Thread.Sleep(100);
+            remote.Connection.EndConnect(request);
+
+            Assert.True(remote.Connection.Connected);
+            request = remote.Connection.BeginDisconnect(null);
+            for (int i = 0; i < 50 && !request.IsCompleted(); i++)
+                Thread.Sleep(100);
+            Assert.False(remote.Connection.Connected);
+            listener.Stop();
         }
     }
 }

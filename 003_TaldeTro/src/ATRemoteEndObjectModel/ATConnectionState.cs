@@ -22,7 +22,7 @@ namespace ATRemoteEndObjectModel
 		protected States m_eCurrentState = States.NotConnected;
 		#endregion
 		#region Services
-		public enum States { Connected, LoggingOn, LoggingOut, Idle, SendingCommand, SendingRequest, SendingFile, ReceivingFile, Disconnecting, NotConnected, Rebooting, Connecting, SerialConnecting };
+		public enum States { Connected, LoggingOn, LoggingOut, Idle, SendingCommand, SendingRequest, SendingFile, ReceivingFile, Disconnecting, Rebooting, NotConnected, Connecting, SerialConnecting };
 		#endregion
 		#region Data
 		// For serial or ethernet connection
