@@ -174,8 +174,10 @@ namespace TaldeTro.AT2000Communications
             }
             else if (bPacketConsumed = (this.m_bExpectReply && (ACPacket.Type == m_nResponseMessageType)))
             {
-                m_bGotResponse = true;
+                // The response is handed on before it counts as received, since the transmission
+                // worker completes the request, with the response as result, once it counts.
                 m_Event.OnReceivedResponsePacket(Packet);
+                m_bGotResponse = true;
             }
             else if (bPacketConsumed = (ACPacket.Type == DrarorenPacket.PacketType.eNack))
             {
