@@ -3,24 +3,14 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
-using AvTools;
 using AvChannelPlan;
 using WinCom2BLL;
-using AvWin32;
-using AvWinCommonDialogs;
 using ObroTo;
+using ProgressAndStatus = ObroTo.ProgressAndStatus;
  
 using AvCommunicationLogicLayer;
-using CCI = AvWinAppConfig.CommunicationConfigurationInfo;
-using APPINFO = AvWinAppConfig.ApplicationInfo;
 using System.Security.Cryptography.X509Certificates;
-using WinCom2Auto.API;
 using WinCom2Auto;
-using AvConnectionsConfiguration;
-using AvInstrumentUSB;
-using LTE;
-
-using AvExportMacros;
 
 namespace WinCom2
 {

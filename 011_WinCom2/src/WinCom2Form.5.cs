@@ -17,9 +17,7 @@ namespace WinCom2
 	using MelneVel.Av2500TSDExporter;
 	using AvChannelPlan;
 	using AvCommonDialogs;
-	using AvCommonDialogs.FileTransfer;
 	using AvCommunicationLogicLayer;
-	using AvCommunicationLogicLayer.Parameters;
 	using TaldeTro;
 	using WinCom2BLL;
 
@@ -262,7 +260,7 @@ namespace WinCom2
 			{
 				// Rebinding the current folder's description reloads its contents through a new
 				// BindFolderEventHandler.
-				IDataResponseHandler cb = new BindFolderEventHandler( this );
+				CommandEventHandler cb = new BindFolderEventHandler( this );
 				mRemoteFolder = (IFolder)mRemoteFolder.FileDescription.Bind( cb );
 			}
 		}
@@ -358,7 +356,7 @@ namespace WinCom2
 
 			// Check if clipboard type is of the correct format
 			//
-			if ( WcFileDataObject.TestClipboardFormat( e.Data ) != WcFileDataObject.FILE_FORMAT_TYPE.Invalid )
+			if ( WcFileDataObject.TestClipboardFormat( e.Data ) != WcFileDataObject.FILE_FORMAT_TYPE.Unknown )
 			{
 				if ( ( e.AllowedEffect & DragDropEffects.Copy ) != 0 )
 				{
@@ -570,6 +568,33 @@ namespace WinCom2
 				}
 			}
 			mDragDropInProgress = false;
+		}
+
+		private void filesRemote_MouseDown( object sender, MouseEventArgs e )
+		{
+			OnFileListMouseDown( (ListView)sender, e );
+		}
+
+		private void filesLocal_MouseDown( object sender, MouseEventArgs e )
+		{
+			OnFileListMouseDown( (ListView)sender, e );
+		}
+
+		/// <summary>
+		/// The left button pressed on an item arms a drag: the MouseMove handlers start it once the
+		/// mouse leaves a drag-size rectangle centred on this point.
+		/// </summary>
+		private void OnFileListMouseDown( ListView view, MouseEventArgs e )
+		{
+			if ( e.Button == MouseButtons.Left && view.GetItemAt( e.X, e.Y ) != null )
+			{
+				Size dragSize = SystemInformation.DragSize;
+				mDragMouseDownRect = new Rectangle( new Point( e.X - dragSize.Width / 2, e.Y - dragSize.Height / 2 ), dragSize );
+			}
+			else
+			{
+				mDragMouseDownRect = Rectangle.Empty;
+			}
 		}
 
 		private void filesRemote_MouseUp( object sender, MouseEventArgs e )

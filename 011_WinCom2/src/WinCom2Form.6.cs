@@ -7,6 +7,7 @@ using AvCommunicationLogicLayer;
 using ObroTo;
 using ObroTo.UI;
 using ObroTo.Xml;
+using ProgressAndStatus = ObroTo.ProgressAndStatus;
 using System.Diagnostics;
 using System.IO;
 using AvCommonDialogs;
@@ -146,7 +147,7 @@ namespace WinCom2
 						{
 							switch(WcHardwareConfigResultManager.GetDeviceType(Result))
 							{
-								case WcHardwareConfigResultManager.DeviceType.eDevice810:
+								case WcHardwareConfigResultManager.DeviceType.AT2500:
 								{
 									mState = LOGON_SEQUENCE_STATE.ePendingRemoteFTypes;
 									ITargetTypes  pTargetTypes = mRlForm.mRLBLL.GetTargetTypes(this);
@@ -156,7 +157,7 @@ namespace WinCom2
 									Trace.Assert(pTargetTypes != null);
 									break;
 								}
-								case WcHardwareConfigResultManager.DeviceType.eDeviceWinCom2000:
+								case WcHardwareConfigResultManager.DeviceType.AT2000:
 								{
 									AvDevice device = null;
 				
@@ -463,7 +464,6 @@ namespace WinCom2
 
 		private partial class UpgradeFirmwareEventHandler	: CommandEventHandler, ProgressAndStatus.IProgressAborter
 		{
-			private enum Upgrade {RetreiveFileType, HasUpToDatedFirmwareVersion, LoadFile, BackupFile, RestoreFile, EraseFile, InstallFile, RestartSystem, Completed}
 			private Upgrade						meCurrentStep;
 			private bool						mbAllowAbortion = true;
 			private string						mstrLocalFilePath = "";
@@ -853,7 +853,7 @@ namespace WinCom2
 								
 				at2000Translator.OpenChannelPlanFile(SCPFile);
 
-				at2000Translator.Export(new string[]{ChannelPlan}, CSVFile, AvChannelPlan.ENUM_EXPORT_FORMAT.format_CSV);
+				at2000Translator.Export(new string[]{ChannelPlan}, CSVFile, AvChannelPlan.ENUM_EXPORT_FORMAT.CPEF_BASIC_CSV);
 								
 				translator = (AvChannelPlan.At2000Translator) at2000Translator;
 

@@ -5,11 +5,6 @@ using System.Windows.Forms;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 
-using CrystalDecisions.CrystalReports.Engine;
-using CrystalDecisions.ReportSource;
-using CrystalDecisions.Shared;
-
-using AvCLLlibrary;
 using ObroTo;
 using AvCommunicationLogicLayer;
 using MelneVel;
@@ -23,7 +18,6 @@ using WinCom2BLL;
 using ObroTo.UI;
 using QuareLix;
 using AvCommonDialogs;
-using AvChannelPlanModels;
 
 
 namespace WinCom2
@@ -125,7 +119,7 @@ namespace WinCom2
 						dlg.ValidateNames = true;
 						// mFirmwareVersion is null if the version reply could not be cast, and
 						// then the tar.gz filter is used.
-						if (mFirmwareVersion != null  &&  mFirmwareVersion.OsType == AT2000OperatingSystemTypes.RedHatLinux32Bit)
+						if (mFirmwareVersion != null  &&  mFirmwareVersion.OsType == AT2000OperatingSystemTypes.LinuxMips)
 						{
 							dlg.DefaultExt = "run";
 
@@ -175,7 +169,7 @@ namespace WinCom2
 					case Upgrade.RebootFirmware:
 						if (mRlForm != null  &&  mRlForm.mRLBLL != null  &&  mRlForm.mRLBLL.Connected)
 						{
-							if (mRlForm.mRLBLL.Reboot(RebootType.Normal, this) == false)
+							if (mRlForm.mRLBLL.Reboot(RebootType.Firmware, this) == false)
 							{
 								OnError(null, null);
 							}
@@ -706,7 +700,7 @@ namespace WinCom2
 			{
 				// The request is sent before the dialog is added, so a very fast completion can
 				// arrive before any progress handler is attached.
-				mRlBLL.Reboot(RebootType.Normal, this);
+				mRlBLL.Reboot(RebootType.Firmware, this);
 
 				// Call target type to place the progress window handler interface to the target file
 				WcProgressForm	myProgressForm = new WcProgressForm(mRlForm);

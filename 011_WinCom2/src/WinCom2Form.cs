@@ -11,6 +11,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using ObroTo;
 using ObroTo.Xml;
+using ProgressAndStatus = ObroTo.ProgressAndStatus;
 
 using AvCommonDialogs;
 using AvCommunicationLogicLayer;
@@ -62,7 +63,7 @@ namespace WinCom2
 		IDictionary				mTraceTypes;
 		IDictionary				mOtherFileTypes;
 		int						miLastFormWidth;
-        string mPreviousFolder = @"c:\";
+        string mPreviousFolder = Directory.Exists(@"c:\") ? @"c:\" : "";
 		ArrayList				mProgressHandlerList = new ArrayList();
 		public ResourceManager	mResMgr;
 		private System.Timers.Timer mForcedExit = null;
@@ -169,7 +170,6 @@ namespace WinCom2
 		bool							mDragDropInProgress = false;
 		System.Drawing.Rectangle		mDragMouseDownRect = System.Drawing.Rectangle.Empty;
 
-		enum ACTIVEFILEVIEWTYPE {None, Remote, Local};
 		/// <summary>
 		/// Stays None until one of the two file lists becomes active.
 		/// </summary>

@@ -14,9 +14,7 @@ namespace WinCom2
 	using System.Timers;
 
 	using ObroTo;
-	using ObroTo.Interaction;
 	using ObroTo.UI;
-	using ObroTo.Web;
 	using AvCLL = AvCommunicationLogicLayer.AvCLL;
 	using WinCom2BLL;
 
