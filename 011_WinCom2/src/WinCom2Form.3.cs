@@ -563,13 +563,15 @@ namespace WinCom2
 			if( device != null )
 			{
 				mstrCurrentConnectionName = device.Name;
-				// AT4500 and AV900 devices are handed to the external wincom.exe helper, while
-				// AT2500 models connect directly. An unknown model asks the user to complete its
-				// settings and retries for as long as the dialog returns OK.
+				// AT4500 and AV900 devices, and those found to be AT2000s at logon (saved as
+				// WinCom2000), are handed to the external wincom.exe helper, while AT2500 models
+				// connect directly. An unknown model asks the user to complete its settings and
+				// retries for as long as the dialog returns OK.
 				switch( device.Model )
 				{
 					case AvDevice.DeviceModels.AT4500:
 					case AvDevice.DeviceModels.AV900:
+					case AvDevice.DeviceModels.WinCom2000:
 						ConnectToWinCom10(device);
 						break;
 					case AvDevice.DeviceModels.AT2500LX:
