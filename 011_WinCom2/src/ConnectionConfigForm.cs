@@ -330,7 +330,7 @@ namespace AvCommonDialogs
 			AddField(this.labelLocalID, "Local ID:", this.numLocalID, 176);
 			AddField(this.labelRemoteID, "Remote ID:", this.numRemoteID, 204);
 			AddField(this.labelRetryCount, "Retries:", this.numRetryCount, 232);
-			AddField(this.labelRetryDelay, "Retry delay:", this.numRetryDelay, 260);
+			AddField(this.labelRetryDelay, "Retry delay (s):", this.numRetryDelay, 260);
 			// 
 			// buttonOK, buttonCancel
 			// 
