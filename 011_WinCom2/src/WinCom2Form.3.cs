@@ -919,7 +919,10 @@ namespace WinCom2
 			}
 			foreach( DirectoryInfo drive in GetSystemDrives() )
 			{
-				sl.Add( drive.FullName, drive );
+				// Outside Windows a "drive" is a mount point, which can also be one of the
+				// ancestors above.
+				if( !sl.ContainsKey( drive.FullName ) )
+					sl.Add( drive.FullName, drive );
 			}
 			// The "ZZZZ" key sorts after the drive-letter paths, so Browse... ends up as the last
 			// entry.
