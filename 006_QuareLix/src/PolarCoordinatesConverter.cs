@@ -56,6 +56,18 @@ namespace QuareLix
 			{
 				return mRotationOffset;
 			}
+			set
+			{
+				// Clamped to plus or minus MaximumRotationOffset; the event is raised only when the
+				// clamped value differs.
+				float max = MaximumRotationOffset.Degrees;
+				Angle finalValue = new Angle(Math.Max(-max, Math.Min(max, value.Degrees)));
+				if (finalValue.Degrees != mRotationOffset.Degrees)
+				{
+					mRotationOffset = finalValue;
+					OnRotationOffsetChanged(EventArgs.Empty);
+				}
+			}
 		}
 		public float Amplification
 		{
@@ -66,8 +78,8 @@ namespace QuareLix
 			set
 			{
 				// Clamps to the configured ratio range, maximum first and then minimum, so when
-				// the minimum is above the maximum the minimum wins. Both ratios default to zero,
-				// which pins every value to zero until they are set.
+				// the minimum is above the maximum the minimum wins. The ratios default to no
+				// limit (see the constructor).
 				float finalValue = Math.Min(value, MaximumAmplificationRatio);
 				finalValue = Math.Max(finalValue, MinimumAmplificationRatio);
 				// The event is raised only when the clamped value differs, so a request that

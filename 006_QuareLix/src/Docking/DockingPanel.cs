@@ -204,7 +204,7 @@ namespace QuareLix.Docking
 
 		TabPage mTabPage = null;
 		Form mParentForm = null;
-		DockingState mDockState = DockingState.Unknown;
+		DockingState mDockState = DockingState.None;
 		Control mPointedControl = null;
 		DockStyle mPointedDockStyle = DockStyle.None;
 		int miPointedTab = -1;

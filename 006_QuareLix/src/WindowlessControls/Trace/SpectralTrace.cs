@@ -76,6 +76,28 @@ namespace QuareLix.WindowlessControls.Trace
 			return val;
 		}
 
+		/// <summary>
+		/// Draws the points as a line joining them in order, placed through the converter.
+		/// </summary>
+		protected override void OnPaint(WLCPaintEventArgs e)
+		{
+			if (mData != null && mData.Length > 1 && mConverter != null)
+			{
+				Point[] points = new Point[mData.Length];
+				for (int i = 0; i < mData.Length; i++)
+				{
+					points[i] = new Point(ClientToDrawingX(e.DrawingOrigin, (int)mConverter.FromXUnits(mData[i].X, ClientRectangle)),
+										  ClientToDrawingY(e.DrawingOrigin, (int)mConverter.FromYUnits(mData[i].Y, ClientRectangle)));
+				}
+				using (Pen tracePen = new Pen(GetDrawingColor(CurrentTraceColor, false)))
+				{
+					e.Graphics.DrawLines(tracePen, points);
+				}
+			}
+
+			base.OnPaint(e);
+		}
+
 		#region DataChanged
 		protected virtual void OnDataChanged(EventArgs e)
 		{
