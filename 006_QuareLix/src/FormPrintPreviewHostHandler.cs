@@ -45,6 +45,7 @@ namespace QuareLix
 		public EventHandler PrintHandler
 		{
 			get { return mExternalPrintHandler; }
+			set { mExternalPrintHandler = value; }
 		}
 		public EventHandler PrintSetupHandler
 		{
