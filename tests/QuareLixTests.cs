@@ -50,6 +50,40 @@ namespace Tests
         }
 
         [Fact]
+        public void ScaleLabelsLineUpWithTheReferenceGridLines()
+        {
+            var root = new WindowlessControl { Bounds = new Rectangle(0, 0, 200, 200) };
+            var scale = new VerticalScaleLabels { Dock = DockStyle.Left, Size = new Size(30, 0), DivisionCount = 4, TopValue = 100, BottomValue = 0 };
+            var frame = new WindowlessControl { Dock = DockStyle.Fill };
+            frame.DockPadding.Top = 16;
+            frame.DockPadding.Bottom = 16;
+            var grid = new Grid { Dock = DockStyle.Fill, VerticalDivisions = 4 };
+            frame.ChildControls.Add(grid);
+            scale.ReferenceGrid = grid;
+            root.ChildControls.Add(scale);
+            root.ChildControls.Add(frame);
+
+            // Grid lines every 168 / 4 = 42 pixels from y = 16; "75" is centred on the second one,
+            // its right edge on the scale's right edge.
+            var label = scale.ChildControls.Cast<WindowlessControl>().OfType<QuareLix.WindowlessControls.Label>().Single(l => l.Text == "75");
+            Assert.Equal(30, label.Bounds.Right);
+            Assert.Equal(58, label.Bounds.Top + label.Bounds.Height / 2);
+        }
+
+        [Fact]
+        public void PrintFilterTurnsThemeColoursGrayDownTheTree()
+        {
+            var root = new WindowlessControl { Bounds = new Rectangle(0, 0, 10, 10) };
+            root.ChildControls.Add(new Background { Dock = DockStyle.Fill, BackColor = RalroroColors.MarkerColor });
+            root.ColorFilter = ColorFilters.Monochrome;
+
+            Color theme = RalroroColors.ToRalroroColor(RalroroColors.MarkerColor);
+            int gray = (int)(theme.R * 0.299 + theme.G * 0.587 + theme.B * 0.114);
+            using (var image = (Bitmap)root.GetImage(10, 10))
+                Assert.Equal(Color.FromArgb(gray, gray, gray).ToArgb(), image.GetPixel(5, 5).ToArgb());
+        }
+
+        [Fact]
         public void DraggingAVerticalMarkerMovesItAndReportsTheUnitsPosition()
         {
             // A root element fed with the host's mouse input, as ModesBaseBLL does.
