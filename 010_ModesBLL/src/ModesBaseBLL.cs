@@ -1,6 +1,5 @@
 using System;
 using QuareLix.WindowlessControls;
-using QuareLix.Drawing;
 using QuareLix;
 using System.Windows.Forms;
 using System.Drawing;
@@ -340,9 +339,10 @@ namespace ModesBLL
 			Stream stream = ExportToStream( ExportFormat.RichText );
 			if( stream != null )
 			{
-				// The stream returned by ExportToStream may be positioned at its end, so this read
-				// can return zeros unless the stream was rewound first.
+				// The stream returned by ExportToStream may be positioned at its end, so it is
+				// rewound before the read.
 				stream.Flush();
+				stream.Position = 0;
 				byte[] buffer = new byte[stream.Length];
 
 				stream.Read( buffer, 0, (int)stream.Length );
@@ -377,8 +377,8 @@ namespace ModesBLL
 		#region Printer config handler
 
 		/// <summary>
-		/// Static, so all modes share one printer choice. PrintSetup replaces it with whatever the
-		/// handler returns.
+		/// Static, so all modes share one printer choice. PrintSetup replaces it with what the
+		/// handler returns; a cancelled setup (null) keeps the current choice.
 		/// </summary>
 		private static PrinterSettings mGlobalPrinterSettings = new PrinterSettings();
 
@@ -387,7 +387,7 @@ namespace ModesBLL
 		protected virtual void PrintSetup()
 		{
 			if (mPrintConfigHandler != null)
-				mGlobalPrinterSettings =  mPrintConfigHandler(mGlobalPrinterSettings);
+				mGlobalPrinterSettings =  mPrintConfigHandler(mGlobalPrinterSettings) ?? mGlobalPrinterSettings;
 		}
 		#endregion printer config handler
 		private void PrintReport(Object reportSource)
@@ -677,7 +677,7 @@ namespace ModesBLL
 		public void HookToDrawingSurface(Image surface, bool IsPrinterSurface)
 		{
 			if (IsPrinterSurface)
-				this.mContainer.ColorFilter = ColorFilters.MonoChrome;
+				this.mContainer.ColorFilter = ColorFilters.Monochrome;
 
 			if (this.mDrawingSurface != null)
 				this.mDrawingSurface.Dispose();

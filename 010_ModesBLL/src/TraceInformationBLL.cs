@@ -76,7 +76,7 @@ namespace ModesBLL
 		[OrderAttribute(7)]
 		[DescriptionAttribute("")]
 		[CaptionAttribute("Ext. temp.")]
-		[UnitsAttribute(Units.DefaultUnits.Milli)]
+		[UnitsAttribute(ObroTo.Units.DefaultUnits.Milli)]
 		public Int32 ExternalTemperature
 		{
 			get { return this.mInfo.ExternalTemperature; }

@@ -2,16 +2,11 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using ObroTo;
-using ObroTo.Data;
-using ObroTo.Globalization;
-using ObroTo.Diagnostics;
 using ObroTo.Math;
 using BrariLin;
 using QuareLix;
 using QuareLix.WindowlessControls;
 using QuareLix.WindowlessControls.Trace;
-using QuareLix.Converters;
-using ModesBLL.Persistence;
 using Label = QuareLix.WindowlessControls.Label;
 using DockStyle = QuareLix.WindowlessControls.DockStyle;
 
@@ -131,6 +126,8 @@ namespace ModesBLL
             // amplitude 142.86 at gain 1 reaches the same outer radius as a target value of 100.
             mTraceConverter.SourceRadius = MaximumAmplitude;
 
+            mTargetConverter.MaximumAmplificationRatio = 1F;
+            mTargetConverter.MinimumAmplificationRatio = 1F;
             mTargetConverter.PolarSystem = mVectorScope;
             // Targets and labels use a fixed converter with unit gain and no rotation, so they
             // stay put while the operator scales or turns the trace.
@@ -144,9 +141,9 @@ namespace ModesBLL
             mVectorScopeTargetYellow.PolarSystem = mVectorScope;
             mVectorScopeTargetYellow.Converter = mTargetConverter;
             mVectorScopeTargetYellow.ForeColor = Color.Yellow;
-            // Custom mode uses the explicit start and stop amplitudes instead of deriving them;
+            // StartStop mode uses the explicit start and stop amplitudes instead of deriving them;
             // here the box spans 50 to 75, the same span as the box size radius of 25.
-            mVectorScopeTargetYellow.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.Custom;
+            mVectorScopeTargetYellow.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.StartStop;
             mVectorScopeTargetYellow.BoxStartAmplitude = 50;
             mVectorScopeTargetYellow.BoxStopAmplitude = 75;
             mVectorScopeTargetYellow.TargetCoordinates = new PolarCoordinates(new Angle(168), 62);
@@ -167,7 +164,7 @@ namespace ModesBLL
             mVectorScopeTargetCyan.PolarSystem = mVectorScope;
             mVectorScopeTargetCyan.Converter = mTargetConverter;
             mVectorScopeTargetCyan.ForeColor = Color.Cyan;
-            mVectorScopeTargetCyan.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.Custom;
+            mVectorScopeTargetCyan.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.StartStop;
             // Start 66 to stop 100 is a span of 34, while the box size radius is 44; the two
             // values are set independently and need not match.
             mVectorScopeTargetCyan.BoxStartAmplitude = 66;
@@ -188,7 +185,7 @@ namespace ModesBLL
             mVectorScopeTargetGreen.PolarSystem = mVectorScope;
             mVectorScopeTargetGreen.Converter = mTargetConverter;
             mVectorScopeTargetGreen.ForeColor = Color.Green;
-            mVectorScopeTargetGreen.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.Custom;
+            mVectorScopeTargetGreen.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.StartStop;
             mVectorScopeTargetGreen.BoxStartAmplitude = 66;
             mVectorScopeTargetGreen.BoxStopAmplitude = 100;
             mVectorScopeTargetGreen.TargetCoordinates = new PolarCoordinates(new Angle(241), 82);
@@ -207,7 +204,7 @@ namespace ModesBLL
             mVectorScopeTargetMagenta.PolarSystem = mVectorScope;
             mVectorScopeTargetMagenta.Converter = mTargetConverter;
             mVectorScopeTargetMagenta.ForeColor = Color.Magenta;
-            mVectorScopeTargetMagenta.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.Custom;
+            mVectorScopeTargetMagenta.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.StartStop;
             mVectorScopeTargetMagenta.BoxStartAmplitude = 66;
             mVectorScopeTargetMagenta.BoxStopAmplitude = 100;
             mVectorScopeTargetMagenta.TargetCoordinates = new PolarCoordinates(new Angle(61), 82);
@@ -226,7 +223,7 @@ namespace ModesBLL
             mVectorScopeTargetRed.PolarSystem = mVectorScope;
             mVectorScopeTargetRed.Converter = mTargetConverter;
             mVectorScopeTargetRed.ForeColor = Color.Red;
-            mVectorScopeTargetRed.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.Custom;
+            mVectorScopeTargetRed.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.StartStop;
             mVectorScopeTargetRed.BoxStartAmplitude = 66;
             mVectorScopeTargetRed.BoxStopAmplitude = 100;
             mVectorScopeTargetRed.TargetCoordinates = new PolarCoordinates(new Angle(104), 88);
@@ -245,7 +242,7 @@ namespace ModesBLL
             mVectorScopeTargetBlue.PolarSystem = mVectorScope;
             mVectorScopeTargetBlue.Converter = mTargetConverter;
             mVectorScopeTargetBlue.ForeColor = Color.Blue;
-            mVectorScopeTargetBlue.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.Custom;
+            mVectorScopeTargetBlue.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.StartStop;
             mVectorScopeTargetBlue.BoxStartAmplitude = 50;
             mVectorScopeTargetBlue.BoxStopAmplitude = 75;
             mVectorScopeTargetBlue.TargetCoordinates = new PolarCoordinates(new Angle(348), 62);
@@ -266,7 +263,7 @@ namespace ModesBLL
             mVectorScopeTargetBurstMaxGain.PolarSystem = mVectorScope;
             mVectorScopeTargetBurstMaxGain.Converter = mTargetConverter;
             mVectorScopeTargetBurstMaxGain.ForeColor = Color.White;
-            mVectorScopeTargetBurstMaxGain.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.Custom;
+            mVectorScopeTargetBurstMaxGain.AmplitudeMode = VectorScopeTarget.BoxAmplitudeMode.StartStop;
             mVectorScopeTargetBurstMaxGain.BoxStartAmplitude = 80;
             mVectorScopeTargetBurstMaxGain.BoxStopAmplitude = 100;
             // The white burst box at 180 degrees spans amplitudes 80 to 100, drawn in addition to
@@ -293,7 +290,7 @@ namespace ModesBLL
             mLabelHorizontal.SizeToContent = true;
             // The axis labels anchor on an edge midpoint rather than a corner so they centre on
             // the axis at radius 100, on the outer ring.
-            mLabelHorizontal.LocationOrigin = LocationOrigins.MidEdge;
+            mLabelHorizontal.LocationOrigin = LocationOrigins.CenterLeft;
             mLabelHorizontal.Location = (new PolarCoordinates(new Angle(0), 100)).CartesianCoordinates;
             mLabelHorizontal.Font = mLabelFont;
 
@@ -303,7 +300,7 @@ namespace ModesBLL
             mLabelVertical.ForeColor = RalroroColors.ScaleTextColor;
             mLabelVertical.Transparent = false;
             mLabelVertical.SizeToContent = true;
-            mLabelVertical.LocationOrigin = LocationOrigins.TopMidEdge;
+            mLabelVertical.LocationOrigin = LocationOrigins.TopCenter;
             mLabelVertical.Location = (new PolarCoordinates(new Angle(90), 100)).CartesianCoordinates;
             mLabelVertical.Font = mLabelFont;
 
@@ -365,7 +362,7 @@ namespace ModesBLL
         {
             // The settings object is given this mode so it can reach back into it; Gain and
             // Rotation are read from it during InitializeComponents.
-            mVideoSettings = new VIDVectorScopeSettings((IModesBaseBLL)this);
+            mVideoSettings = new VIDVectorScopeSettings(this);
         }
 
         protected override ModeIdentifiers Mode

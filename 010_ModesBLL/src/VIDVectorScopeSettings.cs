@@ -9,7 +9,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using UnitsConversion;
-using UnitsConversion.Clipped;
 
 namespace ModesBLL
 {

@@ -11,7 +11,6 @@ using ObroTo.Units;
 using QuareLix.WindowlessControls;
 using QuareLix.WindowlessControls.Markers;
 using QuareLix.WindowlessControls.Trace;
-using QuareLix.WindowlessControls.Measures;
 using MelneVel;
 using ObroTo.DataStructures;
 using DockStyle = QuareLix.WindowlessControls.DockStyle;
@@ -136,7 +135,7 @@ namespace ModesBLL
 
 			// The raw measurement type decides which trace is used and which array type is cast; a
 			// mismatch throws InvalidCastException.
-			if(Settings.GetRawMeasurementsType() == AT2500RawMeasurementsType.VecScoe)
+			if(Settings.GetRawMeasurementsType() == AT2500RawMeasurementsType.VideoWaveForm)
 			{
 				mTrace.Dock = DockStyle.Fill;
 				mTrace.Converter = UnitsConverter;
@@ -155,7 +154,7 @@ namespace ModesBLL
 			// order sets the layering.
 			mMarkers.CreateMarkers(mTraceBackground);
 			
-			if(Settings.GetRawMeasurementsType()==AT2500RawMeasurementsType.VecScoe)
+			if(Settings.GetRawMeasurementsType()==AT2500RawMeasurementsType.VideoWaveForm)
 			{
 			    mTraceBackground.ChildControls.Add(mTrace);
 			}

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using UnitsConversion;
 
-using AvSerializer.SettingSerializer;
 using ObroTo.Attributes;
 using ObroTo.Exceptions;
 using ObroTo.Units;

@@ -148,7 +148,7 @@ namespace ModesBLL
         [CategoryOrder(CatOrderDiffGainPhase)]
         [Description("")]
         [Caption("Diff Gain")]
-        [Units(Units.DefaultUnits.PercentSign)]
+        [Units(ObroTo.Units.DefaultUnits.PercentSign)]
         [IntRangeValidation(-20, 20)]
         public int DiffGain
         {
@@ -167,7 +167,7 @@ namespace ModesBLL
         [CategoryOrder(CatOrderDiffGainPhase)]
         [Description("")]
         [Caption("Diff Phase")]
-        [Units(Units.DefaultUnits.Degree)]
+        [Units(ObroTo.Units.DefaultUnits.Degree)]
         [IntRangeValidation(-10, 10)]
         public int DiffPhase
         {
@@ -204,7 +204,7 @@ namespace ModesBLL
         [Caption("Gain")]
 		[Description("")]
         [Format("0.0")]
-        [Units(Units.DefaultUnits.PercentSign)]
+        [Units(ObroTo.Units.DefaultUnits.PercentSign)]
         public double Gain
 		{
             // Clamped to the range -9.9 to 9.9, so 12.3 shows as 9.9 and -15 shows as -9.9.
@@ -222,7 +222,7 @@ namespace ModesBLL
         [CategoryOrder(CatOrderDepthOfModulation)]
 		[Description("")]
         [Caption("Value")]
-        [Units(Units.DefaultUnits.PercentSign)]
+        [Units(ObroTo.Units.DefaultUnits.PercentSign)]
         public int DepthOfModulation
 		{
 			get 
@@ -257,7 +257,7 @@ namespace ModesBLL
         [CategoryOrder(CatOrderSignalToNoise)]
 		[Description("")]
         [Caption("Value")]
-        [Units(Units.DefaultUnits.dB)]
+        [Units(ObroTo.Units.DefaultUnits.dB)]
         public int SignalToNoise
 		{
             // Capped at 99 dB, which keeps the display to two digits.

@@ -27,7 +27,7 @@ namespace ModesBLL
 
 		[ObroTo.Attributes.Order(0)]
 		[System.ComponentModel.Category("General")]
-		[ObroTo.Attributes.Units(Units.DefaultUnits.MHz)]
+		[ObroTo.Attributes.Units(ObroTo.Units.DefaultUnits.MHz)]
 		[ObroTo.Attributes.Format("0.000")]
 		[System.ComponentModel.Description("")]
 		public double Frequency
@@ -50,7 +50,7 @@ namespace ModesBLL
 
 		[ObroTo.Attributes.Order(2)]
 		[System.ComponentModel.Category("General")]
-		[ObroTo.Attributes.Units(Units.DefaultUnits.dB)]
+		[ObroTo.Attributes.Units(ObroTo.Units.DefaultUnits.dB)]
 		[System.ComponentModel.Description("")]
 		public short Attenuator
 		{
@@ -118,7 +118,7 @@ namespace ModesBLL
 			{
                 // A user-chosen average shows its length, for example "User(16)"; every other type
                 // comes from the lookup table.
-                if (Settings.AverageType == VIDSettings.AverageTypes.User)
+                if (Settings.AverageType == VIDSettings.AverageTypes.UserAverage)
                 {
                     return string.Format("User({0})", Settings.AveragingLength);
                 }
@@ -151,7 +151,7 @@ namespace ModesBLL
 		[ObroTo.Attributes.Order(1)]
 		[System.ComponentModel.Category("Zoom")]
 		[ObroTo.Attributes.Caption("Position")]
-		[ObroTo.Attributes.Units(Units.DefaultUnits.Percent)]
+		[ObroTo.Attributes.Units(ObroTo.Units.DefaultUnits.Percent)]
 		[ObroTo.Attributes.Format("0")]
 		[System.ComponentModel.Description("")]
 		public float ZoomPosition

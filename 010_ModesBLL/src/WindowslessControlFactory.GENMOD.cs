@@ -18,12 +18,12 @@ namespace ModesBLL
 			{
 				switch (settings.GetRawMeasurementsType())
 				{
-					case AT2500RawMeasurementsType.VIDWaveForm:
-					// The combined type shares the plain waveform logic.
-					case AT2500RawMeasurementsType.VIDWaveFormAndConstellationDiagram:
+					case AT2500RawMeasurementsType.VideoWaveForm:
+					// The zoomed waveform (a plain trace) shares the waveform logic.
+					case AT2500RawMeasurementsType.SpectralTraceTDMA:
 						bll = new VIDWaveFormBLL(settings, InitialWindowRectangle);
 						break;
-					case AT2500RawMeasurementsType.VIDVectorScope:
+					case AT2500RawMeasurementsType.VideoVectorScope:
 						bll = new VIDVectorScopeBLL(settings, InitialWindowRectangle);
 						break;
 				}
