@@ -110,7 +110,8 @@ namespace CrystalDecisions.CrystalReports.Engine
 
 		/// <summary>
 		/// One section per table: its name in bold, then a "caption, tab, value" line per column.
-		/// Pictures are left out, and so is a section whose "Show" + table name column is false.
+		/// Pictures are left out (a table of pictures only has no section), and so is a section whose
+		/// "Show" + table name column is false.
 		/// </summary>
 		private string ToRtf()
 		{
@@ -122,12 +123,14 @@ namespace CrystalDecisions.CrystalReports.Engine
 				{
 					if (tbl.Columns.Contains(show) && false.Equals(row[show]))
 						continue;
-					rtf.Append(@"{\b ").Append(Escape(tbl.TableName)).Append(@"}\par ");
+					StringBuilder lines = new StringBuilder();
 					foreach (DataColumn col in tbl.Columns)
 					{
 						if (col.ColumnName != show && col.DataType != typeof(byte[]))
-							rtf.Append(Escape(col.Caption)).Append(@"\tab ").Append(Escape(Convert.ToString(row[col]))).Append(@"\par ");
+							lines.Append(Escape(col.Caption)).Append(@"\tab ").Append(Escape(Convert.ToString(row[col]))).Append(@"\par ");
 					}
+					if (lines.Length > 0)
+						rtf.Append(@"{\b ").Append(Escape(tbl.TableName)).Append(@"}\par ").Append(lines);
 				}
 			}
 			return rtf.Append("}").ToString();
