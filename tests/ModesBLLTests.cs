@@ -18,12 +18,13 @@ namespace Tests
     {
         static readonly string Bin = Path.GetDirectoryName(typeof(ModesBLLTests).Assembly.Location);
 
-        // The sample video trace (tests/data) with its sub-mode, trace and extra status changed.
+        // The sample video trace (tests/data) with its sub-mode, trace and status entries changed.
         static IBaseSettings Video(string subMode, string trace, string status = "")
         {
             string xml = File.ReadAllText(Path.Combine(Bin, "data", "TP01.VID.xml"))
-                .Replace("SubModeNbr=\"0\"", "SubModeNbr=\"" + subMode + "\"")
-                .Replace("</Status>", status + "</Status>");
+                .Replace("SubModeNbr=\"0\"", "SubModeNbr=\"" + subMode + "\"");
+            // Status entries put first are read before the sample's own.
+            xml = Regex.Replace(xml, "(<Status [^>]*>)", "$1" + status);
             xml = Regex.Replace(xml, "<Trace .*?</Trace>", trace, RegexOptions.Singleline);
             string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".VID.xml");
             File.WriteAllText(file, xml);
@@ -113,6 +114,20 @@ namespace Tests
                 // x 205 is 175 of 350 pixels: 32.5 us, to within a pixel.
                 Assert.InRange((float)v1.GetValue(markers), 32.4f, 32.7f);
                 Assert.Equal((float)v1.GetValue(markers), ((MelneVel.VIDSettings)settings).VMarkers[0].Position);
+            }
+        }
+
+        [Fact]
+        public void MarkersPanelTakesATimeAcrossTheWholeTwoLineSpan()
+        {
+            // A 2H trace spans 0..130 us (and -60..120 IRE): 125 us is in range.
+            var settings = Waveform("<SynchronisationType>2H</SynchronisationType>");
+            using (var bll = WindowslessControlFactory.CreateBLL(settings, View))
+            {
+                object markers = bll.GetMarkerValueBLL();
+                PropertyDescriptor v1 = TypeDescriptor.GetProperties(markers)["V1Position"];
+                v1.SetValue(markers, 125f);
+                Assert.Equal(125f, (float)v1.GetValue(markers));
             }
         }
 

@@ -217,11 +217,11 @@ namespace ModesBLL
 			{
 				if((V1Position!=value)||(!mV1.Visible))
 				{
-					// The time position is checked against the vertical Bottom and Top of the
-					// units rectangle, not its horizontal range.
-					if (value >= mV1.Converter.UnitsRectangle.Bottom)
+					// The time position is checked against the horizontal range of the units
+					// rectangle.
+					if (value >= mV1.Converter.UnitsRectangle.Left)
 					{
-						if (value <=mV1.Converter.UnitsRectangle.Top)
+						if (value <=mV1.Converter.UnitsRectangle.Right)
 						{
 							settings.VMarkers[0].Position=value;
 							mV1.Visible = true;
@@ -261,9 +261,9 @@ namespace ModesBLL
 			{
 				if((V2Position!=value)||(!mV2.Visible))
 				{
-					if (value >= mV2.Converter.UnitsRectangle.Bottom)
+					if (value >= mV2.Converter.UnitsRectangle.Left)
 					{
-						if (value <= mV2.Converter.UnitsRectangle.Top)
+						if (value <= mV2.Converter.UnitsRectangle.Right)
 						{
 							settings.VMarkers[1].Position=value;
 							mV2.Visible = true;
