@@ -1,6 +1,5 @@
 using System.Resources;
 using System.Reflection;
-using System.Reflection;
 
 namespace AvChannelPlan
 {

@@ -11,9 +11,9 @@ using ObroTo;
 using ObroTo.Xml;
 using ObroTo.Storage;
 
-namespace QuaroVel
+namespace AvChannelPlan
 {
-	public class At2000Translator : IQuaroVelFile
+	public class At2000Translator : IAvChannelPlanFile
 	{
 		private		const		ushort		AT2000CP_MAXCHANNELS = 350;
 		private		const		ushort		AT2000CP_MAGICNUMBER = 0x2169;
@@ -76,7 +76,7 @@ namespace QuaroVel
 			try
 			{
 				bool IsNewMutex = false;
-				string runfile = ObroTo.BrinoTro.RemoveLastPathLeg(Assembly.GetExecutingAssembly().CodeBase) + "ChannelPlan.exe";
+				string runfile = ObroTo.BrinoTro.RemoveLastPathLeg(Assembly.GetExecutingAssembly().Location) + "ChannelPlan.exe";
 				if (CPlanFile != null && CPlanFile.Length > 0)
 				{
 					if (editOnly)
@@ -1066,7 +1066,7 @@ namespace QuaroVel
 		public XmlDocument ImportFromACP(string strSourceFile)
 		{
 			string strModulePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-			string strDefinitionDirectory = strModulePath + @"\ACPDef.xml";
+			string strDefinitionDirectory = Path.Combine(strModulePath, "ACPDef.xml");
 			return ImportFromACP(strSourceFile, strDefinitionDirectory);
 		}
 
