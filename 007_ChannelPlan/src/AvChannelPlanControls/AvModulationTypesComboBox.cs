@@ -47,25 +47,25 @@ namespace AvChannelPlanControls
 			// A SelectedIndex of -1 (no selection) matches no entry and falls through to
 			// STD_TYPE_UNKNOWN.
 			if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_NTSC_M])
-				return ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_NTSC_M;
+				return ChannelPlanDefs.ENUM_STD_TYPE.ntsc_m;
 			else if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_PAL_B])
-				return ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_PAL_B;
+				return ChannelPlanDefs.ENUM_STD_TYPE.pal_b;
 			else if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_PAL_GH])
-				return ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_PAL_G_H;
+				return ChannelPlanDefs.ENUM_STD_TYPE.pal_gh;
 			else if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_PAL_I])
-				return ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_PAL_I;
+				return ChannelPlanDefs.ENUM_STD_TYPE.pal_i;
 			else if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_PAL_M])
-				return ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_PAL_M;
+				return ChannelPlanDefs.ENUM_STD_TYPE.pal_m;
 			else if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_PAL_N])
-				return ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_PAL_N;
+				return ChannelPlanDefs.ENUM_STD_TYPE.pal_n;
 			else if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_SECAM_B])
-				return ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_SECAM_B;
+				return ChannelPlanDefs.ENUM_STD_TYPE.secam_b;
 			else if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_SECAM_GH])
-				return ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_SECAM_G_H;
+				return ChannelPlanDefs.ENUM_STD_TYPE.secam_gh;
 			else if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_SECAM_KL])
-				return ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_SECAM_K_L;
+				return ChannelPlanDefs.ENUM_STD_TYPE.secam_kl;
 			else
-				return ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_UNKNOWN;
+				return ChannelPlanDefs.ENUM_STD_TYPE.unknown;
 		}
 
 		public void SetCurrentModulation(ChannelPlanDefs.ENUM_STD_TYPE modType)
@@ -76,15 +76,15 @@ namespace AvChannelPlanControls
 			// returns UNKNOWN, so the value does not round-trip.
 			switch (modType)
 			{
-				case ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_NTSC_M :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_NTSC_M];		break;
-				case ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_PAL_B :		this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_PAL_B];		break;
-				case ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_PAL_G_H :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_PAL_GH];		break;
-				case ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_PAL_I :		this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_PAL_I];		break;
-				case ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_PAL_M :		this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_PAL_M];		break;
-				case ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_PAL_N :		this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_PAL_N];		break;
-				case ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_SECAM_B :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_SECAM_B];		break;
-				case ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_SECAM_G_H :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_SECAM_GH];	break;
-				case ChannelPlanDefs.ENUM_STD_TYPE.STD_TYPE_SECAM_K_L :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_SECAM_KL];	break;
+				case ChannelPlanDefs.ENUM_STD_TYPE.ntsc_m :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_NTSC_M];		break;
+				case ChannelPlanDefs.ENUM_STD_TYPE.pal_b :		this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_PAL_B];		break;
+				case ChannelPlanDefs.ENUM_STD_TYPE.pal_gh :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_PAL_GH];		break;
+				case ChannelPlanDefs.ENUM_STD_TYPE.pal_i :		this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_PAL_I];		break;
+				case ChannelPlanDefs.ENUM_STD_TYPE.pal_m :		this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_PAL_M];		break;
+				case ChannelPlanDefs.ENUM_STD_TYPE.pal_n :		this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_PAL_N];		break;
+				case ChannelPlanDefs.ENUM_STD_TYPE.secam_b :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_SECAM_B];		break;
+				case ChannelPlanDefs.ENUM_STD_TYPE.secam_gh :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_SECAM_GH];	break;
+				case ChannelPlanDefs.ENUM_STD_TYPE.secam_kl :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_SECAM_KL];	break;
 				default :																											this.SelectedIndex = -1;									break;
 			}
 		}

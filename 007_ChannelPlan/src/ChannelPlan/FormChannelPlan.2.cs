@@ -130,8 +130,15 @@ namespace ChannelPlan
 			switch ( m.Msg ) {
 				// A close request goes through OnRequestAppExit instead of the default handling,
 				// so the window is not closed directly here.
+				// Under Mono, Application.Exit closes the form with a further WM_CLOSE, which then
+				// goes to the default handling.
 				case WM_CLOSE:
-					OnRequestAppExit();
+					if ( mbExiting ) {
+						base.WndProc (ref m);
+					}
+					else {
+						OnRequestAppExit();
+					}
 					break;
 
 				default:
@@ -205,15 +212,15 @@ namespace ChannelPlan
 				if ( nodeN != null ) tbChName.Text = nodeN.InnerText;
 
 				switch ( ChannelPlanDefs.GetChannelType(ActiveChannel, nsmgrCPlans) ) {
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:
 						cbChType.SelectedIndex = CBINDEX_CHTYPE_ANALOG;
 						break;
 
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital:
 						cbChType.SelectedIndex = CBINDEX_CHTYPE_DIGITAL;
 						break;
 
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.other:
 						cbChType.SelectedIndex = CBINDEX_CHTYPE_OTHER;
 						break;
 
@@ -242,15 +249,15 @@ namespace ChannelPlan
 			// A null ActiveChannel still reaches this switch, so GetChannelType must accept null.
 			// Any type outside the three cases refreshes no data panel.
 			switch ( ChannelPlanDefs.GetChannelType(ActiveChannel, nsmgrCPlans) ) {
-				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG:
+				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:
 					RefreshChannelDataAnalog(ActiveChannel);
 					break;
 
-				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL:
+				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital:
 					RefreshChannelDataDigital(ActiveChannel);
 					break;
 
-				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER:
+				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.other:
 					RefreshChannelDataOther(ActiveChannel);
 					break;
 			}
@@ -365,15 +372,15 @@ namespace ChannelPlan
 				ChannelPlanDefs.ENUM_FIELD_TYPE eFieldType = ChannelPlanDefs.GetFieldType(nodeN.InnerText);
 
 				switch ( eFieldType ) {
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD1:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field1:
 						cbCcnGatedField.SelectedIndex = CBINDEX_CCNGFLD_F1;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD2:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field2:
 						cbCcnGatedField.SelectedIndex = CBINDEX_CCNGFLD_F2;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.BOTH:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.both:
 						cbCcnGatedField.SelectedIndex = CBINDEX_CCNGFLD_FBOTH;
 						break;
 				}
@@ -395,15 +402,15 @@ namespace ChannelPlan
 				eFieldType = ChannelPlanDefs.GetFieldType(nodeN.InnerText);
 
 				switch ( eFieldType ) {
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD1:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field1:
 						cbCtbGatedField.SelectedIndex = CBINDEX_CTBGFLD_F1;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD2:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field2:
 						cbCtbGatedField.SelectedIndex = CBINDEX_CTBGFLD_F2;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.BOTH:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.both:
 						cbCtbGatedField.SelectedIndex = CBINDEX_CTBGFLD_FBOTH;
 						break;
 				}
@@ -419,15 +426,15 @@ namespace ChannelPlan
 				eFieldType = ChannelPlanDefs.GetFieldType(nodeN.InnerText);
 
 				switch ( eFieldType ) {
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD1:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field1:
 						cbCsoGatedField.SelectedIndex = CBINDEX_CSOGFLD_F1;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD2:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field2:
 						cbCsoGatedField.SelectedIndex = CBINDEX_CSOGFLD_F2;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.BOTH:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.both:
 						cbCsoGatedField.SelectedIndex = CBINDEX_CSOGFLD_FBOTH;
 						break;
 				}
@@ -460,11 +467,11 @@ namespace ChannelPlan
 				eFieldType = ChannelPlanDefs.GetFieldType(nodeN.InnerText);
 
 				switch ( eFieldType ) {
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD1:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field1:
 						cbIcrField.SelectedIndex = CBINDEX_ICRFLD_F1;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD2:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field2:
 						cbIcrField.SelectedIndex = CBINDEX_ICRFLD_F2;
 						break;
 				}
@@ -474,15 +481,15 @@ namespace ChannelPlan
 				ChannelPlanDefs.ENUM_ICR_SIGTYPE eSigType = ChannelPlanDefs.GetIcrSigType(nodeN.InnerText);
 
 				switch ( eSigType ) {
-					case ChannelPlanDefs.ENUM_ICR_SIGTYPE.MULTIBURST:
+					case ChannelPlanDefs.ENUM_ICR_SIGTYPE.multiburst:
 						cbIcrSignalType.SelectedIndex  = CBINDEX_ICRSIGT_MULTIBURST;
 						break;
 
-					case ChannelPlanDefs.ENUM_ICR_SIGTYPE.GCR:
+					case ChannelPlanDefs.ENUM_ICR_SIGTYPE.gcr:
 						cbIcrSignalType.SelectedIndex  = CBINDEX_ICRSIGT_GCR;
 						break;
 
-					case ChannelPlanDefs.ENUM_ICR_SIGTYPE.CABLESWEEP:
+					case ChannelPlanDefs.ENUM_ICR_SIGTYPE.cablesweep:
 						cbIcrSignalType.SelectedIndex  = CBINDEX_ICRSIGT_CABLESWEEP;
 						break;
 				}
@@ -517,11 +524,11 @@ namespace ChannelPlan
 				eFieldType = ChannelPlanDefs.GetFieldType(nodeN.InnerText);
 
 				switch ( eFieldType ) {
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD1:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field1:
 						cbDomField.SelectedIndex = CBINDEX_DOMFLD_F1;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD2:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field2:
 						cbDomField.SelectedIndex = CBINDEX_DOMFLD_F2;
 						break;
 				}
@@ -531,15 +538,15 @@ namespace ChannelPlan
 				ChannelPlanDefs.ENUM_DOM_SIGTYPE eDomSigType = ChannelPlanDefs.GetDomSigType(nodeN.InnerText);
 
 				switch ( eDomSigType ) {
-					case ChannelPlanDefs.ENUM_DOM_SIGTYPE.MULTIBURST:
+					case ChannelPlanDefs.ENUM_DOM_SIGTYPE.multiburst:
 						cbDomSignalType.SelectedIndex  = CBINDEX_DOMSIGT_MULTIBURST;
 						break;
 
-					case ChannelPlanDefs.ENUM_DOM_SIGTYPE.NTC7:
+					case ChannelPlanDefs.ENUM_DOM_SIGTYPE.ntc7:
 						cbDomSignalType.SelectedIndex  = CBINDEX_DOMSIGT_NTC7;
 						break;
 
-					case ChannelPlanDefs.ENUM_DOM_SIGTYPE.COMPOSITE_TX:
+					case ChannelPlanDefs.ENUM_DOM_SIGTYPE.compositetx:
 						cbDomSignalType.SelectedIndex  = CBINDEX_DOMSIGT_COMPOSITETX;
 						break;
 				}
@@ -554,11 +561,11 @@ namespace ChannelPlan
 				eFieldType = ChannelPlanDefs.GetFieldType(nodeN.InnerText);
 
 				switch ( eFieldType ) {
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD1:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field1:
 						cbVideoDgpField.SelectedIndex = CBINDEX_VDGPFLD_F1;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD2:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field2:
 						cbVideoDgpField.SelectedIndex = CBINDEX_VDGPFLD_F2;
 						break;
 				}
@@ -568,23 +575,23 @@ namespace ChannelPlan
 				ChannelPlanDefs.ENUM_VIDEO_SIGTYPE eVideoDgpSigType = ChannelPlanDefs.GetVideoSigType(nodeN.InnerText);
 
 				switch ( eVideoDgpSigType ) {
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.NTC7:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.ntc7:
 						cbVideoDgpSignalType.SelectedIndex  = CBINDEX_VDPGSIGT_NTC7;
 						break;
 
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.COMPOSITE_TX:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.compositetx:
 						cbVideoDgpSignalType.SelectedIndex  = CBINDEX_VDPGSIGT_COMPTX;
 						break;
 
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.FIELD_5ST:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.fullline5steps:
 						cbVideoDgpSignalType.SelectedIndex  = CBINDEX_VDPGSIGT_FLINE5ST;
 						break;
 
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.FIELD_10ST:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.fullline10steps:
 						cbVideoDgpSignalType.SelectedIndex  = CBINDEX_VDPGSIGT_FLINE10ST;
 						break;
 
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.FIELD_RAMP:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.fulllineramp:
 						cbVideoDgpSignalType.SelectedIndex  = CBINDEX_VDPGSIGT_FLINERAMP;
 						break;
 				}
@@ -599,11 +606,11 @@ namespace ChannelPlan
 				eFieldType = ChannelPlanDefs.GetFieldType(nodeN.InnerText);
 
 				switch ( eFieldType ) {
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD1:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field1:
 						cbVideoYcField.SelectedIndex = CBINDEX_VIDEOYCFLD_F1;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD2:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field2:
 						cbVideoYcField.SelectedIndex = CBINDEX_VIDEOYCFLD_F2;
 						break;
 				}
@@ -613,15 +620,15 @@ namespace ChannelPlan
 				ChannelPlanDefs.ENUM_VIDEO_SIGTYPE eVideoYcSigType = ChannelPlanDefs.GetVideoSigType(nodeN.InnerText);
 
 				switch ( eVideoYcSigType ) {
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.NTC7:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.ntc7:
 						cbVideoYcSignalType.SelectedIndex  = CBINDEX_VIDEOYCSIGT_NTC7;
 						break;
 
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.COMPOSITE_TX:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.compositetx:
 						cbVideoYcSignalType.SelectedIndex  = CBINDEX_VIDEOYCSIGT_COMPTX;
 						break;
 
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.SINXXPBAR:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.sinesquaredpulsebar:
 						cbVideoYcSignalType.SelectedIndex  = CBINDEX_VIDEOYCSIGT_SINXXPBAR;
 						break;
 				}
@@ -636,11 +643,11 @@ namespace ChannelPlan
 				eFieldType = ChannelPlanDefs.GetFieldType(nodeN.InnerText);
 
 				switch ( eFieldType ) {
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD1:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field1:
 						cbVideoSnField.SelectedIndex = CBINDEX_VIDEOSNFLD_F1;
 						break;
 
-					case ChannelPlanDefs.ENUM_FIELD_TYPE.FIELD2:
+					case ChannelPlanDefs.ENUM_FIELD_TYPE.field2:
 						cbVideoSnField.SelectedIndex = CBINDEX_VIDEOSNFLD_F2;
 						break;
 				}
@@ -650,15 +657,15 @@ namespace ChannelPlan
 				ChannelPlanDefs.ENUM_VIDEO_SIGTYPE eVSnSigType = ChannelPlanDefs.GetVideoSigType(nodeN.InnerText);
 
 				switch ( eVSnSigType ) {
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.NTC7:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.ntc7:
 						cbVideoSnSignalType.SelectedIndex  = CBINDEX_VIDEOSNSIGT_NTC7;
 						break;
 
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.COMPOSITE_TX:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.compositetx:
 						cbVideoSnSignalType.SelectedIndex  = CBINDEX_VIDEOSNSIGT_COMPTX;
 						break;
 
-					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.SINXXPBAR:
+					case ChannelPlanDefs.ENUM_VIDEO_SIGTYPE.sinesquaredpulsebar:
 						cbVideoSnSignalType.SelectedIndex  = CBINDEX_VIDEOSNSIGT_SINXXPBAR;
 						break;
 				}

@@ -118,13 +118,13 @@ namespace ChannelPlan
 				// A type outside the three known ones writes only the header.
 				switch( ChannelPlanDefs.GetChannelType( ActiveChannel, nsmgrCPlans ) )
 				{
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:
 						UpdateChannelAnalogData( nodeData );
 						break;
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital:
 						UpdateChannelDigitalData( nodeData );
 						break;
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.other:
 						UpdateChannelOtherData( nodeData );
 						break;
 				}
@@ -149,13 +149,13 @@ namespace ChannelPlan
 			{
 				switch( ChannelPlanDefs.GetChannelType( channel, nsmgrCPlans ) )
 				{
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:
 						n = channel.SelectSingleNode( "analog", nsmgrCPlans );
 						break;
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital:
 						n = channel.SelectSingleNode( "digital" , nsmgrCPlans );
 						break;
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.other:
 						n = channel.SelectSingleNode( "other" , nsmgrCPlans );
 						break;
 				}
@@ -523,7 +523,7 @@ namespace ChannelPlan
 			TabPage curtab = tabDetail.SelectedTab;
 			switch( mCurrentChannelType )
 			{
-				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG:
+				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:
 					EnableTab( tabDigital, false );
 					EnableTab( tabOther, false );
 
@@ -545,7 +545,7 @@ namespace ChannelPlan
 					// continues after the tabs change.
 					listChannels.Focus();
 					break;
-				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL:
+				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital:
 					EnableTab( tabAnalog, false );
 					EnableTab( tabDistortion, false );
 					EnableTab( tabMisc, false );
@@ -561,7 +561,7 @@ namespace ChannelPlan
 					}
 					listChannels.Focus();
 					break;
-				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER:
+				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.other:
 					EnableTab( tabAnalog, false );
 					EnableTab( tabDistortion, false );
 					EnableTab( tabMisc, false );

@@ -13,7 +13,6 @@ using ObroTo.UI;
 using QuareLix;
 using QuareLix.Validation;
 using AvChannelPlan;
-using Av.CommonClass;
 
 namespace ChannelPlan
 {					
@@ -22,76 +21,6 @@ namespace ChannelPlan
 	/// </summary>
 	public partial class FormChannelPlan : System.Windows.Forms.Form, IAllowChanges
 	{
-		#region Private Constants
-
-		private int CBINDEX_CHTYPE_ANALOG;
-		private int CBINDEX_CHTYPE_DIGITAL;
-		private int CBINDEX_CHTYPE_OTHER;
-
-		private int CBINDEX_A2TYPE_NONE;
-		private int CBINDEX_A2TYPE_FM;
-		private int CBINDEX_A2TYPE_DIGITAL;
-
-		private int CBINDEX_HUMTYPE_VIDEO;
-		private int CBINDEX_HUMTYPE_CW;
-		private int CBINDEX_HUMFREQ_50;
-		private int CBINDEX_HUMFREQ_60;
-
-		private int CBINDEX_CCNGFLD_F1;
-		private int CBINDEX_CCNGFLD_F2;
-		private int CBINDEX_CCNGFLD_FBOTH;
-		private int CBINDEX_CSOGFLD_F1;
-		private int CBINDEX_CSOGFLD_F2;
-		private int CBINDEX_CSOGFLD_FBOTH;
-		private int CBINDEX_CTBGFLD_F1;
-		private int CBINDEX_CTBGFLD_F2;
-		private int CBINDEX_CTBGFLD_FBOTH;
-
-		private int CBINDEX_ICRFLD_F1;
-		private int CBINDEX_ICRFLD_F2;
-		private int CBINDEX_DOMFLD_F1;
-		private int CBINDEX_DOMFLD_F2;
-
-		private int CBINDEX_ICRSIGT_MULTIBURST;
-		private int CBINDEX_ICRSIGT_GCR;
-		private int CBINDEX_ICRSIGT_CABLESWEEP;
-		private int CBINDEX_DOMSIGT_MULTIBURST;
-		private int CBINDEX_DOMSIGT_NTC7;
-		private int CBINDEX_DOMSIGT_COMPOSITETX;
-		
-		private int CBINDEX_VDGPFLD_F1;
-		private int CBINDEX_VDGPFLD_F2;
-		private int CBINDEX_VDPGSIGT_NTC7;
-		private int CBINDEX_VDPGSIGT_COMPTX;
-		private int CBINDEX_VDPGSIGT_FLINE5ST;
-		private int CBINDEX_VDPGSIGT_FLINE10ST;
-		private int CBINDEX_VDPGSIGT_FLINERAMP;
-		private int CBINDEX_VIDEOYCFLD_F1;
-		private int CBINDEX_VIDEOYCFLD_F2;
-		private int CBINDEX_VIDEOYCSIGT_NTC7;
-		private int CBINDEX_VIDEOYCSIGT_COMPTX;
-		private int CBINDEX_VIDEOYCSIGT_SINXXPBAR;
-		private int CBINDEX_VIDEOSNFLD_F1;
-		private int CBINDEX_VIDEOSNFLD_F2;
-		private int CBINDEX_VIDEOSNSIGT_NTC7;
-		private int CBINDEX_VIDEOSNSIGT_COMPTX;
-		private int CBINDEX_VIDEOSNSIGT_SINXXPBAR;
-		
-		private int CBINDEX_OTHER_BURST_BURST;
-		private int CBINDEX_OTHER_BURST_CONTINUOUS;
-
-		#endregion
-
-		#region Member Variables
-
-		private bool mbSpecificFile = false;
-		AvValidation mFormValidator;
-		string mStartupChannelPlanFile = null;
-		string mStartupChannelPlanName = null;
-		bool mCreateNewChannelPlanFile = false;
-
-		#endregion
-
 		[STAThread]
 		static void Main (string [] parms)
 		{
@@ -157,10 +86,14 @@ namespace ChannelPlan
 			}
 			finally
 			{
-				// Closing the mutex here covers both the normal exit and an exception thrown while
-				// building or running the form.
+				// Releasing and closing the mutex here covers both the normal exit and an exception
+				// thrown while building or running the form; released, it is not left abandoned to
+				// a caller waiting on it.
 				if (enforceSingleInstance != null)
+				{
+					enforceSingleInstance.ReleaseMutex ();
 					enforceSingleInstance.Close ();
+				}
 			}
 		}
 
@@ -192,7 +125,7 @@ namespace ChannelPlan
 			else
 			{
 				// if there's no current channel, default to an analog channel
-				defaults.channelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG;
+				defaults.channelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog;
 				XmlNode nodeModun = GetNodeRef (SelectChannelDefn (defaults.channelType, ""), "analog/modulation", nsmgrCPlans);
 				defaults.channelModulationXmlName = nodeModun.InnerText;
 			}
@@ -253,6 +186,7 @@ namespace ChannelPlan
 		{
 			if (EnsureDataSaved ())
 			{
+				mbExiting = true;
 				Application.Exit ();
 			}
 		}
@@ -457,17 +391,17 @@ namespace ChannelPlan
 			// an empty default, so only an empty channel name would then be replaced.
 			if (curType == "analog")
 			{
-				tmpChanDefn = SelectChannelDefn (ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG, "");
+				tmpChanDefn = SelectChannelDefn (ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog, "");
 				oldDefaultName = GetNodeRef (tmpChanDefn, "channelheader/name", nsmgrCPlans).InnerText;
 			}
 			else if (curType == "digital")
 			{
-				tmpChanDefn = SelectChannelDefn (ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL, "");
+				tmpChanDefn = SelectChannelDefn (ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital, "");
 				oldDefaultName = GetNodeRef (tmpChanDefn, "channelheader/name", nsmgrCPlans).InnerText;
 			}
 			else if (curType == "other")
 			{
-				tmpChanDefn = SelectChannelDefn (ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER, "");
+				tmpChanDefn = SelectChannelDefn (ChannelPlanDefs.ENUM_CHANNEL_TYPE.other, "");
 				oldDefaultName = GetNodeRef (tmpChanDefn, "channelheader/name", nsmgrCPlans).InnerText;
 			}
 			else
@@ -480,20 +414,20 @@ namespace ChannelPlan
 			// analog.
 			if (this.cbChType.SelectedIndex == CBINDEX_CHTYPE_ANALOG)
 			{
-				uiChannelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG;
+				uiChannelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog;
 			}
 			else if (this.cbChType.SelectedIndex == CBINDEX_CHTYPE_DIGITAL)
 			{
-				uiChannelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL;
+				uiChannelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital;
 			}
 			else if (this.cbChType.SelectedIndex == CBINDEX_CHTYPE_OTHER)
 			{
-				uiChannelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER;
+				uiChannelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.other;
 			}
 			else
 			{
 				// ERROR ----
-				uiChannelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.NONE;
+				uiChannelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.unknown;
 			}
 			if (uiChannelType != this.mCurrentChannelType)
 			{
@@ -506,22 +440,22 @@ namespace ChannelPlan
                 XmlNode nodeChannelDefn;
 				switch (uiChannelType)
 				{
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG :
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog :
 					default :
-                        nodeChannelDefn = this.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG, this.GetChannelXmlModulationFromUI());
+                        nodeChannelDefn = this.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog, this.GetChannelXmlModulationFromUI());
                         // The template subtree belongs to the plan definition document, so it is
                         // imported into the active document before it is appended; appending it
                         // directly would throw.
                         newCTypeNode = this.ActiveDocument.ImportNode(nodeChannelDefn.SelectSingleNode("analog"), true);
 						ActiveChannel.AppendChild (newCTypeNode);
 						break;
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL :
-						nodeChannelDefn = this.SelectChannelDefn (ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL, this.GetChannelXmlModulationFromUI());
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital :
+						nodeChannelDefn = this.SelectChannelDefn (ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital, this.GetChannelXmlModulationFromUI());
 						newCTypeNode = this.ActiveDocument.ImportNode (nodeChannelDefn.SelectSingleNode ("digital"), true);
 						ActiveChannel.AppendChild (newCTypeNode);
 						break;
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER :
-						nodeChannelDefn = this.SelectChannelDefn (ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER, this.GetChannelXmlModulationFromUI());
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.other :
+						nodeChannelDefn = this.SelectChannelDefn (ChannelPlanDefs.ENUM_CHANNEL_TYPE.other, this.GetChannelXmlModulationFromUI());
 						newCTypeNode = this.ActiveDocument.ImportNode (nodeChannelDefn.SelectSingleNode ("other"), true);
 						ActiveChannel.AppendChild (newCTypeNode);
 						break;
@@ -548,7 +482,8 @@ namespace ChannelPlan
 
 		private void listChannels_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			OnSelectedChannelChanged ();
+			if (! mIgnoreUINotifications)
+				OnSelectedChannelChanged ();
 		}
 
 		private void OnSelectedChannelChanged ()
@@ -815,15 +750,15 @@ namespace ChannelPlan
                 // empty string.
                 switch (this.mCurrentChannelType)
                 {
-                    case ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG:
+                    case ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:
                         nodeModun = GetNodeRef(channel, "analog/modulation", this.nsmgrCPlans);
                         typeString = nodeModun.InnerText;
                         break;
-                    case ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL:
+                    case ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital:
                         nodeModun = GetNodeRef(channel, "digital/modulation", this.nsmgrCPlans);
                         typeString = nodeModun.InnerText;
                         break;
-                    case ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER:
+                    case ChannelPlanDefs.ENUM_CHANNEL_TYPE.other:
                         nodeModun = GetNodeRef(channel, "other/modulation", this.nsmgrCPlans);
                         typeString = nodeModun.InnerText;
                         break;

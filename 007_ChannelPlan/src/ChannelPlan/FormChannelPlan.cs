@@ -78,19 +78,24 @@ namespace ChannelPlan
 
 		private const long lCPlanCPED_SPLIT_DFT = 0; 
 		/// <summary>
-		/// One field per _DFT constant above, with the same prefixes: s for strings, l for longs.
+		/// One field per _DFT constant above: the culture name, last plan file and folder as
+		/// strings; the window bounds and splitter position as longs.
 		/// </summary>
+		[System.Serializable]
 		class CPLAN_PREFS
 		{
-			public string sCPlanCULTURE_VAL; 
-			public string sCPlanCPLANFILE_VAL; 
-			public string sCPlanCPLANPATH_VAL;
+			public string Culture; 
+			public string LastCPlanFile; 
+			public string LastCPlanPath;
 
-			public long lCPlanCPED_WSIZE_VAL; 
+			public long LastCPEdWinX; 
+			public long LastCPEdWinY; 
+			public long LastCPEdWinW; 
+			public long LastCPEdWinH; 
 
-			public long lCPlanCPED_SPLIT_VAL;   
+			public long LastCPEdSplit;   
 		}
-		private CPLAN_PREFS mCPlanPrefs;
+		private CPLAN_PREFS mCPlanPrefs = new CPLAN_PREFS();
 
 	///<summary>
 	///Extension to XML for match values in combos to saved values
@@ -271,7 +276,7 @@ namespace ChannelPlan
 	///Indices into comboboxes that enable/disable other controls
 	///</summary>
 		//Channel type to enable/disable whole channel portions
-		public ChannelPlanDefs.ENUM_CHANNEL_TYPE mCurrentChannelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.ENUM_CHANNEL_TYPE_NONE;
+		public ChannelPlanDefs.ENUM_CHANNEL_TYPE mCurrentChannelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.unknown;
 
 		/// <summary>
 		/// These indices are assigned at run time, not compile-time constants. Until then every one
@@ -623,6 +628,7 @@ namespace ChannelPlan
 		private bool mCreateNewChannelPlanFile = false;
 		private bool mIgnoreUINotifications = false;
         private bool mbSpecificFile = false;	//Flag allows only opening of specific plan file
+		private bool mbExiting = false;			//Set once the user's exit request is granted
 		private System.Windows.Forms.ListViewItem mListChannels_CurrentChannel = null;
 		private System.Windows.Forms.Timer mRefreshTabTimer = new Timer();
 		//Strings cache

@@ -8,11 +8,10 @@ using Microsoft.Win32;
 
 using ObroTo;
 using ObroTo.UI;
-using ObroTo.Win32;
 using QuareLix;
 using QuareLix.Validation;
 
-using AvChannelPlan.ChannelPlanDefs;
+using static AvChannelPlan.ChannelPlanDefs;
 
 namespace ChannelPlan
 {
@@ -40,22 +39,22 @@ namespace ChannelPlan
                     // An unknown type is treated as NONE. The empty tags then build an XPath that
                     // will match no channel, which leads to the error path below.
                     default:
-                    case ENUM_CHANNEL_TYPE.NONE:
+                    case ENUM_CHANNEL_TYPE.unknown:
                         channelTag = "";
                         modulationTag = "";
                         break;
 
-                    case ENUM_CHANNEL_TYPE.ANALOG:
+                    case ENUM_CHANNEL_TYPE.analog:
                         channelTag = "analog";
                         modulationTag = "modulation";
                         break;
 
-                    case ENUM_CHANNEL_TYPE.DIGITAL:
+                    case ENUM_CHANNEL_TYPE.digital:
                         channelTag = "digital";
                         modulationTag = "modulation";
                         break;
 
-                    case ENUM_CHANNEL_TYPE.OTHER:
+                    case ENUM_CHANNEL_TYPE.other:
                         channelTag = "other";
                         modulationTag = "modulation";
                         break;
@@ -163,8 +162,8 @@ namespace ChannelPlan
             {
                 // An unknown type or NONE is built as an analog channel.
                 default:
-                case ENUM_CHANNEL_TYPE.NONE:
-                case ENUM_CHANNEL_TYPE.ANALOG:
+                case ENUM_CHANNEL_TYPE.unknown:
+                case ENUM_CHANNEL_TYPE.analog:
                     if (null != channelDefaults.channelTemplate)
                     {
                         // A deep clone keeps the template unchanged; the template is expected to
@@ -177,13 +176,13 @@ namespace ChannelPlan
                         // ImportNode is needed because the definition node belongs to another
                         // document and could not be appended here otherwise.
                         newXmlChannel = ActiveDocument.ImportNode(
-                            SelectChannelDefn(ENUM_CHANNEL_TYPE.ANALOG,
+                            SelectChannelDefn(ENUM_CHANNEL_TYPE.analog,
                             channelDefaults.channelModulationXmlName),
                             true);
                     }
                     break;
 
-                case ENUM_CHANNEL_TYPE.DIGITAL:
+                case ENUM_CHANNEL_TYPE.digital:
                     if (null != channelDefaults.channelTemplate)
                     {
                         newXmlChannel =
@@ -192,13 +191,13 @@ namespace ChannelPlan
                     else
                     {
                         newXmlChannel = ActiveDocument.ImportNode(
-                            SelectChannelDefn(ENUM_CHANNEL_TYPE.DIGITAL,
+                            SelectChannelDefn(ENUM_CHANNEL_TYPE.digital,
                             channelDefaults.channelModulationXmlName),
                             true);
                     }
                     break;
 
-                case ENUM_CHANNEL_TYPE.OTHER:
+                case ENUM_CHANNEL_TYPE.other:
                     if (null != channelDefaults.channelTemplate)
                     {
                         newXmlChannel =
@@ -207,7 +206,7 @@ namespace ChannelPlan
                     else
                     {
                         newXmlChannel = ActiveDocument.ImportNode(
-                            SelectChannelDefn(ENUM_CHANNEL_TYPE.OTHER,
+                            SelectChannelDefn(ENUM_CHANNEL_TYPE.other,
                             channelDefaults.channelModulationXmlName),
                             true);
                     }
@@ -513,7 +512,7 @@ namespace ChannelPlan
             bool bSetFirstErrorTab = false;
 
             if ((null != ActiveChannel) &&
-                (ENUM_CHANNEL_TYPE.ANALOG == mCurrentChannelType))
+                (ENUM_CHANNEL_TYPE.analog == mCurrentChannelType))
             {
                 // The order Analog, Video, Distortion, Misc decides which tab is selected when
                 // several have errors.
@@ -566,7 +565,7 @@ namespace ChannelPlan
             bool bIsValid = true;
 
             if ((null != ActiveChannel) &&
-                (ENUM_CHANNEL_TYPE.ANALOG == mCurrentChannelType))
+                (ENUM_CHANNEL_TYPE.analog == mCurrentChannelType))
             {
                 // Each sub-validator clears its own tab first. Because the clear also resets the
                 // first-error tab and the status text, a later sub-validator can drop the tab
@@ -609,7 +608,7 @@ namespace ChannelPlan
             bool bIsValid = true;
 
             if ((null != ActiveChannel) &&
-                (ENUM_CHANNEL_TYPE.ANALOG == mCurrentChannelType))
+                (ENUM_CHANNEL_TYPE.analog == mCurrentChannelType))
             {
                 ClearErrorsTabAnalogVideo();
 
@@ -641,7 +640,7 @@ namespace ChannelPlan
             bool bIsValid = true;
 
             if ((null != ActiveChannel) &&
-                (ENUM_CHANNEL_TYPE.ANALOG == mCurrentChannelType))
+                (ENUM_CHANNEL_TYPE.analog == mCurrentChannelType))
             {
                 ClearErrorsTabAnalogDist();
 
@@ -680,7 +679,7 @@ namespace ChannelPlan
             bool bIsValid = true;
 
             if ((null != ActiveChannel) &&
-                (ENUM_CHANNEL_TYPE.ANALOG == mCurrentChannelType))
+                (ENUM_CHANNEL_TYPE.analog == mCurrentChannelType))
             {
                 ClearErrorsTabAnalogMisc();
 
@@ -716,7 +715,7 @@ namespace ChannelPlan
             bool bIsValid = true;
 
             if ((null != ActiveChannel) &&
-                (ENUM_CHANNEL_TYPE.DIGITAL == mCurrentChannelType))
+                (ENUM_CHANNEL_TYPE.digital == mCurrentChannelType))
             {
                 ClearErrorsTabDigital();
 
@@ -845,7 +844,7 @@ namespace ChannelPlan
             bool bIsValid = true;
 
             if ((null != ActiveChannel) &&
-                (ENUM_CHANNEL_TYPE.OTHER == mCurrentChannelType))
+                (ENUM_CHANNEL_TYPE.other == mCurrentChannelType))
             {
                 ClearErrorsTabOther();
 
@@ -911,15 +910,15 @@ namespace ChannelPlan
                 // tabs were already cleared above.
                 switch (mCurrentChannelType)
                 {
-                    case ENUM_CHANNEL_TYPE.ANALOG:
+                    case ENUM_CHANNEL_TYPE.analog:
                         bIsValid &= ValidateAnalog(true);
                         break;
 
-                    case ENUM_CHANNEL_TYPE.DIGITAL:
+                    case ENUM_CHANNEL_TYPE.digital:
                         bIsValid &= ValidateDigital(true);
                         break;
 
-                    case ENUM_CHANNEL_TYPE.OTHER:
+                    case ENUM_CHANNEL_TYPE.other:
                         bIsValid &= ValidateOther(true);
                         break;
 

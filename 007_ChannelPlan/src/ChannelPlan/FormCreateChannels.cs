@@ -475,15 +475,15 @@ namespace ChannelPlan {
 			OnChannelTypeChanged();
 
 			switch (mchannelDefaults.channelType) {
-				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL:
+				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital:
 					cbChType.SelectedIndex = CBINDEX_CHTYPE_DIGITAL;
 					cbDigitalModType.SetCurrentModulationXmlName(mchannelDefaults.channelModulationXmlName);
 					break;
-				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER:
+				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.other:
 					cbChType.SelectedIndex = CBINDEX_CHTYPE_OTHER;
 					cbOtherModType.SetCurrentModulationXmlName(mchannelDefaults.channelModulationXmlName);
 					break;
-				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG:
+				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:
 				default:
 					cbChType.SelectedIndex = CBINDEX_CHTYPE_ANALOG;
 					cbAnalogModType.SetCurrentModulationXmlName(mchannelDefaults.channelModulationXmlName);
@@ -494,7 +494,7 @@ namespace ChannelPlan {
 
 			// NONE means there is no active channel to copy, so the checkbox is turned off.
 			// Otherwise its text shows the active channel's number.
-			if (mfrmMain.mCurrentChannelType==ChannelPlanDefs.ENUM_CHANNEL_TYPE.NONE) {
+			if (mfrmMain.mCurrentChannelType==ChannelPlanDefs.ENUM_CHANNEL_TYPE.unknown) {
 				chkUseCurrentChannel.Checked = false;
 				chkUseCurrentChannel.Enabled = false;
 			} else {
@@ -589,13 +589,13 @@ namespace ChannelPlan {
 					NewChannelDefaults temp = new NewChannelDefaults();
 
 					if (cbChType.SelectedIndex==CBINDEX_CHTYPE_DIGITAL) {
-						temp.channelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL;
+						temp.channelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital;
 						temp.channelModulationXmlName = cbDigitalModType.GetCurrentModulationXmlName();
 					} else if (cbChType.SelectedIndex==CBINDEX_CHTYPE_OTHER) {
-						temp.channelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER;
+						temp.channelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.other;
 						temp.channelModulationXmlName = cbOtherModType.GetCurrentModulationXmlName();
 					} else {
-						temp.channelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG;
+						temp.channelType = ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog;
 						temp.channelModulationXmlName = cbAnalogModType.GetCurrentModulationXmlName();
 					}
 
@@ -648,7 +648,7 @@ namespace ChannelPlan {
 			// Any change of type or modulation overwrites the start and step the user typed with
 			// values from the channel definition.
 			if (cbChType.SelectedIndex==CBINDEX_CHTYPE_DIGITAL) {
-				node = mfrmMain.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL,cbDigitalModType.GetCurrentModulationXmlName());
+				node = mfrmMain.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital,cbDigitalModType.GetCurrentModulationXmlName());
 				XmlNode nodeDigital = node.SelectSingleNode("digital",mnsmgrCPlans);
 				nodeType = nodeDigital.SelectSingleNode("centerfreq",mnsmgrCPlans);
 				// Definition values are divided by MHZ_CONSTANT so the boxes show MHz. For
@@ -657,14 +657,14 @@ namespace ChannelPlan {
 				nodeType = nodeDigital.SelectSingleNode("channelwidth",mnsmgrCPlans);
 				chanWidth = mfrmMain.GetDecimalValue(nodeType.InnerText) / MHZ_CONSTANT;
 			} else if (cbChType.SelectedIndex==CBINDEX_CHTYPE_OTHER) {
-				node = mfrmMain.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER,cbOtherModType.GetCurrentModulationXmlName());
+				node = mfrmMain.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.other,cbOtherModType.GetCurrentModulationXmlName());
 				XmlNode nodeOther = node.SelectSingleNode("other",mnsmgrCPlans);
 				nodeType = nodeOther.SelectSingleNode("centerfreq",mnsmgrCPlans);
 				frequency = mfrmMain.GetDecimalValue(nodeType.InnerText) / MHZ_CONSTANT;
 				nodeType = nodeOther.SelectSingleNode("channelwidth",mnsmgrCPlans);
 				chanWidth = mfrmMain.GetDecimalValue(nodeType.InnerText) / MHZ_CONSTANT;
-			} else {  // Default is ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG:				
-				node = mfrmMain.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG,cbAnalogModType.GetCurrentModulationXmlName());
+			} else {  // Default is ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:				
+				node = mfrmMain.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog,cbAnalogModType.GetCurrentModulationXmlName());
 				XmlNode nodeAnalog = node.SelectSingleNode("analog",mnsmgrCPlans);
 				nodeType = nodeAnalog.SelectSingleNode("videofreq",mnsmgrCPlans);
 				frequency = mfrmMain.GetDecimalValue(nodeType.InnerText) / MHZ_CONSTANT;
@@ -705,15 +705,15 @@ namespace ChannelPlan {
 			// unlocks them and keeps the current selections.
 			if (!bEnabled) {
 				switch (mfrmMain.mCurrentChannelType) {
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.ANALOG:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:
 						cbChType.SelectedIndex = CBINDEX_CHTYPE_ANALOG;
 						cbAnalogModType.SetCurrentModulationXmlName(mfrmMain.GetChannelModulationXmlType(null));
 						break;
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.DIGITAL:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital:
 						cbChType.SelectedIndex = CBINDEX_CHTYPE_DIGITAL;
 						cbDigitalModType.SetCurrentModulationXmlName(mfrmMain.GetChannelModulationXmlType(null));
 						break;
-					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.OTHER:
+					case ChannelPlanDefs.ENUM_CHANNEL_TYPE.other:
 						cbChType.SelectedIndex = CBINDEX_CHTYPE_OTHER;
 						cbOtherModType.SetCurrentModulationXmlName(mfrmMain.GetChannelModulationXmlType(null));
 						break;

@@ -13,9 +13,9 @@ namespace ChannelPlan
 	{
 		public string								channelNumber						= null;
 		/// <summary>
-		/// A new channel is of the VD type unless changed.
+		/// A new channel is analog unless changed.
 		/// </summary>
-		public ChannelPlanDefs.ENUM_CHANNEL_TYPE	channelType							= ChannelPlanDefs.ENUM_CHANNEL_TYPE.CHANNEL_TYPE_VD;
+		public ChannelPlanDefs.ENUM_CHANNEL_TYPE	channelType							= ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog;
 		public string								channelModulationXmlName			= null;
 		public decimal								channelFrequency					= (decimal)0.0;
 		public decimal								channelWidth						= (decimal)0.0;
