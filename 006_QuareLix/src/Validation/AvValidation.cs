@@ -77,7 +77,7 @@ namespace QuareLix.Validation
 			return ident;
 		}
 
-		public bool ValidateRadioSelection(Control parent, RadioButton[] radioBtns) {
+		public bool ValidateRadioSelection(Control parent, params RadioButton[] radioBtns) {
 			bool sel = false;
 			foreach(RadioButton rb in radioBtns) {
 				if (rb.Checked) {
