@@ -45,7 +45,7 @@ namespace AvChannelPlanControls
 			this.Initialize();
 
 			// A SelectedIndex of -1 (no selection) matches no entry and falls through to
-			// STD_TYPE_UNKNOWN.
+			// unknown.
 			if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_NTSC_M])
 				return ChannelPlanDefs.ENUM_STD_TYPE.ntsc_m;
 			else if (this.SelectedIndex == mModIds[CBINDEX_MOD_TYPE_PAL_B])
@@ -73,7 +73,7 @@ namespace AvChannelPlanControls
 			this.Initialize();
 
 			// Any standard not listed here clears the selection to -1. A later Get call then
-			// returns UNKNOWN, so the value does not round-trip.
+			// returns unknown, so the value does not round-trip.
 			switch (modType)
 			{
 				case ChannelPlanDefs.ENUM_STD_TYPE.ntsc_m :	this.SelectedIndex = mModIds[CBINDEX_MOD_TYPE_NTSC_M];		break;

@@ -410,7 +410,7 @@ namespace ChannelPlan
 			}
 			ChannelPlanDefs.ENUM_CHANNEL_TYPE uiChannelType;
 			// The combo index is turned into a channel type through the index constants set in
-			// InitializeUI; an index outside them gives NONE, and the switch below treats NONE as
+			// InitializeUI; an index outside them gives unknown, and the switch below treats unknown as
 			// analog.
 			if (this.cbChType.SelectedIndex == CBINDEX_CHTYPE_ANALOG)
 			{
@@ -460,8 +460,8 @@ namespace ChannelPlan
 						ActiveChannel.AppendChild (newCTypeNode);
 						break;
 				}
-				// For a NONE type the default branch loads the analog template, but
-				// mCurrentChannelType and the type node still receive NONE.
+				// For an unknown type the default branch loads the analog template, but
+				// mCurrentChannelType and the type node still receive unknown.
 				newModun = GetNodeRef (nodeChannelDefn, "channelheader/name", nsmgrCPlans).InnerText;
 				this.mCurrentChannelType = uiChannelType;
 				nodeType.InnerText = this.mCurrentChannelType.ToString ();
@@ -746,7 +746,7 @@ namespace ChannelPlan
             {
                 XmlNode nodeModun;
                 // The modulation path is chosen from the current UI channel type, not the type
-                // stored in the given channel, so the two must agree. For NONE the result is an
+                // stored in the given channel, so the two must agree. For unknown the result is an
                 // empty string.
                 switch (this.mCurrentChannelType)
                 {

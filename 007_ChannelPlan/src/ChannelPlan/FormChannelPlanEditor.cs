@@ -36,7 +36,7 @@ namespace ChannelPlan
 
                 switch (channelType)
                 {
-                    // An unknown type is treated as NONE. The empty tags then build an XPath that
+                    // An unknown type gets empty tags, which build an XPath that
                     // will match no channel, which leads to the error path below.
                     default:
                     case ENUM_CHANNEL_TYPE.unknown:
@@ -160,7 +160,7 @@ namespace ChannelPlan
             XmlNode newXmlChannel = null;
             switch (channelDefaults.channelType)
             {
-                // An unknown type or NONE is built as an analog channel.
+                // Any other type, unknown included, is built as an analog channel.
                 default:
                 case ENUM_CHANNEL_TYPE.unknown:
                 case ENUM_CHANNEL_TYPE.analog:

@@ -492,7 +492,7 @@ namespace ChannelPlan {
 
 			FormValidate(false);
 
-			// NONE means there is no active channel to copy, so the checkbox is turned off.
+			// An unknown type means there is no active channel to copy, so the checkbox is turned off.
 			// Otherwise its text shows the active channel's number.
 			if (mfrmMain.mCurrentChannelType==ChannelPlanDefs.ENUM_CHANNEL_TYPE.unknown) {
 				chkUseCurrentChannel.Checked = false;
