@@ -7,7 +7,7 @@ using TaldeTro.RenvaVex;
 using DeviceInfo;
 using DeviceInfo.AT2000;
 using TaldeTro.RenvaVex.GeneralCommandParsers;
-using TaldeTro.RenvaVex.MonitoringParsers;
+using TaldeTro.RenvaVex.MonitoringCommandParsers;
 using MelneVel.Av2500XMLFiles;
 using TaldeTro.AvDrarorenProtocol;
 using BrariLin;

@@ -3,6 +3,8 @@ using TaldeTro.RenvaVex.GeneralCommandParsers;
 using TaldeTro.RenvaVex.GeneralCommandParsers.SettingParsers;
 using BrariLin;
 using DeviceInfo.AT2000;
+using MelneVel;
+using TaldeTro.AvDrarorenProtocol;
 
 namespace AvCommunicationLogicLayer
 {
@@ -73,6 +75,38 @@ namespace AvCommunicationLogicLayer
             }
 
             return settings;
+        }
+
+        /// <summary>
+        /// The reverse of GetBaseSettingsFromParser: wraps the settings in the parser of their type,
+        /// as a SetSettings command on the given packet. Returns null for settings with no case here.
+        /// </summary>
+        public static SetSettingsCommandParser CreateParserFromSettings(IBaseSettings settings, DrarorenPacket packet)
+        {
+            SetSettingsCommandParser parser = null;
+
+            if (settings is SASettings)
+                parser = new SASettingsMessageParser(packet, (SASettings)settings);
+            else if (settings is DCPSettings)
+                parser = new DCPSettingsMessageParser(packet, (DCPSettings)settings);
+            else if (settings is DMSettings)
+                parser = new DMSettingsMessageParser(packet, (DMSettings)settings);
+            else if (settings is FRSettings)
+                parser = new FRSettingsMessageParser(packet, (FRSettings)settings);
+            else if (settings is HUMSettings)
+                parser = new HUMSettingsMessageParser(packet, (HUMSettings)settings);
+            else if (settings is NISettings)
+                parser = new NISettingsMessageParser(packet, (NISettings)settings);
+            else if (settings is QAMSettings)
+                parser = new QAMSettingsMessageParser(packet, (QAMSettings)settings);
+            // SM1, SM2 and SM6 settings (SMC, SMR and SMT) share one parser, which takes the mode
+            // from the settings.
+            else if (settings is SM1Settings)
+                parser = new SMxSettingsMessageParser(packet, (SM1Settings)settings);
+            else if (settings is TDMASettings)
+                parser = new TDMASettingsMessageParser(packet, (TDMASettings)settings);
+
+            return parser;
         }
     }
 }

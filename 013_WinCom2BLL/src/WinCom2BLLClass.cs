@@ -31,12 +31,12 @@ namespace WinCom2BLL
             {
                 // Both folder listings and type lists are plain gets of an XML file, so they end
                 // the same way and advance the sub-operation counter.
-                case (AvCLLAsyncState.Operations.BindToFolder):
+                case (AvCLLAsyncState.Operations.Bind):
                     Result = ((IAT2000RemoteEnd)m_AT2500RemoteEnd).FileManagement.EndGet(ar);
                     state.m_nCurrentSubOperationNumber++;
                     break;
 
-                case (AvCLLAsyncState.Operations.RetrieveTypes):
+                case (AvCLLAsyncState.Operations.GetTargetTypes):
                     Result = ((IAT2000RemoteEnd)m_AT2500RemoteEnd).FileManagement.EndGet(ar);
                     state.m_nCurrentSubOperationNumber++;
                     break;
@@ -53,7 +53,7 @@ namespace WinCom2BLL
         {
             switch(state.CurrentOperation)
             {
-                case(AvCLLAsyncState.Operations.BindToFolder):
+                case(AvCLLAsyncState.Operations.Bind):
                     {
                         // OperationInformation holds the Folder that BindToFolder passed in, and
                         // the parsed entries are written into that same object.
@@ -68,7 +68,7 @@ namespace WinCom2BLL
                             m_Event.OnError(new Exception("Unable to parse directory information from XML"), state.UserParam);
                     } break;
 
-                case (AvCLLAsyncState.Operations.RetrieveTypes):
+                case (AvCLLAsyncState.Operations.GetTargetTypes):
                     {
                         TargetTypes folder = (TargetTypes)state.OperationInformation;
                         Byte[] data = (byte[])Result;
@@ -140,7 +140,7 @@ namespace WinCom2BLL
                         MelneVel.Av2500XMLFiles.AT2500RemoteIPConfigXMLParser config = new MelneVel.Av2500XMLFiles.AT2500RemoteIPConfigXMLParser(LocalFileName, true);
                         // CreateAsyncState returns false while another operation holds the async
                         // state, and then nothing is sent.
-                        if (CreateAsyncState(AvCLLAsyncState.Operations.SendNetworkConfig, config, UserParam))
+                        if (CreateAsyncState(AvCLLAsyncState.Operations.ConfigureRemoteIP, config, UserParam))
                         {
                             this.OnStatusChanged("About to send the new TCP/IP config");
                             m_AsyncState.ar = ((IAT2000RemoteEnd)m_AT2500RemoteEnd).FileManagement.BeginSend(((TargetType)type).m_strPath, LocalFileName, m_AsyncState);
@@ -178,10 +178,7 @@ namespace WinCom2BLL
             for (int i = 0; i < FileDescriptors.GetLength(0); i++)
                 fileset[i] = ((FileDescriptor)FileDescriptors[i]).FullPath;
 
-            base.DeleteFiles(fileset, UserParam);
-            // Returns false whatever base.DeleteFiles reports; completion is known only from the
-            // event.
-            return false;
+            return base.DeleteFiles(fileset, UserParam);
         }
 
         public bool RenameFile(IFile FileDescriptor, string NewFileName, object UserParam)
@@ -248,7 +245,7 @@ namespace WinCom2BLL
             TargetTypes Result = new TargetTypes();
             Result.m_bll = this;
 
-            if (CreateAsyncState(AvCLLAsyncState.Operations.RetrieveTypes, Result, UserParam))
+            if (CreateAsyncState(AvCLLAsyncState.Operations.GetTargetTypes, Result, UserParam))
             {
                 // The returned object is still empty here; it is filled in DispatchEvent when the
                 // get completes, and Loaded turns true at that point.
@@ -267,7 +264,7 @@ namespace WinCom2BLL
             TargetTypes Result = new TargetTypes();
             Result.m_bll = this;
 
-            if (CreateAsyncState(AvCLLAsyncState.Operations.RetrieveTypes, Result, UserParam))
+            if (CreateAsyncState(AvCLLAsyncState.Operations.GetTargetTypes, Result, UserParam))
             {
                 // Uses a different file name from GetTargetTypes but the same parsing and the same
                 // cache.
@@ -285,7 +282,7 @@ namespace WinCom2BLL
         {
             Folder SpecificDescriptor = (Folder)FileDescriptor;
             
-            if (CreateAsyncState(AvCLLAsyncState.Operations.BindToFolder, SpecificDescriptor, UserParam))
+            if (CreateAsyncState(AvCLLAsyncState.Operations.Bind, SpecificDescriptor, UserParam))
             {
                 // The device lists a folder when its enumerator file is fetched inside that
                 // folder, e.g. "/data" with enumerator "dir.xml" fetches "/data/dir.xml".

@@ -53,6 +53,25 @@ namespace WinCom2BLL
             return String.Format("#{0}#", m_bIsFolder ? 1 : 0) + EncodedData;
         }
 
+        /// <summary>
+        /// The reverse of GetVirtualPath: reads the fields back, in the same order, from the
+        /// Base64 text after the "#0#" or "#1#" prefix.
+        /// </summary>
+        public void LoadFromVirtualPath(String VirtualPath)
+        {
+            ASCIIEncoding encoding = new ASCIIEncoding();
+            string ExtraInformation = encoding.GetString(Convert.FromBase64String(VirtualPath.Substring(3)));
+            string[] Fields = ExtraInformation.Split('|');
+
+            m_bIsFolder = Fields[0] == "1";
+            m_nSize = ulong.Parse(Fields[1]);
+            m_dtDate = new DateTime(long.Parse(Fields[2]));
+            m_strEnumerator = Fields[3];
+            m_strParentDirectory = Fields[4];
+            m_strName = Fields[5];
+            m_bRequired = Fields[6] == "1";
+        }
+
         internal static bool IsVirtualPathAFolder(string Path)
         {
             if (Path.StartsWith("#1#"))

@@ -13,7 +13,7 @@ namespace ObroTo.ProgressAndStatus
     /// <summary>
     /// Receives the status text and progress of an operation, and the aborter that can cancel it.
     /// </summary>
-    public interface IProgressHandler
+    public interface IProgressHandler : ICompletionHandler
     {
         void OnStatusChanged(string strStatus);
 
