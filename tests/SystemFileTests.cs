@@ -6,6 +6,8 @@ using Xunit;
 
 namespace Tests
 {
+    using AvChannelPlan = SystemFile.ChannelPlan.AvChannelPlan;
+
     public class SystemFileTests
     {
         // Gives a new record a zeroed block of the given payload size in a scratch stream.
