@@ -11,6 +11,8 @@ using Xunit;
 
 namespace Tests
 {
+    using AvChannelPlan = MelneVel.ChannelPlan.AvChannelPlan;
+
     public class MelneVelTests
     {
         // Copies the sample traces (tests/data) to a fresh folder, as exports write beside them.
