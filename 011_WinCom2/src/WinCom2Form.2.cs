@@ -331,7 +331,8 @@ namespace WinCom2
             this.menuItem21,
             this.menuItemUpgFirmware,
             this.menuItemSetupRemTCPIP,
-            this.menuItemVersionInfo});
+            this.menuItemVersionInfo,
+            this.menuItemReboot});
             this.menuItemComm.Text = "&Communication";
             this.menuItemComm.Popup += new System.EventHandler(this.menuItemComm_Popup);
             // 
@@ -434,8 +435,9 @@ namespace WinCom2
             // 
             // menuItemReboot
             // 
-            this.menuItemReboot.Index = -1;
-            this.menuItemReboot.Text = "";
+            this.menuItemReboot.Index = 7;
+            this.menuItemReboot.Text = "&Reboot";
+            this.menuItemReboot.Click += new System.EventHandler(this.menuItemReboot_Click);
             // 
             // panelFileViews
             // 

@@ -192,6 +192,9 @@ namespace WinCom2
 						mRemoteFolder = null;
 						OnRefreshRemoteFolderUI();
 						OnRefreshRemoteFolderList();
+						// No bind is issued, so a handler passed in is completed here.
+						if ( EventHandler != null )
+							( (CommandEventHandler)EventHandler ).OnCompleted( null, EventHandler );
 					}
 				}
 			}
@@ -613,11 +616,12 @@ namespace WinCom2
 					// Create a remote source data object, filling it with all selected file items
 					//
 					IDataObject dataObj = GetRemoteItemsDataObject();
-					DoDragDrop( dataObj, DragDropEffects.Copy );
 
-					// Reset the rectangle
+					// Reset the rectangle before the drag, as the list's MouseLeave does on Windows
+					// once the drag takes the mouse (Mono sends none and still passes moves here)
 					//
 					mDragMouseDownRect = Rectangle.Empty;
+					DoDragDrop( dataObj, DragDropEffects.Copy );
 				}
 			}
 		}
@@ -643,11 +647,12 @@ namespace WinCom2
 					// Create a local source data object, filling it with all selected file items
 					//
 					IDataObject dataObj = GetLocalItemsDataObject();
-					DoDragDrop( dataObj, DragDropEffects.Copy );
 
-					// Reset the rectangle
+					// Reset the rectangle before the drag, as the list's MouseLeave does on Windows
+					// once the drag takes the mouse (Mono sends none and still passes moves here)
 					//
 					mDragMouseDownRect = Rectangle.Empty;
+					DoDragDrop( dataObj, DragDropEffects.Copy );
 				}
 			}
 		}

@@ -498,6 +498,7 @@ namespace WinCom2
 				}
 				case ACTIVEFILEVIEWTYPE.RemoteView :
 				{
+					OnRefreshRemoteFolder();
 					break;
 				}
 

@@ -172,8 +172,7 @@ namespace WinCom2
 		/// <returns>Array of managed objects that encapsulate the selected remote files</returns>
 		private IFileDescriptor[] GetSelectedRemoteItems()
 		{
-			// A selected folder leaves a null slot in the array, so the array keeps the selection
-			// count and may hold nulls.
+			// Only files are bound; selected folders are left out of the array.
 			IFileDescriptor[] lFiles;
 			int lSelectedCount = filesRemote.SelectedItems.Count;
 			if (lSelectedCount > 0)
@@ -185,6 +184,7 @@ namespace WinCom2
 					if (!lDesc.IsFolder)
 						lFiles[i] = lDesc.Bind(null);
 				}
+				lFiles = Array.FindAll(lFiles, lFile => lFile != null);
 			}
 			else
 				lFiles = null;
@@ -543,8 +543,7 @@ namespace WinCom2
 		/// </summary>
 		private void OnDownload() 
 		{
-			// The descriptor array can hold nulls for selected folders, and these are passed on
-			// unchanged.
+			// Selected folders are not in the descriptor array, so only the files are received.
 			if(this.filesRemote.SelectedItems.Count > 0)
 			{
 				IFileDescriptor[] lFiles = this.GetSelectedRemoteItems();
