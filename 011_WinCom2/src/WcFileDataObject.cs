@@ -103,14 +103,15 @@ namespace WinCom2
 		}
 
 		/// <summary>
-		/// Adds winCom2 files list to the dataObject with "Serializable" and "WinCom2SourcePath" formats.
+		/// Adds winCom2 files list to the dataObject with the "Serializable" format.
 		/// </summary>
 		public void AddFileDescs(IFileDescriptor[] fileDescs, IFolder remoteSource) {
 			mSourcePath = remoteSource != null ? remoteSource.FileDescription.GetVirtualPath() : null;
 			if (!mPhysicalFile) {
 				mRemoteList = new RemoteFilesList(fileDescs);
 				SetData(DataFormats.Serializable, mRemoteList);
-				SetData(SourcePathFormatName, null);
+				// No null source path entry: nothing reads one for remote files, and under Mono it
+				// keeps the whole object off the clipboard.
 			}
 		}
 		#endregion

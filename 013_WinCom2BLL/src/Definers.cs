@@ -154,7 +154,7 @@ namespace WinCom2BLL
                 IFileDescription Result = null;
                 // Folder targets have no file description and give null.
                 if (!IsFolder)
-                    Result = new File { m_strName = m_strPath, m_bIsFolder = m_bIsFolder, m_bll = m_Parent.m_bll, m_strEnumerator = m_strEnumerator };
+                    Result = new File { m_strName = FileName, m_strParentDirectory = ParentDirectory, m_bIsFolder = m_bIsFolder, m_bll = m_Parent.m_bll, m_strEnumerator = m_strEnumerator };
 
                 return Result;
             }
