@@ -331,6 +331,7 @@ namespace ChannelPlan
 				radioScramblingV.Checked    = sValue == "v";
 
 				cbEnableHUM.Checked = DalraNixUtil.GetNodePropertyBool(nodeP, "humtest", false);
+				cbEnableHUM_CheckedChanged(cbEnableHUM, null);
 
 				nodeN = GetNodeRef(nodeP, "hum", nsmgrCPlans);
 
@@ -363,6 +364,7 @@ namespace ChannelPlan
 				}
 
 				cbEnableCCN.Checked = DalraNixUtil.GetNodePropertyBool(nodeP, "ccngated/test", false);
+				cbEnableCCN_CheckedChanged(cbEnableCCN, null);
 
 				nodeN = GetNodeRef(nodeP, "ccngated/line", nsmgrCPlans);
 				tbCcnGatedLine.Text = nodeN.InnerText;

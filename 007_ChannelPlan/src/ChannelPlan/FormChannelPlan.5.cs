@@ -336,14 +336,52 @@ namespace ChannelPlan
 			nodeRoot.SetAttribute( ChannelPlanDefs.NODEATTR_CPLANS_ACTIVEPLAN, planName );
 			ActiveDocument.AppendChild( nodeRoot );
 
-			XmlNode nodePlan = nodeRoot.AppendChild( ActiveDocument.CreateElement( "channelplan" ) );
+			AppendEmptyChannelPlan( planName );
+
+			SetActiveChannelPlanFile( null );
+		}
+
+		/// <summary>
+		/// Adds a plan with the given name, an empty header and no channels, to the document.
+		/// </summary>
+		private XmlNode AppendEmptyChannelPlan( string planName )
+		{
+			XmlNode nodePlan = ActiveDocument.DocumentElement.AppendChild( ActiveDocument.CreateElement( "channelplan" ) );
 			XmlNode nodeHdr = nodePlan.AppendChild( ActiveDocument.CreateElement( "cpheader" ) );
 			CreateChildNode( nodeHdr, "name", planName );
 			CreateChildNode( nodeHdr, "description", "" );
 			CreateChildNode( nodeHdr, "author", "" );
 			CreateChildNode( nodeHdr, "countrycode", "" );
+			return nodePlan;
+		}
 
-			SetActiveChannelPlanFile( null );
+		/// <summary>
+		/// The given plan name when no plan has it yet; otherwise the name without its trailing
+		/// digits followed by the first free count (Plan1 gives Plan2, Cable gives Cable1).
+		/// </summary>
+		private string GetUniquePlanName( string planName )
+		{
+			string baseName = planName.TrimEnd( "0123456789".ToCharArray() );
+			for( int count = 1; ExistsChannelPlan( planName ); count++ )
+			{ planName = baseName + count.ToString(); }
+			return planName;
+		}
+
+		/// <summary>
+		/// Gives a plan just added to the document its tab and makes it the active plan.
+		/// </summary>
+		private void UI_InsertChannelPlan( XmlNode nodePlan )
+		{
+			TabPage page = new TabPage( DalraNixUtil.GetNodePropertyString( nodePlan, "cpheader/name", "" ) );
+			page.Tag = nodePlan;
+
+			mIgnoreUINotifications = true;
+			tabChannelPlans.TabPages.Add( page );
+			tabChannelPlans.SelectedTab = page;
+			mIgnoreUINotifications = false;
+
+			OnSelectChannelPlan();
+			IsDirty = true;
 		}
 
 		/// <summary>
@@ -403,12 +441,129 @@ namespace ChannelPlan
 				foreach( XmlNode nodeChannel in ActiveChannelPlan.SelectNodes( "channel", nsmgrCPlans ) )
 				{ UI_InsertChannel( nodeChannel, false ); }
 				listChannels.Sort();
+
+				// The selected plan is the document's active plan.
+				ActiveDocument.DocumentElement.SetAttribute( ChannelPlanDefs.NODEATTR_CPLANS_ACTIVEPLAN, tbPlanName.Text );
 			}
+
+			// A document keeps at least one plan.
+			btnDeletePlan.Enabled = tabChannelPlans.TabCount > 1;
+			menuDeletePlan.Enabled = btnDeletePlan.Enabled;
 
 			IsDirtyFrozen = false;
 			mIgnoreUINotifications = false;
 
 			RefreshCurrentChannel();
+		}
+
+		//?/------------------------------------------
+		//? File, plan and help commands
+		//?/------------------------------------------
+		private void menuNew_Click( object sender, EventArgs e )
+		{
+			if( EnsureDataSaved() )
+			{ LoadChannelPlanFile( null, false ); }
+		}
+
+		private void menuExit_Click( object sender, EventArgs e )
+		{
+			OnRequestAppExit();
+		}
+
+		private void menuHelpAbout_Click( object sender, EventArgs e )
+		{
+			string appName = mResMgr.GetString( "AppName" );
+			MessageBox.Show( this, String.Format( mResMgr.GetString( "AboutText" ), appName, Application.ProductVersion ), appName );
+		}
+
+		/// <summary>
+		/// Writes the shown plan and channel back to the document once they are valid.
+		/// </summary>
+		private void btnApply_Click( object sender, EventArgs e )
+		{
+			UpdateDataFromUI( true );
+		}
+
+		/// <summary>
+		/// Another plan's tab may be chosen only once the edits shown for this plan are valid and
+		/// written back.
+		/// </summary>
+		private void tabChannelPlans_Deselecting( object sender, TabControlCancelEventArgs e )
+		{
+			if( !mIgnoreUINotifications )
+			{ e.Cancel = !UpdateDataFromUI( true ); }
+		}
+
+		private void tabChannelPlans_SelectedIndexChanged( object sender, EventArgs e )
+		{
+			if( !mIgnoreUINotifications )
+			{ OnSelectChannelPlan(); }
+		}
+
+		private void evtNewPlan( object sender, EventArgs e )
+		{
+			if( UpdateDataFromUI( true ) )
+			{ UI_InsertChannelPlan( AppendEmptyChannelPlan( GetUniquePlanName( mResMgr.GetString( "NewPlanName" ) ) ) ); }
+		}
+
+		/// <summary>
+		/// The copy holds the plan's header and all its channels, under a name of its own.
+		/// </summary>
+		private void evtCopyPlan( object sender, EventArgs e )
+		{
+			if( UpdateDataFromUI( true ) )
+			{
+				XmlNode nodePlan = ActiveDocument.DocumentElement.AppendChild( ActiveChannelPlan.CloneNode( true ) );
+				XmlNode nodeName = GetNodeRef( nodePlan, "cpheader/name", nsmgrCPlans );
+				nodeName.InnerText = GetUniquePlanName( nodeName.InnerText );
+				UI_InsertChannelPlan( nodePlan );
+			}
+		}
+
+		/// <summary>
+		/// Removes the active plan with its channels; the neighbouring tab becomes active.
+		/// </summary>
+		private void evtDeletePlan( object sender, EventArgs e )
+		{
+			if( tabChannelPlans.TabCount > 1 )
+			{
+				int index = tabChannelPlans.SelectedIndex;
+				ActiveDocument.DocumentElement.RemoveChild( ActiveChannelPlan );
+
+				mIgnoreUINotifications = true;
+				tabChannelPlans.TabPages.Remove( tabChannelPlans.SelectedTab );
+				tabChannelPlans.SelectedIndex = Math.Min( index, tabChannelPlans.TabCount - 1 );
+				mIgnoreUINotifications = false;
+
+				OnSelectChannelPlan();
+				IsDirty = true;
+			}
+		}
+
+		/// <summary>
+		/// Opens the multiple channel dialog, owned by this form, which adds its channels through
+		/// CreateNewChannel. It starts from the active channel's type and modulation, else from
+		/// the analog template.
+		/// </summary>
+		private void menuCreateMultiChannels_Click( object sender, EventArgs e )
+		{
+			if( UpdateDataFromUI( true ) )
+			{
+				NewChannelDefaults defaults = new NewChannelDefaults();
+				if( ActiveChannel != null )
+				{
+					defaults.channelType = mCurrentChannelType;
+					defaults.channelNumber = GetUniqueChannelNumber( GetNodeRef( ActiveChannel, "channelheader/number", nsmgrCPlans ).InnerText );
+					defaults.channelModulationXmlName = GetChannelModulationXmlType( ActiveChannel );
+				}
+				else
+				{
+					defaults.channelModulationXmlName = GetNodeRef( SelectChannelDefn( defaults.channelType, "" ), "analog/modulation", nsmgrCPlans ).InnerText;
+				}
+
+				using( FormCreateChannels formCreate = new FormCreateChannels( mResMgr, nsmgrCPlans, defaults ) )
+				{ formCreate.ShowDialog( this ); }
+			}
 		}
 
 		//?/------------------------------------------
@@ -436,6 +591,63 @@ namespace ChannelPlan
 			tbDomLine.Enabled = cbEnableDOM.Checked;
 			cbDomField.Enabled = cbEnableDOM.Checked;
 			cbDomSignalType.Enabled = cbEnableDOM.Checked;
+			IsChannelDirty = true;
+		}
+
+		/// <summary>
+		/// The second audio carrier's offset and bandwidth apply only when there is one.
+		/// </summary>
+		private void cbAudio2Type_SelectedIndexChanged( object sender, EventArgs e )
+		{
+			tbAudio2Freq.Enabled = cbAudio2Type.SelectedIndex != CBINDEX_A2TYPE_NONE;
+			tbAudio2BW.Enabled = tbAudio2Freq.Enabled;
+			IsChannelDirty = true;
+		}
+
+		/// <summary>
+		/// The hum type and mains frequency apply only while the hum test is on.
+		/// </summary>
+		private void cbEnableHUM_CheckedChanged( object sender, EventArgs e )
+		{
+			cbHum.Enabled = cbEnableHUM.Checked;
+			cbHumFreq.Enabled = cbEnableHUM.Checked;
+			IsChannelDirty = true;
+		}
+
+		/// <summary>
+		/// The gating line and field apply only to a gated carrier to noise measurement.
+		/// </summary>
+		private void cbEnableCCN_CheckedChanged( object sender, EventArgs e )
+		{
+			tbCcnGatedLine.Enabled = cbEnableCCN.Checked;
+			cbCcnGatedField.Enabled = cbEnableCCN.Checked;
+			IsChannelDirty = true;
+		}
+
+		/// <summary>
+		/// A QAM order and J.83 annex A, B or C fix the symbol rate, which is filled in (in
+		/// MSym/s); with no annex the rate typed stays.
+		/// </summary>
+		private void evtDigitalOrderAnnexChanged( object sender, EventArgs e )
+		{
+			string order = cbOrder.GetCurrentModulationXmlName();
+			string symbolRate = null;
+
+			if( order == "qam64" )
+			{
+				if( radioAnnexA.Checked ) { symbolRate = DIGITAL_SYMBRATE_Q64_ANNX_A; }
+				else if( radioAnnexB.Checked ) { symbolRate = DIGITAL_SYMBRATE_Q64_ANNX_B; }
+				else if( radioAnnexC.Checked ) { symbolRate = DIGITAL_SYMBRATE_Q64_ANNX_C; }
+			}
+			else if( order == "qam256" )
+			{
+				if( radioAnnexA.Checked ) { symbolRate = DIGITAL_SYMBRATE_Q256_ANNX_A; }
+				else if( radioAnnexB.Checked ) { symbolRate = DIGITAL_SYMBRATE_Q256_ANNX_B; }
+				else if( radioAnnexC.Checked ) { symbolRate = DIGITAL_SYMBRATE_Q256_ANNX_C; }
+			}
+
+			if( symbolRate != null )
+			{ tbSymbRate.Text = GetMSymbSec( symbolRate ); }
 			IsChannelDirty = true;
 		}
 	}

@@ -493,6 +493,7 @@ namespace ChannelPlan
 			this.menuNew.Index = 0;
 			this.menuNew.Shortcut = System.Windows.Forms.Shortcut.CtrlN;
 			this.menuNew.Text = "&New";
+			this.menuNew.Click += new System.EventHandler(this.menuNew_Click);
 			// 
 			// menuOpen
 			// 
@@ -680,7 +681,7 @@ namespace ChannelPlan
 			this.cbOrder.Name = "cbOrder";
 			this.cbOrder.Size = new System.Drawing.Size(120, 21);
 			this.cbOrder.TabIndex = 4;
-			this.cbOrder.SelectedIndexChanged += new System.EventHandler(this.evtChannelDataChanged);
+			this.cbOrder.SelectedIndexChanged += new System.EventHandler(this.evtDigitalOrderAnnexChanged);
 			// 
 			// tbSymbRate
 			// 
@@ -768,7 +769,7 @@ namespace ChannelPlan
 			this.radioAnnexB.Size = new System.Drawing.Size(80, 24);
 			this.radioAnnexB.TabIndex = 2;
 			this.radioAnnexB.Text = "B";
-			this.radioAnnexB.CheckedChanged += new System.EventHandler(this.evtChannelDataChanged);
+			this.radioAnnexB.CheckedChanged += new System.EventHandler(this.evtDigitalOrderAnnexChanged);
 			// 
 			// radioAnnexA
 			// 
@@ -777,7 +778,7 @@ namespace ChannelPlan
 			this.radioAnnexA.Size = new System.Drawing.Size(80, 24);
 			this.radioAnnexA.TabIndex = 1;
 			this.radioAnnexA.Text = "A";
-			this.radioAnnexA.CheckedChanged += new System.EventHandler(this.evtChannelDataChanged);
+			this.radioAnnexA.CheckedChanged += new System.EventHandler(this.evtDigitalOrderAnnexChanged);
 			// 
 			// radioAnnexNone
 			// 
@@ -795,7 +796,7 @@ namespace ChannelPlan
 			this.radioAnnexC.Size = new System.Drawing.Size(80, 24);
 			this.radioAnnexC.TabIndex = 3;
 			this.radioAnnexC.Text = "C";
-			this.radioAnnexC.CheckedChanged += new System.EventHandler(this.evtChannelDataChanged);
+			this.radioAnnexC.CheckedChanged += new System.EventHandler(this.evtDigitalOrderAnnexChanged);
 			// 
 			// menuItem1
 			// 
@@ -1039,7 +1040,7 @@ namespace ChannelPlan
 			this.cbAudio2Type.Name = "cbAudio2Type";
 			this.cbAudio2Type.Size = new System.Drawing.Size(120, 21);
 			this.cbAudio2Type.TabIndex = 9;
-			this.cbAudio2Type.SelectedIndexChanged += new System.EventHandler(this.evtChannelDataChanged);
+			this.cbAudio2Type.SelectedIndexChanged += new System.EventHandler(this.cbAudio2Type_SelectedIndexChanged);
 			// 
 			// tbChWidthL
 			// 
@@ -2048,6 +2049,8 @@ namespace ChannelPlan
 			this.tabChannelPlans.SelectedIndex = 0;
 			this.tabChannelPlans.Size = new System.Drawing.Size(593, 30);
 			this.tabChannelPlans.TabIndex = 0;
+			this.tabChannelPlans.Deselecting += new System.Windows.Forms.TabControlCancelEventHandler(this.tabChannelPlans_Deselecting);
+			this.tabChannelPlans.SelectedIndexChanged += new System.EventHandler(this.tabChannelPlans_SelectedIndexChanged);
 			// 
 			// btnNewPlan
 			// 
@@ -2056,6 +2059,7 @@ namespace ChannelPlan
 			this.btnNewPlan.Size = new System.Drawing.Size(84, 24);
 			this.btnNewPlan.TabIndex = 0;
 			this.btnNewPlan.Text = "New Plan";
+			this.btnNewPlan.Click += new System.EventHandler(this.evtNewPlan);
 			// 
 			// btnDeletePlan
 			// 
@@ -2064,6 +2068,7 @@ namespace ChannelPlan
 			this.btnDeletePlan.Size = new System.Drawing.Size(84, 24);
 			this.btnDeletePlan.TabIndex = 2;
 			this.btnDeletePlan.Text = "Delete Plan";
+			this.btnDeletePlan.Click += new System.EventHandler(this.evtDeletePlan);
 			// 
 			// radioScramblingNone
 			// 
@@ -2148,16 +2153,19 @@ namespace ChannelPlan
 			// 
 			this.menuNewPlan.Index = 0;
 			this.menuNewPlan.Text = "&New Plan";
+			this.menuNewPlan.Click += new System.EventHandler(this.evtNewPlan);
 			// 
 			// menuDeletePlan
 			// 
 			this.menuDeletePlan.Index = 1;
 			this.menuDeletePlan.Text = "&Delete Plan";
+			this.menuDeletePlan.Click += new System.EventHandler(this.evtDeletePlan);
 			// 
 			// menuCreateMultiChannels
 			// 
 			this.menuCreateMultiChannels.Index = 5;
 			this.menuCreateMultiChannels.Text = "Create &Multiple Channels...";
+			this.menuCreateMultiChannels.Click += new System.EventHandler(this.menuCreateMultiChannels_Click);
 			// 
 			// statusBar
 			// 
@@ -2173,6 +2181,7 @@ namespace ChannelPlan
 			this.btnCopyPlan.Size = new System.Drawing.Size(84, 24);
 			this.btnCopyPlan.TabIndex = 1;
 			this.btnCopyPlan.Text = "Copy Plan";
+			this.btnCopyPlan.Click += new System.EventHandler(this.evtCopyPlan);
 			// 
 			// label22
 			// 
@@ -2391,6 +2400,7 @@ namespace ChannelPlan
 			this.btnApply.Size = new System.Drawing.Size(84, 24);
 			this.btnApply.TabIndex = 2;
 			this.btnApply.Text = "Apply";
+			this.btnApply.Click += new System.EventHandler(this.btnApply_Click);
 			// 
 			// menuItem3
 			// 
@@ -2403,6 +2413,7 @@ namespace ChannelPlan
 			// 
 			this.menuHelpAbout.Index = 0;
 			this.menuHelpAbout.Text = "&About...";
+			this.menuHelpAbout.Click += new System.EventHandler(this.menuHelpAbout_Click);
 			// 
 			// menuItemImportAT2000
 			// 
@@ -2474,7 +2485,7 @@ namespace ChannelPlan
 			this.cbEnableHUM.Size = new System.Drawing.Size(180, 24);
 			this.cbEnableHUM.TabIndex = 0;
 			this.cbEnableHUM.Text = "Test hum";
-			this.cbEnableHUM.CheckedChanged += new System.EventHandler(this.evtChannelDataChanged);
+			this.cbEnableHUM.CheckedChanged += new System.EventHandler(this.cbEnableHUM_CheckedChanged);
 			// 
 			// cbEnableDOM
 			// 
@@ -2492,12 +2503,13 @@ namespace ChannelPlan
 			this.cbEnableCCN.Size = new System.Drawing.Size(200, 24);
 			this.cbEnableCCN.TabIndex = 0;
 			this.cbEnableCCN.Text = "Gated measurement";
-			this.cbEnableCCN.CheckedChanged += new System.EventHandler(this.evtChannelDataChanged);
+			this.cbEnableCCN.CheckedChanged += new System.EventHandler(this.cbEnableCCN_CheckedChanged);
 			// 
 			// menuExit
 			// 
 			this.menuExit.Index = 7;
 			this.menuExit.Text = "E&xit";
+			this.menuExit.Click += new System.EventHandler(this.menuExit_Click);
 			// 
 			// FormChannelPlan
 			// 

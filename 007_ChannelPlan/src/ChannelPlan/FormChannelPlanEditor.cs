@@ -977,6 +977,8 @@ namespace ChannelPlan
                     if (null != xmlNode)
                         xmlNode.InnerText = cbCountryCode.Text;
                 }
+                // The plan's tab shows its name as written back.
+                UpdateCurrentPlanName(tbPlanName.Text);
 
                 // Channel fields are written after the plan header, and only after the whole-form
                 // validation above has passed.
