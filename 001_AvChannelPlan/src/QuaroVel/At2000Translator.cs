@@ -1081,11 +1081,13 @@ namespace AvChannelPlan
 					tempdp.Load(strDefinitionFile);
 					// Converts only when the definition file describes a BinaryChannelPlan that
 					// can become XML; otherwise null is returned and the loaded document is kept.
+					// A file holding no plan block converts to a document with no root, which is
+					// no result either.
 					if (tempdp.Name == "BinaryChannelPlan" && tempdp.IsConvertibleToXml)
 					{
 						stream.Definition = tempdp;
 						XmlDocument result = tempdp.ConvertBinToXml(reader);
-						if (result != null)
+						if (result != null && result.DocumentElement != null)
 							retVal = m_xmlCPFile = result;
 					}
 				}

@@ -349,7 +349,11 @@ namespace ChannelPlan
 						// error is shown.
 						if (page.Text.ToLower () == mStartupChannelPlanName.ToLower ())
 						{
+							// Nothing has been edited yet, so the plan shown so far is not
+							// validated on leaving it.
+							mIgnoreUINotifications = true;
 							tabChannelPlans.SelectedTab = page;
+							mIgnoreUINotifications = false;
 							this.OnSelectChannelPlan ();
 							break;
 						}

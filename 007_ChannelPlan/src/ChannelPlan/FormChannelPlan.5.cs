@@ -426,6 +426,7 @@ namespace ChannelPlan
 			IsDirtyFrozen = true;
 
 			listChannels.Items.Clear();
+			btnChannelDelete.Enabled = false;
 			mListChannels_CurrentChannel = null;
 			ActiveChannel = null;
 			ActiveChannelPlan = ( tabChannelPlans.SelectedTab != null ) ? (XmlNode)tabChannelPlans.SelectedTab.Tag : null;
@@ -472,8 +473,7 @@ namespace ChannelPlan
 
 		private void menuHelpAbout_Click( object sender, EventArgs e )
 		{
-			string appName = mResMgr.GetString( "AppName" );
-			MessageBox.Show( this, String.Format( mResMgr.GetString( "AboutText" ), appName, Application.ProductVersion ), appName );
+			MessageBox.Show( this, mResMgr.GetString( "AboutText" ), mResMgr.GetString( "AppName" ) );
 		}
 
 		/// <summary>
