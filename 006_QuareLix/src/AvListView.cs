@@ -6,7 +6,7 @@ namespace QuareLix {
 	/// This list view lets an IAllowChanges handler veto mouse clicks and key presses before they
 	/// can change the selection.
 	/// </summary>
-	public class AvListView : ListView	{
+	public class AvListView : ListView, IMessageFilter	{
 		private const int  WM_KEYDOWN =		0x0100;
 		private const int  WM_LBUTTONDOWN = 0x0201;
 		private IAllowChanges mIAllowChanges;
@@ -30,6 +30,25 @@ namespace QuareLix {
 
 		public void SetChangeHandler(IAllowChanges allowChanges) {
 			mIAllowChanges = allowChanges;
+			// Under Mono the clicks and keys go to inner windows of the list view (its item area),
+			// not to WndProc; a message filter puts them through the same check.
+			if (System.Type.GetType("Mono.Runtime") != null) {
+				Application.AddMessageFilter(this);
+			}
+		}
+
+		/// <summary>
+		/// Mono only: a click or key meant for one of the list view's inner windows is dropped
+		/// when the handler refuses the change, as WndProc drops the list view's own.
+		/// </summary>
+		public bool PreFilterMessage(ref Message m) {
+			if ((m.Msg == WM_LBUTTONDOWN  ||  m.Msg == WM_KEYDOWN) && IsHandleCreated && m.HWnd != Handle) {
+				Control target = Control.FromHandle(m.HWnd);
+				if (target != null && Contains(target)) {
+					return !this.mIAllowChanges.AllowSelectionChange(this);
+				}
+			}
+			return false;
 		}
 
 		protected override void WndProc(ref Message m) {
@@ -53,6 +72,7 @@ namespace QuareLix {
 
 		protected override void Dispose(bool disposing) {
 			if(disposing) {
+				Application.RemoveMessageFilter(this);
 				if(components != null) {
 					components.Dispose();
 				}
