@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -204,6 +205,32 @@ namespace Tests
             public string Serial
             {
                 get { return "A1"; }
+            }
+        }
+
+        class Veto : IAllowChanges
+        {
+            public bool Allow;
+            public bool AllowSelectionChange(AvListView listView) { return Allow; }
+        }
+
+        [Fact]
+        public void ListViewDropsClicksOnItsInnerWindowsWhileChangesAreRefused()
+        {
+            using (var list = new AvListView())
+            {
+                var veto = new Veto();
+                var inner = new Control();
+                list.Controls.Add(inner);
+                list.SetChangeHandler(veto);
+                list.CreateControl();
+                Message click = Message.Create(inner.Handle, 0x0201, IntPtr.Zero, IntPtr.Zero);
+                Message own = Message.Create(list.Handle, 0x0201, IntPtr.Zero, IntPtr.Zero);
+
+                Assert.True(list.PreFilterMessage(ref click));
+                Assert.False(list.PreFilterMessage(ref own));
+                veto.Allow = true;
+                Assert.False(list.PreFilterMessage(ref click));
             }
         }
     }
