@@ -151,10 +151,10 @@ namespace WinCom2
 		}
 
 		/// <summary>
-		/// Same as before but for default clipboard.
+		/// Same as before but for default clipboard (which Mono gives as null while it is empty).
 		/// </summary>
 		public static FILE_FORMAT_TYPE TestClipboardFormat() {
-			return TestClipboardFormat(Clipboard.GetDataObject());
+			return TestClipboardFormat(Clipboard.GetDataObject() ?? new DataObject());
 		}
 
 		/// <summary>
