@@ -117,8 +117,9 @@ namespace AvChannelPlan
 
 				// Polls every 250 ms for up to CPEDITOR_SYNC_MAXWAIT ms until the started editor
 				// takes the mutex; while it is still free the acquire is undone straight away.
-				// 60000 / 250 gives 240 polls.
-				if (IsNewMutex)
+				// 60000 / 250 gives 240 polls. Under Mono a named mutex is private to each
+				// process, so the editor is never seen taking it: there the poll is skipped.
+				if (IsNewMutex && Type.GetType("Mono.Runtime") == null)
 				{
 					int timeToWait = CPEDITOR_SYNC_MAXWAIT;
 					int timeUnit = 250;
