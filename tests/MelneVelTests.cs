@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Xml;
+using System.Windows.Forms;
 using BrariLin;
 using MelneVel;
 using MelneVel.Av2500TSDExporter;
@@ -85,6 +86,39 @@ namespace Tests
             Assert.Equal(2 + 31 + 31 + 12 + 13 + 21 + 11, par.Length);
             Assert.Equal(101, BitConverter.ToInt16(par, 0));
             Assert.Equal("Tech", System.Text.Encoding.ASCII.GetString(par, 2, 4));
+        }
+
+        [Fact]
+        public void PoPSiteCodeKeepsHeadOrTpnnAndAsksForAnyOther()
+        {
+            string path = Path.Combine(Samples(), "TP01.HUM.xml");
+            var trace = new AT2000Trace(path);
+            trace.Identifier = "head-2";
+            Assert.True(trace.ValidateSiteIdForPoP());
+            Assert.Equal("HEAD", trace.Identifier);
+            trace.Identifier = "tp12b";
+            Assert.True(trace.ValidateSiteIdForPoP());
+            Assert.Equal("TP12", trace.Identifier);
+
+            // Any other code is asked for; the answer is saved into the trace.
+            string asked = null;
+            trace.Identifier = "NODE7";
+            WinCom2Tests.AnswerNext<TSDImportCodeSelectionDlg>(dialog =>
+            {
+                TextBox code = null;
+                foreach (System.Windows.Forms.Control c in dialog.Controls)
+                    code = c as TextBox ?? code;
+                asked = code.Text;
+                code.Text = "TP07";
+                dialog.DialogResult = DialogResult.OK;
+            });
+            Assert.True(trace.ValidateSiteIdForPoP(true));
+            Assert.Equal("NODE7", asked);
+            Assert.Equal("TP07", new AT2000Trace(path).Identifier);
+
+            trace.Identifier = "TPx1";
+            WinCom2Tests.AnswerNext<TSDImportCodeSelectionDlg>(dialog => dialog.DialogResult = DialogResult.Cancel);
+            Assert.False(trace.ValidateSiteIdForPoP());
         }
 
         [Fact]

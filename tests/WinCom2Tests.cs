@@ -51,10 +51,9 @@ namespace Tests
             Assert.Equal("plans a.vid.xml c.csv b.sa.xml", order(3, SortOrder.Descending));
         }
 
-        [Fact]
-        public void MainWindowListsTheFilesOfTheFolderSetInItsPreferences()
+        // Shows the main window on the folder, named as the last folder in its preferences.
+        private static void WithMainWindow(string folder, Action<WinCom2Form, ListView> action)
         {
-            string folder = MakeFolder();
             string prefs = BrinoTro.RemoveLastPathLeg(Application.LocalUserAppDataPath) + "WinCom2Prefs.xml";
             string saved = File.Exists(prefs) ? File.ReadAllText(prefs) : null;
             File.WriteAllText(prefs, "<?xml version=\"1.0\" standalone=\"yes\"?><PREFERENCES><LASTLOCALFOLDER>"
@@ -65,14 +64,8 @@ namespace Tests
                 {
                     form.Show();
                     Application.DoEvents();
-                    var list = (ListView)typeof(WinCom2Form)
-                        .GetField("filesLocal", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-                    var rows = new ArrayList();
-                    foreach (ListViewItem item in list.Items)
-                        rows.Add(item.Text + ":" + item.SubItems[2].Text);
-                    rows.Sort();
-                    Assert.Equal(new[] { "a.vid.xml:Video trace", "b.sa.xml:Spectrum analyzer trace", "c.csv:CSV file", "plans:" },
-                        rows.ToArray());
+                    action(form, (ListView)typeof(WinCom2Form)
+                        .GetField("filesLocal", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
                     form.Close();
                 }
             }
@@ -83,6 +76,63 @@ namespace Tests
                 else
                     File.Delete(prefs);
             }
+        }
+
+        // Answers the next modal dialog of type T, from a timer that runs in the dialog's loop.
+        internal static void AnswerNext<T>(Action<T> answer) where T : Form
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms)
+                    if (open is T && open.Visible)
+                    {
+                        timer.Dispose();
+                        answer((T)open);
+                        return;
+                    }
+            };
+            timer.Start();
+        }
+
+        [Fact]
+        public void MainWindowListsTheFilesOfTheFolderSetInItsPreferences()
+        {
+            WithMainWindow(MakeFolder(), (form, list) =>
+            {
+                var rows = new ArrayList();
+                foreach (ListViewItem item in list.Items)
+                    rows.Add(item.Text + ":" + item.SubItems[2].Text);
+                rows.Sort();
+                Assert.Equal(new[] { "a.vid.xml:Video trace", "b.sa.xml:Spectrum analyzer trace", "c.csv:CSV file", "plans:" },
+                    rows.ToArray());
+            });
+        }
+
+        [Fact]
+        public void PropertiesSaveTheEditedCommentAndSiteIdIntoTheTrace()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            string trace = Path.Combine(folder, "TP01.VID.xml");
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(WinCom2Tests).Assembly.Location), "data", "TP01.VID.xml"), trace);
+            string shown = null;
+            WithMainWindow(folder, (form, list) =>
+            {
+                list.Items[0].Selected = true;
+                AnswerNext<WcPropertiesForm>(dialog =>
+                {
+                    shown = dialog.SiteId + "/" + dialog.Comment + "/" + dialog.Mode;
+                    dialog.SiteId = "TP09";
+                    dialog.Comment = "Amp 3 output";
+                    dialog.DialogResult = DialogResult.OK;
+                });
+                typeof(WinCom2Form).GetMethod("OnFileProperties", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+            });
+            Assert.Equal("TP01/Node 1/VID", shown);
+            var saved = new BrariLin.AT2000Trace(trace);
+            Assert.Equal("TP09", saved.Identifier);
+            Assert.Equal("Amp 3 output", saved.Comment);
         }
     }
 }
