@@ -764,6 +764,7 @@ namespace WinCom2
 
 			menuItemVersionInfo.Enabled = IsReadyForRemote();
 			menuItemReboot.Visible = mPrivateFeaturesUnlocked;
+			menuItemReboot.Enabled = IsReadyForRemote();
 
 			menuItemCommSettings.Enabled = !mRLBLL.Connected;
 
