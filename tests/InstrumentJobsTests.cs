@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows.Forms;
 using AvCommunicationLogicLayer;
 using MelneVel.Av2500XMLFiles;
 using WinCom2BLL;
@@ -232,6 +233,29 @@ namespace Tests
 
             Assert.False(m_Client.Bll.Connected);
             Assert.True(m_Instrument.Printed(o => o.EndsWith("logoff\n")));
+        }
+
+        // WinCom2 lists a file target (NETCONFIG) as one remote entry: it is received under its file
+        // name and copied through the clipboard as a remote file.
+        [Fact]
+        public void ReceivesAFileTargetUnderItsNameAndCopiesItThroughTheClipboard()
+        {
+            string local = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            m_Client.Connect(m_Instrument);
+            var types = (ITargetTypes)m_Client.Run(b => b.GetTargetTypes(null) != null);
+            var file = (IFile)m_Client.Run(b => ((IFileTargetType)types["NETCONFIG"]).FileDescription.Bind(null) != null);
+
+            m_Client.Run(b => b.RetrieveFile(file, local, null));
+
+            Assert.Equal("netconfig.xml", file.Name);
+            Assert.Equal(File.ReadAllText(m_Instrument.Served("netconfig.xml")), File.ReadAllText(local));
+            var copy = new WinCom2.WcFileDataObject(false);
+            copy.AddFileDescs(new IFileDescriptor[] { file }, null);
+            Clipboard.SetDataObject(copy);
+            IFileDescriptor[] pasted;
+            Assert.True(WinCom2.WcFileDataObject.CreateFromClipboard().GetFileDescriptions(m_Client.Bll, out pasted));
+            Assert.Equal("netconfig.xml", pasted[0].Name);
+            File.Delete(local);
         }
 
         [Fact]

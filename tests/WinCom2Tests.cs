@@ -3,7 +3,9 @@ using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using AvCommonDialogs;
 using ObroTo;
+using ObroTo.Xml;
 using WinCom2;
 using Xunit;
 
@@ -133,6 +135,47 @@ namespace Tests
             var saved = new BrariLin.AT2000Trace(trace);
             Assert.Equal("TP09", saved.Identifier);
             Assert.Equal("Amp 3 output", saved.Comment);
+        }
+
+        [Fact]
+        public void DeviceFormRefusesADeviceWithoutAName()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            var devices = new AvDeviceConfigurations();
+            devices.Load(file);
+            devices.CreateNewHardware("Unit A");
+            devices.Save();
+            using (var form = new ConnectionConfigForm(devices) { LastSelectionName = "Unit A" })
+            {
+                form.Show();
+                Application.DoEvents();
+                Func<string, Control> field = name => (Control)typeof(ConnectionConfigForm)
+                    .GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                int warnings = 0;
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += delegate
+                {
+                    foreach (Form open in new ArrayList(Application.OpenForms))
+                        if (open != form && open.Visible)
+                        {
+                            warnings++;
+                            open.Close();
+                        }
+                };
+                timer.Start();
+                field("textName").Text = " ";
+                ((Button)field("buttonOK")).PerformClick();
+                Assert.Equal(1, warnings);
+                Assert.NotEqual(DialogResult.OK, form.DialogResult);
+                Assert.Contains("Unit A", File.ReadAllText(file));
+
+                field("textName").Text = "Unit B";
+                ((Button)field("buttonOK")).PerformClick();
+                timer.Dispose();
+                Assert.Equal(1, warnings);
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Contains("Unit B", File.ReadAllText(file));
+            }
         }
     }
 }
