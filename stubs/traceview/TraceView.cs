@@ -5,7 +5,6 @@
 using System;
 using System.IO;
 using System.Text;
-using System.Windows.Forms;
 
 namespace TraceView
 {
@@ -14,20 +13,7 @@ namespace TraceView
         [STAThread]
         public static void Main(string[] args)
         {
-            string text = Describe(args);
-            Console.WriteLine(text);
-            Form form = new Form();
-            form.Text = "traceview";
-            form.ClientSize = new System.Drawing.Size(480, 260);
-            TextBox box = new TextBox();
-            box.Multiline = true;
-            box.ReadOnly = true;
-            box.ScrollBars = ScrollBars.Vertical;
-            box.Dock = DockStyle.Fill;
-            box.Text = text.Replace("\n", Environment.NewLine);
-            form.Controls.Add(box);
-            form.Shown += delegate { box.Select(0, 0); };
-            Application.Run(form);
+            StandIns.TextWindow.Run("traceview", Describe(args), 480);
         }
 
         // The record: short 0, Id char[9], Comment char[41], nine shorts of time (sec, min, hour,

@@ -5,7 +5,6 @@
 using System;
 using System.IO;
 using System.Text;
-using System.Windows.Forms;
 
 namespace WinCom
 {
@@ -14,20 +13,7 @@ namespace WinCom
         [STAThread]
         public static void Main(string[] args)
         {
-            string text = Describe(args);
-            Console.WriteLine(text);
-            Form form = new Form();
-            form.Text = "wincom";
-            form.ClientSize = new System.Drawing.Size(420, 260);
-            TextBox box = new TextBox();
-            box.Multiline = true;
-            box.ReadOnly = true;
-            box.ScrollBars = ScrollBars.Vertical;
-            box.Dock = DockStyle.Fill;
-            box.Text = text.Replace("\n", Environment.NewLine);
-            form.Controls.Add(box);
-            form.Shown += delegate { box.Select(0, 0); };
-            Application.Run(form);
+            StandIns.TextWindow.Run("wincom", Describe(args), 420);
         }
 
         // Strings are characters ended by CR LF; numbers are little-endian uint (ushort for the ids).
