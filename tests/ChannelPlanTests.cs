@@ -61,7 +61,9 @@ namespace Tests
         {
             var form = new FormChannelPlan();
             typeof(FormChannelPlan).GetProperty("PlanDefinition", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, Templates());
-            typeof(FormChannelPlan).GetField("mFormValidator", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, new AvValidation(form));
+            var validator = new AvValidation(form);
+            validator.SetErrorTextControl(Field<Control>(form, "statusBar"));
+            typeof(FormChannelPlan).GetField("mFormValidator", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, validator);
             Call(form, "InitializeResources");
             Call(form, "LoadConstants");
             Call(form, "InitializeUI");
@@ -104,6 +106,7 @@ namespace Tests
                 Field<TextBox>(form, "tbVideoFreq").Text = "1600";
 
                 Assert.False((bool)Call(form, "ValidateUIForm", true));
+                Assert.NotEqual("", Field<Control>(form, "statusBar").Text);
                 Call(form, "UpdateCurrentChannel");
 
                 Assert.Equal("55250000", form.ActiveChannel.SelectSingleNode("analog/videofreq").InnerText);

@@ -101,11 +101,18 @@ namespace Tests
 
         public object Run(Func<WinCom2BLLClass, bool> start)
         {
+            Exception error = Answer(start);
+            if (error != null)
+                throw error;
+            return m_Result;
+        }
+
+        /// <summary>The error that the request's answer reported to OnError, or null.</summary>
+        public Exception Answer(Func<WinCom2BLLClass, bool> start)
+        {
             Assert.True(start(Bll), "the request did not start");
             Assert.True(m_Done.WaitOne(20000), "no answer");
-            if (m_Error != null)
-                throw m_Error;
-            return m_Result;
+            return m_Error;
         }
 
         public void Connect(Instrument instrument)
@@ -295,6 +302,17 @@ namespace Tests
             {
                 socat.Kill();
             }
+        }
+
+        [Fact]
+        public void LogonOnASerialPortThatIsNotThereReportsTheError()
+        {
+            var client = new Client();
+
+            Exception error = client.Answer(b => b.SerialConnectToAT2500("COM9", 115200, 10, 1, 3, 1, null));
+
+            Assert.Contains("COM9", error.Message);
+            Assert.False(client.Bll.Connected);
         }
     }
 }

@@ -110,15 +110,26 @@ namespace Tests
                     code = c as TextBox ?? code;
                 asked = code.Text;
                 code.Text = "TP07";
-                dialog.DialogResult = DialogResult.OK;
+                dialog.AcceptButton.PerformClick();
             });
             Assert.True(trace.ValidateSiteIdForPoP(true));
             Assert.Equal("NODE7", asked);
             Assert.Equal("TP07", new AT2000Trace(path).Identifier);
 
+            // A code that is not HEAD or TPnn is refused in the dialog: OK does nothing.
             trace.Identifier = "TPx1";
-            WinCom2Tests.AnswerNext<TSDImportCodeSelectionDlg>(dialog => dialog.DialogResult = DialogResult.Cancel);
+            bool stayed = false;
+            WinCom2Tests.AnswerNext<TSDImportCodeSelectionDlg>(dialog =>
+            {
+                foreach (System.Windows.Forms.Control c in dialog.Controls)
+                    if (c is TextBox) c.Text = "TP1";
+                dialog.AcceptButton.PerformClick();
+                stayed = dialog.Visible && dialog.DialogResult == DialogResult.None;
+                dialog.CancelButton.PerformClick();
+            });
             Assert.False(trace.ValidateSiteIdForPoP());
+            Assert.True(stayed);
+            Assert.Equal("TPx1", trace.Identifier);
         }
 
         [Fact]

@@ -360,11 +360,8 @@ namespace ModesBLL
 				dataObject.SetData( img );
 
 			// The second argument keeps the data on the clipboard after the application exits.
-			// That is why the image can be disposed once it has been copied.
+			// The image is not disposed: the clipboard may keep a reference to it, not a copy.
 			Clipboard.SetDataObject( dataObject, true );
-
-			if ( img != null )
-				img.Dispose();
 		}
 		/// <summary>
 		/// Prints in black and white, so the graph is rendered for a monochrome printer.

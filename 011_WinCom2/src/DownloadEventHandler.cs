@@ -123,7 +123,7 @@ namespace WinCom2
             bool bSameFileExist = false;
             // The name is used as a search pattern, so any wildcard characters in it would match
             // several local entries; only the first match is shown and replaced.
-            mDuplicateFileItems = mLocalFolder.GetFileSystemInfos(CurrentFile.Name.ToLower());
+            mDuplicateFileItems = mLocalFolder.GetFileSystemInfos(CurrentFile.Name);
             if (mDuplicateFileItems.Length > 0)
             {
                 bSameFileExist = true;

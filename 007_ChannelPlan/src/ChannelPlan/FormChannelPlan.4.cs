@@ -513,6 +513,7 @@ namespace ChannelPlan
 					this.ActiveChannel = null;
 				}
 				this.RefreshCurrentChannel ();
+				ClearErrorsTabChannelInfo ();
 				ValidateTabChannelInfo (false);
 			}
 		}

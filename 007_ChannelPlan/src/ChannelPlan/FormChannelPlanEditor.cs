@@ -567,11 +567,6 @@ namespace ChannelPlan
             if ((null != ActiveChannel) &&
                 (ENUM_CHANNEL_TYPE.analog == mCurrentChannelType))
             {
-                // Each sub-validator clears its own tab first. Because the clear also resets the
-                // first-error tab and the status text, a later sub-validator can drop the tab
-                // chosen by an earlier one.
-                ClearErrorsTabAnalogAnalog();
-
                 bIsValid &= mFormValidator.ValidateDecimalRange(tbVideoFreq, 45.0M, 1500.0M);
 
                 bIsValid &= mFormValidator.ValidateComboSelection(cbAudio2Type);
@@ -610,8 +605,6 @@ namespace ChannelPlan
             if ((null != ActiveChannel) &&
                 (ENUM_CHANNEL_TYPE.analog == mCurrentChannelType))
             {
-                ClearErrorsTabAnalogVideo();
-
                 // Line numbers here and in the other line fields must be whole numbers from 7 to
                 // 35.
                 bIsValid &= mFormValidator.ValidateUInt32Range(tbVideoDgpLine, 7, 35);
@@ -642,8 +635,6 @@ namespace ChannelPlan
             if ((null != ActiveChannel) &&
                 (ENUM_CHANNEL_TYPE.analog == mCurrentChannelType))
             {
-                ClearErrorsTabAnalogDist();
-
                 bIsValid &= mFormValidator.ValidateDecimalRange(tbVideoNoiseBW, 4, 6);
 
                 bIsValid &= mFormValidator.ValidateUInt32Range(tbCtbGatedLine, 7, 35);
@@ -681,8 +672,6 @@ namespace ChannelPlan
             if ((null != ActiveChannel) &&
                 (ENUM_CHANNEL_TYPE.analog == mCurrentChannelType))
             {
-                ClearErrorsTabAnalogMisc();
-
                 bIsValid &= mFormValidator.ValidateUInt32Range(tbIcrLine, 7, 35);
                 bIsValid &= mFormValidator.ValidateComboSelection(cbIcrField);
                 bIsValid &= mFormValidator.ValidateComboSelection(cbIcrSignalType);
@@ -717,8 +706,6 @@ namespace ChannelPlan
             if ((null != ActiveChannel) &&
                 (ENUM_CHANNEL_TYPE.digital == mCurrentChannelType))
             {
-                ClearErrorsTabDigital();
-
                 bIsValid &= mFormValidator.ValidateDecimalRange(tbCenterFreq, 50.0M, 1500.0M);
                 bIsValid &= mFormValidator.ValidateDecimalRange(tbSymbRate, 0.0M, decimal.MaxValue);
                 bIsValid &= mFormValidator.ValidateDecimalRange(tbChannelWidth, 1.0M, 10.0M);
@@ -765,8 +752,6 @@ namespace ChannelPlan
 
             if (null != ActiveChannel)
             {
-                ClearErrorsTabChannelInfo();
-
                 // The number must be one or more ASCII letters or digits, so an empty number is
                 // rejected. The uniqueness check runs even when this format check fails.
                 bIsValid &= mFormValidator.ValidateRegexp(tbChNumber, @"^[A-Za-z0-9]+$",
@@ -812,8 +797,6 @@ namespace ChannelPlan
 
             if (null != ActiveChannelPlan)
             {
-                ClearErrorsTabCPlanInfo();
-
                 // The plan name needs at least two characters, starting with a letter or digit,
                 // followed by letters, digits, '-' or '_'.
                 bIsValid &= mFormValidator.ValidateRegexp(tbPlanName, @"^[A-Za-z0-9][-_A-Za-z0-9]+$",
@@ -846,8 +829,6 @@ namespace ChannelPlan
             if ((null != ActiveChannel) &&
                 (ENUM_CHANNEL_TYPE.other == mCurrentChannelType))
             {
-                ClearErrorsTabOther();
-
                 bIsValid &= mFormValidator.ValidateDecimalRange(tbOtherFreq, 5.0M, 1500.0M);
                 bIsValid &= mFormValidator.ValidateDecimalRange(tbOtherChWidth, 0.1M, 10.0M);
                 bIsValid &= mFormValidator.ValidateComboSelection(cbOtherType);

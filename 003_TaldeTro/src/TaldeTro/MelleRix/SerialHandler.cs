@@ -127,6 +127,11 @@ namespace TaldeTro.MelleRix
                 {
                     m_IoEvent.OnError(e);
                 }
+                else
+                {
+                    // No connection yet: the manager learns that the connect failed.
+                    Manager.OnCloseConnection(null);
+                }
             }
         }
 
