@@ -20,6 +20,7 @@ namespace Tests
             humParser.PrepareForSending(10, 1);
             sm2Parser.PrepareForSending(10, 1);
 
+            Assert.Equal(eGeneralMessageTypes.SetSettings, humParser.SubType);
             Assert.Equal(eAT2000Modes.HUM, humParser.AT2000Mode);
             Assert.Equal(55.25, ((HUMSettings)BaseSettingsConverter.GetBaseSettingsFromParser(humParser)).Frequency);
             Assert.Equal(eAT2000Modes.SM2, sm2Parser.AT2000Mode);

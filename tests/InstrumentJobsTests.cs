@@ -30,7 +30,7 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(Folder, "data"));
             File.WriteAllText(Path.Combine(Folder, "file.type.xml"), "<FileTypes><EnumeratorTag>dir.xml</EnumeratorTag>"
                 + "<PathDescriptor type=\"DATA\"><DisplayName>Data</DisplayName><Enumerable>true</Enumerable><Path>/data</Path></PathDescriptor>"
-                + "<PathDescriptor type=\"NETCONFIG\"><DisplayName>Network</DisplayName><Path>/netconfig.xml</Path></PathDescriptor></FileTypes>");
+                + "<PathDescriptor type=\"NETCONFIG\"><DisplayName>Network</DisplayName><Visibility>private</Visibility><Path>/netconfig.xml</Path></PathDescriptor></FileTypes>");
             File.WriteAllText(Path.Combine(Folder, "device.ini"), "[AT2500]\nSystemType=AT2500\nMaximumFrequency=15\n");
             File.WriteAllText(Path.Combine(Folder, "netconfig.xml"), "<DeviceCommSettings><DHCP>disabled</DHCP><IpAddr>127.0.0.1</IpAddr>"
                 + "<HostName>bench</HostName></DeviceCommSettings>");
@@ -144,16 +144,50 @@ namespace Tests
         {
             Directory.CreateDirectory(m_Instrument.Served("data/sub"));
             File.WriteAllText(m_Instrument.Served("data/list.txt"), "12345");
+            var written = new DateTime(2024, 3, 1, 10, 20, 30);
+            File.SetLastWriteTime(m_Instrument.Served("data/list.txt"), written);
 
             m_Client.Connect(m_Instrument);
             object hardware = m_Client.Run(b => b.GetHardwareInfo(null));
-            IFolder data = m_Client.Data();
+            var types = (ITargetTypes)m_Client.Run(b => b.GetTargetTypes(null) != null);
+            var data = (IFolder)m_Client.Run(b => ((IFolderTargetType)types["DATA"]).Bind(null) != null);
 
             Assert.True(m_Client.Bll.Connected);
             Assert.Equal(WcHardwareConfigResultManager.DeviceType.AT2500, WcHardwareConfigResultManager.GetDeviceType(hardware));
+            Assert.Equal(2, types.Count);
+            Assert.True(types["DATA"].IsFolder);
+            Assert.Equal("Data", types["DATA"].DisplayName);
+            Assert.True(types["NETCONFIG"].Private);
+            Assert.Equal("netconfig.xml", ((IFileTargetType)types["NETCONFIG"]).FileName);
+            Assert.Null(types["data"]);
             var entries = Enumerable.Range(0, data.FileCount).Select(i => data[i]).ToList();
-            Assert.Contains(entries, e => e.Name == "list.txt" && !e.IsFolder && e.Size == 5);
+            Assert.Contains(entries, e => e.Name == "list.txt" && !e.IsFolder && e.Size == 5 && e.Date == written);
             Assert.Contains(entries, e => e.Name == "sub" && e.IsFolder);
+        }
+
+        // A listed entry dropped as its virtual path (drag and drop, the clipboard) binds back to
+        // the same file or folder; the file bound back is deleted on the instrument.
+        [Fact]
+        public void ListedEntriesBindBackFromTheirVirtualPathsAndDelete()
+        {
+            Directory.CreateDirectory(m_Instrument.Served("data/dropped"));
+            File.WriteAllText(m_Instrument.Served("data/drop.txt"), "123");
+            m_Client.Connect(m_Instrument);
+            IFolder data = m_Client.Data();
+            var entries = Enumerable.Range(0, data.FileCount).Select(i => data[i]).ToList();
+            IFileDescription listed = entries.Single(e => e.Name == "drop.txt");
+
+            var file = (IFile)m_Client.Bll.Bind(listed.GetVirtualPath());
+            IFileDescriptor folder = m_Client.Bll.Bind(entries.Single(e => e.Name == "dropped").GetVirtualPath());
+
+            Assert.Equal("drop.txt", file.Name);
+            Assert.Equal(listed.Size, file.Size);
+            Assert.Equal(listed.Date, file.Date);
+            Assert.IsAssignableFrom<IFolder>(folder);
+            Assert.Equal("dropped", folder.Name);
+            Assert.Null(m_Client.Bll.Bind("/data/drop.txt"));
+            m_Client.Run(b => { b.DeleteFiles(new[] { file }, null); return true; });
+            Assert.False(File.Exists(m_Instrument.Served("data/drop.txt")));
         }
 
         [Fact]
@@ -193,7 +227,7 @@ namespace Tests
             IFolder data = m_Client.Data();
             IFile[] old = Enumerable.Range(0, data.FileCount).Select(i => data[i]).Where(e => e.Name.StartsWith("old")).Cast<IFile>().ToArray();
 
-            m_Client.Run(b => b.DeleteFiles(old, null));
+            m_Client.Run(b => { b.DeleteFiles(old, null); return true; });
 
             Assert.Equal(2, old.Length);
             Assert.False(File.Exists(m_Instrument.Served("data/old1.txt")) || File.Exists(m_Instrument.Served("data/old2.txt")));
@@ -221,6 +255,9 @@ namespace Tests
             m_Client.Run(b => b.RetrieveTCPIPConfig(local, null));
             var config = new AT2500RemoteIPConfigXMLParser(local, true);
             Assert.Equal("bench", config.HostName);
+            Assert.Equal("127.0.0.1", config.IpAddress);
+            Assert.Equal("eth0", config.Adapter);
+            Assert.Equal("255.255.255.0", config.NetMask);
             config.HostName = "field";
             config.Save();
             m_Client.Run(b => b.SendTCPIPConfig(local, null));
@@ -271,7 +308,7 @@ namespace Tests
             string local = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             m_Client.Connect(m_Instrument);
 
-            Assert.ThrowsAny<Exception>(() => m_Client.Run(b => b.RetrieveFile("/data/none.bin", local, null)));
+            Assert.NotNull(m_Client.Answer(b => b.RetrieveFile("/data/none.bin", local, null)));
             Assert.False(File.Exists(local));
         }
     }

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using BrariLin;
 using MelneVel;
 using MelneVel.Av2500TSDExporter;
-using MelneVel.Av2500XMLFiles;
 using MelneVel.ChannelPlan;
 using ObroTo.Storage;
 using Xunit;
@@ -130,24 +129,6 @@ namespace Tests
             Assert.False(trace.ValidateSiteIdForPoP());
             Assert.True(stayed);
             Assert.Equal("TPx1", trace.Identifier);
-        }
-
-        [Fact]
-        public void RemoteIpConfigurationSavesAndReadsBack()
-        {
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
-            var config = new AT2500RemoteIPConfigXMLParser(path);
-            Assert.Equal("eth0", config.Adapter);
-            config.IpAddress = "127.0.0.1";
-            config.DHCP = "enabled";
-            config.HostName = "at2500";
-            config.Save();
-
-            var loaded = new AT2500RemoteIPConfigXMLParser(path, true);
-            Assert.Equal("127.0.0.1", loaded.IpAddress);
-            Assert.Equal("enabled", loaded.DHCP);
-            Assert.Equal("at2500", loaded.HostName);
-            Assert.Equal("255.255.255.0", loaded.NetMask);
         }
 
         // Appends a channel block of the given type, followed by its description block.

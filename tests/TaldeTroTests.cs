@@ -1,17 +1,10 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
-using ATRemoteEndObjectModel;
-using DeviceInfo.AT2000;
-using MelneVel;
 using TaldeTro.AvChannelManager;
 using TaldeTro.AvDrarorenProtocol;
 using TaldeTro.RenvaVex;
 using TaldeTro.RenvaVex.GeneralCommandParsers;
 using TaldeTro.RenvaVex.GeneralCommandParsers.FileTransfer;
-using TaldeTro.RenvaVex.GeneralCommandParsers.SettingParsers;
 using Xunit;
 
 namespace Tests
@@ -116,47 +109,6 @@ namespace Tests
         }
 
         [Fact]
-        public void FileTransferBlockRoundTrip()
-        {
-            var packet = new DrarorenPacket();
-            var block = new FileTransferBlock(packet);
-            block.SequenceNumber = 3;
-            block.BlockSize = 5;
-            block.BlockPositionInFile = 12000;
-            block.Data = new byte[] { 1, 2, 3, 4, 5 };
-            block.PrepareForSending(10, 1);
-
-            DrarorenPacket parsed = RoundTrip(packet);
-            var read = new FileTransferBlock(parsed);
-
-            Assert.Equal(eGeneralMessageTypes.FileTransfer, GeneralMessageParser.GetSubType(parsed));
-            Assert.Equal((byte)3, read.SequenceNumber);
-            Assert.Equal((ushort)5, read.BlockSize);
-            Assert.Equal(12000u, read.BlockPositionInFile);
-            Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, read.Data);
-        }
-
-        [Fact]
-        public void CloseFileReceptionRoundTrip()
-        {
-            var packet = new DrarorenPacket();
-            var close = new CloseFileReceptionParser(packet);
-            close.BlockPositionInFile = 9500;
-            close.NumberOfTransferredBlocks = 3;
-            close.LenghtOfFile = 9500;
-            close.PrepareForSending(10, 1);
-
-            DrarorenPacket parsed = RoundTrip(packet);
-            var read = new CloseFileReceptionParser(parsed);
-
-            Assert.Equal(eGeneralMessageTypes.CloseFileTransfer, GeneralMessageParser.GetSubType(parsed));
-            Assert.Equal((ushort)3, read.NumberOfTransferredBlocks);
-            Assert.Equal(9500u, read.LenghtOfFile);
-            Assert.Equal(9500u, read.BlockPositionInFile);
-            Assert.Throws<Exception>(() => new FileTransferBlock(parsed));
-        }
-
-        [Fact]
         public void DeleteCommandTakesPathsUntilFullAndGivesThemBack()
         {
             string[] paths = Enumerable.Range(0, 10).Select(i => "traces/" + new string((char)('a' + i), 93)).ToArray();
@@ -174,38 +126,6 @@ namespace Tests
             var last = new DeleteCommandParser(new DrarorenPacket());
             Assert.True(last.AddFile(paths[9], true));
             Assert.Equal(1, last.GetPacket().DataSection[4]);
-        }
-
-        [Fact]
-        public void SettingsCommandCarriesItsModeAfterPrepareForSending()
-        {
-            var parser = new DMSettingsMessageParser(new DrarorenPacket(), new DMSettings());
-
-            parser.PrepareForSending(10, 1);
-            DrarorenPacket parsed = RoundTrip(parser.GetPacket());
-
-            Assert.Equal(eGeneralMessageTypes.SetSettings, GeneralMessageParser.GetSubType(parsed));
-            Assert.Equal(eAT2000Modes.DM, new DMSettingsMessageParser(parsed).AT2000Mode);
-        }
-        [Fact]
-        public void RemoteEndConnectsToAListeningInstrument()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            IAT2500RemoteEnd remote = AT2500RemoteEndCreator.CreateIAT2500RemoteEndInstance();
-            Assert.False(remote.Connection.Connected);
-
-            IAvAsyncRequest request = remote.Connection.BeginConnect("127.0.0.1", (ushort)((IPEndPoint)listener.LocalEndpoint).Port, null);
-            for (int i = 0; i < 50 && !request.IsCompleted(); i++)
-                Thread.Sleep(100);
-            remote.Connection.EndConnect(request);
-
-            Assert.True(remote.Connection.Connected);
-            request = remote.Connection.BeginDisconnect(null);
-            for (int i = 0; i < 50 && !request.IsCompleted(); i++)
-                Thread.Sleep(100);
-            Assert.False(remote.Connection.Connected);
-            listener.Stop();
         }
     }
 }

@@ -1268,8 +1268,8 @@ namespace AvCommunicationLogicLayer
                     bool mappingSucceeded = true;
                     RebootTypes rebootType = RebootTypes.Application;
 
-                    // Firmware maps to an operating software reboot and System maps to a factory
-                    // defaults reboot. Any other value starts no reboot and returns false.
+                    // Firmware maps to RebootTypes.Application and System to RebootTypes.System.
+                    // Any other value starts no reboot and returns false.
                     switch (eType)
                     {
                         case RebootType.Firmware:

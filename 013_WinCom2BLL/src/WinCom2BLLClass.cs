@@ -178,7 +178,10 @@ namespace WinCom2BLL
             for (int i = 0; i < FileDescriptors.GetLength(0); i++)
                 fileset[i] = ((FileDescriptor)FileDescriptors[i]).FullPath;
 
-            return base.DeleteFiles(fileset, UserParam);
+            base.DeleteFiles(fileset, UserParam);
+            // Returns false whatever base.DeleteFiles reports; completion is known only from the
+            // event.
+            return false;
         }
 
         public bool RenameFile(IFile FileDescriptor, string NewFileName, object UserParam)

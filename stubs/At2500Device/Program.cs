@@ -8,7 +8,7 @@
 // TaldeTro's own parsers, so both ends share one wire format. It answers logon/logoff, ping,
 // firmware version and hardware configuration (from device.ini in the folder), file download and
 // upload in blocks (the target types are the folder's file.type.xml; a folder's enumerator file is
-// made from the folder's real entries), delete, rename, reboot (the link drops and connections are
+// made from the folder's real entries), delete, reboot (the link drops and connections are
 // refused for two seconds) and the commit of the network configuration file.
 using System;
 using System.IO;

@@ -149,15 +149,6 @@ namespace At2500Device
 				case eGeneralMessageTypes.DeleteFile:
 					Delete(packet);
 					break;
-				case eGeneralMessageTypes.RenameFile:
-					RenameCommandParser rename = new RenameCommandParser(packet);
-					string from = m_Device.LocalPath(rename.OldFileName);
-					string to = rename.NewFileName.Contains("/") ? m_Device.LocalPath(rename.NewFileName)
-						: Path.Combine(Path.GetDirectoryName(from), rename.NewFileName);
-					Console.WriteLine("rename {0} to {1}", rename.OldFileName, rename.NewFileName);
-					File.Move(from, to);
-					Ack(packet, 0);
-					break;
 				case eGeneralMessageTypes.RebootRequest:
 					Console.WriteLine("reboot ({0})", new RebootCommandParser(packet).RebootType);
 					Ack(packet, 0);

@@ -1,11 +1,10 @@
 // Stand-in for CommBase.CommBaseClass, the serial port library that TaldeTro.MelleRix.SerialHandler
-// derives from. It holds only what SerialHandler uses. On Unix it opens the device node itself and
-// sets the line (speed, 8N1, raw, flow control) through termios, because Mono's SerialPort fails to
-// open a pseudo-terminal (setting DTR); elsewhere it goes through System.IO.Ports.SerialPort. A
-// receive thread hands what arrives to OnRxChars.
+// derives from. It holds only what SerialHandler uses. It is for Linux: it opens the device node
+// itself and sets the line (speed, 8N1, raw, flow control) through termios, because Mono's
+// SerialPort fails to open a pseudo-terminal (setting DTR). A receive thread hands what arrives to
+// OnRxChars.
 using System;
 using System.IO;
-using System.IO.Ports;
 using System.Runtime.InteropServices;
 using System.Threading;
 
@@ -30,7 +29,6 @@ namespace CommBase
 		}
 
 		private int mFd = -1;
-		private SerialPort mPort = null;
 		private Thread mRxThread = null;
 		private volatile bool mOnline = false;
 
@@ -47,18 +45,7 @@ namespace CommBase
 		{
 			if (mOnline)
 				return true;
-			CommBaseSettings settings = CommSettings();
-			if (IsUnix)
-				OpenDeviceNode(settings);
-			else
-			{
-				mPort = new SerialPort(settings.port, settings.baudRate, Parity.None, 8, StopBits.One);
-				mPort.Handshake = settings.handshake == Handshake.XonXoff ? System.IO.Ports.Handshake.XOnXOff
-					: settings.handshake == Handshake.CtsRts ? System.IO.Ports.Handshake.RequestToSend
-					: System.IO.Ports.Handshake.None;
-				mPort.ReadTimeout = 100;
-				mPort.Open();
-			}
+			OpenDeviceNode(CommSettings());
 			mOnline = true;
 			if (!AfterOpen())
 			{
@@ -83,28 +70,20 @@ namespace CommBase
 			if (mFd >= 0)
 				close(mFd);
 			mFd = -1;
-			if (mPort != null)
-				mPort.Close();
-			mPort = null;
 		}
 
 		public void Send(byte[] data)
 		{
-			if (mFd >= 0)
+			int sent = 0;
+			while (sent < data.Length)
 			{
-				int sent = 0;
-				while (sent < data.Length)
-				{
-					byte[] rest = new byte[data.Length - sent];
-					Buffer.BlockCopy(data, sent, rest, 0, rest.Length);
-					int n = write(mFd, rest, (IntPtr)rest.Length).ToInt32();
-					if (n < 0)
-						ThrowException("Write to " + mFd + " failed, errno " + Marshal.GetLastWin32Error());
-					sent += n;
-				}
+				byte[] rest = new byte[data.Length - sent];
+				Buffer.BlockCopy(data, sent, rest, 0, rest.Length);
+				int n = write(mFd, rest, (IntPtr)rest.Length).ToInt32();
+				if (n < 0)
+					ThrowException("Write to " + mFd + " failed, errno " + Marshal.GetLastWin32Error());
+				sent += n;
 			}
-			else
-				mPort.Write(data, 0, data.Length);
 			OnTxDone();
 		}
 
@@ -153,18 +132,9 @@ namespace CommBase
 			{
 				while (mOnline)
 				{
-					int n;
-					if (mFd >= 0)
-					{
-						n = read(mFd, buffer, (IntPtr)buffer.Length).ToInt32();
-						if (n < 0 && Marshal.GetLastWin32Error() != EINTR)
-							throw new IOException("Read from the serial port failed, errno " + Marshal.GetLastWin32Error());
-					}
-					else
-					{
-						try { n = mPort.Read(buffer, 0, buffer.Length); }
-						catch (TimeoutException) { n = 0; }
-					}
+					int n = read(mFd, buffer, (IntPtr)buffer.Length).ToInt32();
+					if (n < 0 && Marshal.GetLastWin32Error() != EINTR)
+						throw new IOException("Read from the serial port failed, errno " + Marshal.GetLastWin32Error());
 					if (n > 0 && mOnline)
 					{
 						byte[] chars = new byte[n];
@@ -181,11 +151,6 @@ namespace CommBase
 		}
 
 		#region termios
-		private static bool IsUnix
-		{
-			get { return Environment.OSVersion.Platform == PlatformID.Unix; }
-		}
-
 		// Linux termios: c_iflag @0, c_oflag @4, c_cflag @8, c_lflag @12, c_line @16, c_cc @17.
 		private const int O_RDWR = 2, O_NOCTTY = 0x100, EINTR = 4;
 		private const uint IXON = 0x400, IXOFF = 0x1000, CSTOPB = 0x40, CREAD = 0x80, CLOCAL = 0x800, CRTSCTS = 0x80000000;

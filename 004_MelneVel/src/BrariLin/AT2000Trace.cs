@@ -365,9 +365,6 @@ namespace BrariLin
 				case "COLOR":
 					return (byte)eAT2000Modes.Video;
 
-				case "LEVEL":
-					return (byte)eAT2000Modes.AutoLevelSet;
-
 				default:
 					return 0xFF;
 			}
