@@ -589,6 +589,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     // A true return only means the request was started. The outcome arrives later
@@ -599,6 +601,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -626,6 +632,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -634,6 +642,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -666,6 +678,11 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                        {
+                            m_AsyncState = null;
+                            return false;
+                        }
                     }
 
                     // A null state here means the operation already finished or failed inside the
@@ -680,6 +697,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
             }
             return retval;
@@ -706,6 +727,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -714,6 +737,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -733,6 +760,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -741,6 +770,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -763,6 +796,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -771,6 +806,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -788,6 +827,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -796,6 +837,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -815,6 +860,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -823,6 +870,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -846,6 +897,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -854,6 +907,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -871,6 +928,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -879,6 +938,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -896,6 +959,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -904,6 +969,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -929,6 +998,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -937,6 +1008,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -957,6 +1032,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -965,6 +1042,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -988,6 +1069,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -996,6 +1079,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1025,6 +1112,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1033,6 +1122,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1051,6 +1144,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1059,6 +1154,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1078,6 +1177,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1086,6 +1187,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1105,6 +1210,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1113,6 +1220,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1137,6 +1248,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1145,6 +1258,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1163,6 +1280,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1171,6 +1290,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1191,6 +1314,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1199,6 +1324,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1216,6 +1345,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1224,6 +1355,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1242,6 +1377,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1250,6 +1387,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1280,6 +1421,7 @@ namespace AvCommunicationLogicLayer
                             break;
                         default:
                             hr = mappingSucceeded = false;
+                            m_AsyncState = null;
                             break;
                     }
 
@@ -1293,6 +1435,11 @@ namespace AvCommunicationLogicLayer
                             // Save the incoming request object 
                             if (m_AsyncState != null)
                                 m_AsyncState.ar = ar;
+                            if (ar == null)
+                            {
+                                m_AsyncState = null;
+                                hr = false;
+                            }
                         }
                     }
                 }
@@ -1301,6 +1448,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1337,6 +1488,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1345,6 +1498,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1363,6 +1520,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1371,6 +1530,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1391,6 +1554,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1399,6 +1564,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1416,6 +1585,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1424,6 +1595,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1441,6 +1616,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1449,6 +1626,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1467,6 +1648,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1475,6 +1658,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
@@ -1495,6 +1682,8 @@ namespace AvCommunicationLogicLayer
                         // Save the incoming request object 
                         if (m_AsyncState != null)
                             m_AsyncState.ar = ar;
+                        if (ar == null)
+                            m_AsyncState = null;
                     }
 
                     return (ar != null);
@@ -1503,6 +1692,10 @@ namespace AvCommunicationLogicLayer
             }
             catch (Exception e)
             {
+                lock (this)
+                {
+                    m_AsyncState = null;
+                }
                 System.Diagnostics.Trace.WriteLine("Exception in CLL : " + e.Message, "exception");
                 return false;
             }
