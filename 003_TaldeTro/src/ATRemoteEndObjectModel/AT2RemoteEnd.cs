@@ -781,11 +781,13 @@ namespace ATRemoteEndObjectModel {
         /// <param name="Packet">IPacket object containing response information.</param>
         public void OnReceivedResponsePacket(IPacket Packet) {
             // check if we have a request and the state machine is in the correct state
-            if (m_CurrentRequest != null && State.State == ATConnectionState.States.SendingRequest) {
-                // Responses are kept only while a request expecting one is pending. A response
-                // arriving in any other state is discarded, and OnCompleted passes this stored
-                // packet on as the result.
-                m_CurrentRequest.Result = Packet;
+            lock (State) {
+                if (m_CurrentRequest != null && State.State == ATConnectionState.States.SendingRequest) {
+                    // Responses are kept only while a request expecting one is pending. A response
+                    // arriving in any other state is discarded, and OnCompleted passes this stored
+                    // packet on as the result.
+                    m_CurrentRequest.Result = Packet;
+                }
             }
         }
 
