@@ -18,7 +18,7 @@ namespace ATRemoteEndObjectModel
 		protected uint m_uiProgressUpperBound;
 		protected uint m_uiProgressPosition;
 		protected string m_strProgressUnit;
-		protected bool m_bCompleted;
+		protected volatile bool m_bCompleted;
 		protected object m_oResult = null;
 		protected string m_strFailureDescription;
 
@@ -52,10 +52,10 @@ namespace ATRemoteEndObjectModel
 		/// </summary>
 		public void MarkAsCompleted(object oResult, System.Exception e)
 		{
-			m_bCompleted = true;
 			m_oResult = oResult;
 			m_ePendingException = e;
 			m_dateEndTime = DateTime.Now;
+			m_bCompleted = true;
 		}
 		#region IAvAsyncRequest Members
 		public uint ProgressPos
