@@ -215,6 +215,10 @@ namespace TaldeTro.AT1800Server
                     ResponseParser.FileLength = (uint)fi.Length;
                     SendPacket(ResponsePacket, ProxyEndPoint.Client);
                 }
+                else
+                {
+                    SendNackToClient(NackParser.NackCodes.eTransferCancelRequest, Packet);
+                }
             }
         }
 
