@@ -23,7 +23,7 @@ namespace TaldeTro.AT2000Communications
         /// last path confirmed by an ack.
         /// </summary>
         int m_iLastPendingItemIndex = -1;
-        int m_iLastSentItemIndex = 0;
+        int m_iLastSentItemIndex = -1;
        
         #endregion
 
@@ -102,9 +102,9 @@ namespace TaldeTro.AT2000Communications
                         DeletePacket.PrepareForSending(m_ucLocalID, m_ucRemoteID);
                         UpdateStatus(m_nCurrentRetryNumber == 0 ? "Deleting..." : string.Format("Retrying delete {0}", m_nCurrentRetryNumber.ToString() ));
                         m_nCurrentRetryNumber++;
-                        // When new paths were added the retry counter restarts at zero, so the
+                        // When paths not sent before were added the retry counter restarts at zero, so the
                         // limit applies per batch rather than across the whole list.
-                        if (iLastPendingItemIndex != m_iLastPendingItemIndex)
+                        if (iLastPendingItemIndex != m_iLastPendingItemIndex && iLastPendingItemIndex != m_iLastSentItemIndex)
                         {
                             m_nCurrentRetryNumber = 0;
                         }
@@ -152,7 +152,7 @@ namespace TaldeTro.AT2000Communications
         {
             base.Reset();
             m_iLastPendingItemIndex = -1;
-            m_iLastSentItemIndex = 0;
+            m_iLastSentItemIndex = -1;
         }
 
  
