@@ -345,9 +345,9 @@ namespace TaldeTro.AT2000Communications
 							}
 							else
 							{
-								// The check is >= 1, not >= 0, so a nack right after block 0 was
-								// acked restarts at block 0 again.
-								if (m_nLastAckedBlock >= 1)
+								// A nack restarts at the block after the last acked one, or at
+								// block 0 if none is acked yet.
+								if (m_nLastAckedBlock >= 0)
 								{
 									m_nCurrentBlock = m_nLastAckedBlock + 1;
 								}
