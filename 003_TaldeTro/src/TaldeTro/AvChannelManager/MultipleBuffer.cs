@@ -212,14 +212,27 @@ namespace TaldeTro.AvChannelManager
 			// out again.
 			if (LenghtRead > 0)
 			{
-				ChannelBuffer ChannelBufferTmp = m_buffers[m_nNextReceptionBuffer];
-				ChannelBufferTmp.m_nDataLenght = LenghtRead;
-				m_nNextReceptionBuffer++;
-
-				if (m_nNextReceptionBuffer >= m_nNumberOfReceptionBuffer)
+				int Last = (m_nNextReceptionBuffer + m_nNumberOfReceptionBuffer - 1) % m_nNumberOfReceptionBuffer;
+				// While bytes are queued, a receive that fits behind the last queued buffer is added
+				// to it, so a frame split over many small receives takes only a few buffers.
+				if ((m_nNextReceptionBuffer != m_nCurrentBuffer) &&
+					(m_buffers[Last].m_nDataLenght + LenghtRead <= m_nSizeOfEachReceptionBuffer))
 				{
-					m_nNextReceptionBuffer = 0;
-				}						
+					Buffer.BlockCopy(m_buffers[m_nNextReceptionBuffer].m_nBuffer, 0, m_buffers[Last].m_nBuffer, m_buffers[Last].m_nDataLenght, LenghtRead);
+					m_buffers[Last].m_nDataLenght += LenghtRead;
+				}
+				// Otherwise the next buffer is taken, unless that would wrap onto the read index.
+				else if (((m_nNextReceptionBuffer + 1) % m_nNumberOfReceptionBuffer) != m_nCurrentBuffer)
+				{
+					ChannelBuffer ChannelBufferTmp = m_buffers[m_nNextReceptionBuffer];
+					ChannelBufferTmp.m_nDataLenght = LenghtRead;
+					m_nNextReceptionBuffer++;
+
+					if (m_nNextReceptionBuffer >= m_nNumberOfReceptionBuffer)
+					{
+						m_nNextReceptionBuffer = 0;
+					}
+				}
 			}
 		}
 	
