@@ -280,7 +280,7 @@ namespace TaldeTro.AvSocketListener
                     connected = h.workSocket.Connected;
                     if (ar.CompletedSynchronously)
                     {
-                        connected = false;
+                        connected = true;
                     }
                     if (connected)
                     {
@@ -559,9 +559,22 @@ namespace TaldeTro.AvSocketListener
         {
             SocketListener ConnListen = (SocketListener)ar.AsyncState;
 
-            if (ConnListen.m_slistener != null)
+            Socket listener = ConnListen.m_slistener;
+            if (listener != null)
             {
-                Socket s = ConnListen.m_slistener.EndAccept(ar);
+                Socket s;
+                try
+                {
+                    s = listener.EndAccept(ar);
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
+                catch (SocketException)
+                {
+                    return;
+                }
 
                 if (ConnListen.m_bListenining)
                 {
