@@ -199,15 +199,14 @@ namespace TaldeTro.RenvaVex
 						object	result = methodInfo.Invoke(type,new object[]{packet});
 						int	lnResult = (int)result;
 						// Ties keep every type with the top score, so callers may receive several
-						// parsers. A score of 0 is never beaten, so types that report 0 also stay
-						// in the list until something scores higher.
+						// parsers. Types that report 0 are never kept.
 						if (lnResult > score)
 						{
 							score = lnResult;
 							loMatch.Clear();
 							loMatch.Add(type);
 						}
-						else if (lnResult == score)
+						else if (lnResult == score && lnResult > 0)
 						{
 							loMatch.Add(type);
 						}
