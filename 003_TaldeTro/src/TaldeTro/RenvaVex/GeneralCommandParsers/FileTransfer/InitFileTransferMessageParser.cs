@@ -146,8 +146,8 @@ namespace TaldeTro.RenvaVex.GeneralCommandParsers.FileTransfer
             {
                 this.SetByte(value,20);
                 // The section is resized to fit the header, the name and one terminator. A length
-                // of 10 gives 31 bytes.
-                this.SetDataSectionFixedSize(20 + value + 1);
+                // of 10 gives 32 bytes.
+                this.SetDataSectionFixedSize(InitFileTransferCommandParser.MinDataLen + value + 1);
             }  
         }
         public string FileName
