@@ -90,7 +90,7 @@ namespace TaldeTro.RenvaVex.GeneralCommandParsers
         {
             get
             {
-                return true;
+                return false;
             }
         }
     }
