@@ -11,7 +11,7 @@ namespace TaldeTro.RenvaVex.GeneralCommandParsers
     /// </summary>
     public class SyncMessageParser : GeneralMessageParser
     {
-        private const int MinDataLen = 6;
+        private const int MinDataLen = 10;
         public SyncMessageParser(DrarorenPacket Packet)
             : base(Packet)
         {
@@ -36,8 +36,7 @@ namespace TaldeTro.RenvaVex.GeneralCommandParsers
             }
         }
         /// <summary>
-        /// The parameter runs to offset 10, which is beyond the six-byte minimum. It depends on the
-        /// packet being large enough.
+        /// The parameter runs to offset 10, which is the end of the ten-byte minimum data length.
         /// </summary>
         public UInt32 SyncParam
         {
