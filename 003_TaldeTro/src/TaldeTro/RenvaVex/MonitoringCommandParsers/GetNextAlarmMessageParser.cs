@@ -24,7 +24,7 @@ namespace TaldeTro.RenvaVex.MonitoringCommandParsers
 
 		protected override int GetMinimumDataLen()
 		{
-			return 656;
+			return 32 + 625;
 		}
 
 		public override AT2X00MonitoringAlarmWrapper GetAT2000AlarmWrapper()
