@@ -82,16 +82,16 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
                     {
                         throw new System.ApplicationException("Max 255 tap allowed");
                     }
-                    this.PreTapCount = (byte)value.Length;
                     // Post taps are read before the pre count changes the layout, then rewritten
                     // at their new offset once pre taps are written.
                     QAMEqualizerTap[] post = this.PostTaps;
+                    this.PreTapCount = (byte)value.Length;
                     int iOffset = MinDataLen;
                     int iElementSize = 4;
 
                     // Size = 46 + 4 * (pre + post); for example 2 pre and 3 post taps give 66
                     // bytes.
-                    this.SetDataSectionFixedSize(MinDataLen + value.Length * iElementSize + this.PostTaps.Length * iElementSize);
+                    this.SetDataSectionFixedSize(MinDataLen + value.Length * iElementSize + post.Length * iElementSize);
 
                     for (int i = 0; i < value.Length; i++)
                     {
