@@ -15,12 +15,17 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
         private const int MinDataLen = 4;
 
         /// <summary>
-        /// GetMinimumDataLen is not overridden, so a new packet is sized to the base 3 bytes rather
-        /// than 4.
+        /// GetMinimumDataLen is overridden, so a new packet is sized to 4 bytes rather than
+        /// the base 3.
         /// </summary>
         public QAMGetNormFileCommandParser(AvDrarorenProtocol.DrarorenPacket Packet)
             : base(Packet)
         {
+        }
+
+        protected override int GetMinimumDataLen()
+        {
+            return MinDataLen;
         }
 
         protected override QAMSubModes GetSubMode()

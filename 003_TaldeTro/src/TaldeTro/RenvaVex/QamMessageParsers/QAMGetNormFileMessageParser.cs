@@ -19,6 +19,11 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
         {
         }
 
+        protected override int GetMinimumDataLen()
+        {
+            return MinDataLen;
+        }
+
         /// <summary>
         /// Shares the sub mode with the command parser; only the exact length, 36 against 4, tells
         /// the two apart.
