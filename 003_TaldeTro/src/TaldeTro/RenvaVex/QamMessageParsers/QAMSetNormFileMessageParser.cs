@@ -8,7 +8,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
     /// </summary>
     public class QAMSetNormFileMessageParser : QAMMessageParser
     {
-        private const int MinDataLen = 4;
+        private const int MinDataLen = 5;
 
         public QAMSetNormFileMessageParser(DrarorenPacket Packet)
             : base(Packet)
