@@ -15,7 +15,7 @@ namespace TaldeTro.RenvaVex
 		/// minimum size of the packet Data Section.
 		/// MISSING U16 : num
 		/// </summary>
-		private const int MinDataLen = 2;
+		private const int MinDataLen = 16;
 
 		private SMnChannel[] mChannels = null;
 		private MeasureBitFieldBuffer mEnabledMeasures = null;
@@ -147,7 +147,7 @@ namespace TaldeTro.RenvaVex
 		/// <summary>
 		/// Whether the length is fixed or variable
 		/// </summary>
-		static public bool IsFixedLength { get { return true; } }
+		static public bool IsFixedLength { get { return false; } }
 
 		#endregion
 
