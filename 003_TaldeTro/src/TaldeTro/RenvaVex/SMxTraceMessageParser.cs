@@ -71,7 +71,12 @@ namespace TaldeTro.RenvaVex
 		public short NumberOfChannel
 		{
 			get { GetByte(0); return GetShort(4); }
-			set { CreateChannels(value); }
+			set {
+				if ( value > 0 && 6 + (value - 1) * MinChannelLen > byte.MaxValue ) {
+					throw new ArgumentOutOfRangeException("value");
+				}
+				CreateChannels(value);
+			}
 		}
 
 		#region IMeasureSettingsProperties
