@@ -120,7 +120,7 @@ namespace TaldeTro.RenvaVex
 				// Align the trace
 				byte[] realignedTrace = TraceAlignment.AlignTrace(value);
 				// leaves first byte
-				byte[] dataSection = new byte[625];
+				byte[] dataSection = new byte[MinDataLen];
 				System.Buffer.BlockCopy(realignedTrace, 0, dataSection, 1, 625);
 				// set the data section
 				m_Packet.DataSection = dataSection;
