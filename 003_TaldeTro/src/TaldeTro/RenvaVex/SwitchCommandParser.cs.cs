@@ -162,10 +162,10 @@ namespace TaldeTro.RenvaVex.SwitchCommandParsers
             set
             {
                 SetUShort(value, 4);
-                // The data section becomes the sub-command word plus the count word plus one word
-                // per port. For example, 3 ports give 4 + 6 = 10 bytes, with the port words
-                // starting at offset 6.
-                SetDataSectionFixedSize(4 + value * 2);
+                // The data section becomes the leading word, the sub-command word and the count word
+                // plus one word per port. For example, 3 ports give 6 + 6 = 12 bytes, with the port
+                // words starting at offset 6.
+                SetDataSectionFixedSize(6 + value * 2);
             }
         }
         public UInt16[] PortList
