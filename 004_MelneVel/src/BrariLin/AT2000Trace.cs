@@ -96,6 +96,10 @@ namespace BrariLin
 		public AT2000Trace(byte ModeNumber)
 		{
 			settings = CreateBaseSettingsFromModeNumber(ModeNumber);
+			if (settings == null)
+			{
+				throw new AT2500XMLException("Mode of the trace is unsupported");
+			}
 			settings.TraceInfo = this;
 		}
 
@@ -595,6 +599,10 @@ namespace BrariLin
 			{
 				// When no settings exist yet, the mode comes from the document itself.
 				settings = CreateBaseSettingsFromModeNumber((byte)DalraNixUtil.GetNodePropertyLong(XMLRoot, "ModeNumber", -1));
+				if (settings == null)
+				{
+					throw new AT2500XMLException("Mode of the trace is unsupported");
+				}
 				settings.TraceInfo = this;
 			}
 			else
