@@ -157,10 +157,13 @@ namespace MelneVel.ChannelPlan
                 if (Type != value)
                 {
                     mBlock.SetByte(30, value);
-                    // Only Digital and Analog build a new description. Switching to Other leaves
-                    // the previous description object in place.
+                    // Each known type builds a new description on its own block.
                     switch (value)
                     {
+                        case (Int32)eChannelTypes.Other:
+                            mChannelDesc = new SChannelOther();
+                            mChannelDesc.LoadFromBlock(new BlockStream((ushort)0x2169, (ushort)HEADER_TYPE_CHANNEL, 0).AppendNewBlock((ushort)HEADER_TYPE_CHANNEL_OTHER, 23));
+                            break;
                         case (Int32)eChannelTypes.Digital:
                             // The old description is discarded and a digital one with default
                             // values is built in its place.
@@ -318,9 +321,10 @@ namespace MelneVel.ChannelPlan
             // description is carried over.
             AvChannel.SChannelDigital channel = new AvChannel.SChannelDigital();
             BlockStream bs = new BlockStream((ushort)0x2169, (ushort)HEADER_TYPE_CHANNEL, 0);
-            // The new block is sized from the digital description's data length and typed as the
-            // digital child, so it can be saved like a loaded one.
-            Block b = bs.AppendNewBlock((ushort)HEADER_TYPE_CHANNEL_DIGITAL, channel.mBlock.DataLength);
+            // The new block holds the 16 data bytes of the digital layout, which ends at byte 20
+            // with its header, and is typed as the digital child, so it can be saved like a
+            // loaded one.
+            Block b = bs.AppendNewBlock((ushort)HEADER_TYPE_CHANNEL_DIGITAL, 16);
             channel.LoadFromBlock(b);
             channel.CenterFreqMHz = 0;
             channel.m_J83_Annexe = CH_J83_ANNEXE_NONE;
@@ -343,7 +347,7 @@ namespace MelneVel.ChannelPlan
             // field 1, offsets and frequencies zero, and all CSO tags off.
             AvChannel.SChannelAnalog channel = new AvChannel.SChannelAnalog();
             BlockStream bs = new BlockStream((ushort)0x2169, (ushort)HEADER_TYPE_CHANNEL, 0);
-            Block b = bs.AppendNewBlock((ushort)HEADER_TYPE_CHANNEL_ANALOG, channel.mBlock.DataLength);
+            Block b = bs.AppendNewBlock((ushort)HEADER_TYPE_CHANNEL_ANALOG, 121);
             // LoadFromBlock must run before the assignments below, because it binds every
             // sub-measurement to its offset in the new block.
             channel.LoadFromBlock(b);
