@@ -140,10 +140,18 @@ namespace MelneVel.ChannelPlan
 		{
 			Block b = bs.AppendNewBlock(GetBlockType(), (UInt16)mBlock.DataLength);
 			mBlock.CopyTo(b);
+			UInt16 saved = 0;
 			for (int i = 0; i < NumberOfChannels; i++)
 			{
-				Channels[i].SaveToBlockStream(bs);
+				if (Channels[i] != null)
+				{
+					Channels[i].SaveToBlockStream(bs);
+					saved++;
+				}
 			}
+			// The saved count is the number of channel blocks that follow, so reading finds
+			// the next plan after them.
+			b.SetUInt16(161, saved);
 		}
 	}
 }
