@@ -421,7 +421,8 @@ namespace MelneVel
 				{
 					TraceInfo.Channel = channel.Number;
 				}
-				this.ChannelNumber = Byte.Parse(channel.Number);
+				byte number;
+				this.ChannelNumber = byte.TryParse(channel.Number, out number) ? number : (short)0;
 			}
 			catch
 			{

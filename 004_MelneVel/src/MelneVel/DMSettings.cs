@@ -401,16 +401,16 @@ namespace MelneVel
 					break;
 			}
 			ObroTo.LanneTro.WriteLine("DM, Read Setting, CF: " + this.CenterFrequency.ToString());
-			// When the channel number does not parse as a byte (text, or over 255), the error is
-			// swallowed. The trace label may already be set at that point, while ChannelNumber
-			// keeps its old value.
+			// When the channel number does not parse as a byte (text, or over 255), ChannelNumber
+			// is reset to zero. The trace label is already set at that point.
 			try 
 			{
                 if (TraceInfo != null)
                 {
                     TraceInfo.Channel = channel.Number;
                 }
-				ChannelNumber	= byte.Parse(channel.Number);
+				byte number;
+				ChannelNumber	= byte.TryParse(channel.Number, out number) ? number : (short)0;
 			}
 			catch 
 			{

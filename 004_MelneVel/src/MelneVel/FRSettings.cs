@@ -668,9 +668,9 @@ namespace MelneVel
                 {
                     TraceInfo.Channel = channel.Number;
                 }
-				// A channel number that is not a byte is ignored silently, leaving the previous
-				// ChannelNumber in place.
-				ChannelNumber	= byte.Parse(channel.Number);
+				// A channel number that is not a byte resets ChannelNumber to zero.
+				byte number;
+				ChannelNumber	= byte.TryParse(channel.Number, out number) ? number : (short)0;
 			}
 			catch 
 			{

@@ -315,10 +315,10 @@ namespace MelneVel
 				{
 					TraceInfo.Channel = channel.Number;
 				}
-				// Channel numbers that are not a plain byte value, e.g. "S21" or "300", throw here
-				// and are swallowed, leaving the previous channel number; the trace channel name
-				// is already set by then.
-				this.ChannelNumber = byte.Parse(channel.Number);
+				// Channel numbers that are not a plain byte value, e.g. "S21" or "300", reset the
+				// channel number to zero; the trace channel name is already set by then.
+				byte number;
+				this.ChannelNumber = byte.TryParse(channel.Number, out number) ? number : (short)0;
 			}
 			catch
 			{

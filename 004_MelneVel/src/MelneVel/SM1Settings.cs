@@ -557,10 +557,10 @@ namespace MelneVel
             try
             {
                 TraceInfo.Channel = channel.Number;
-                // Byte.Parse throws for non-numeric values or values above 255. The catch then
-                // leaves the video channel as it was, and the trace channel may already be set by
-                // then.
-                car.VideoChannel = Byte.Parse(channel.Number);
+                // Non-numeric values or values above 255 reset the video channel to zero, and the
+                // trace channel is already set by then.
+                byte number;
+                car.VideoChannel = byte.TryParse(channel.Number, out number) ? number : (short)0;
                 this[0] = car;
 
             }

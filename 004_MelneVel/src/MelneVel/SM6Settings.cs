@@ -213,9 +213,10 @@ namespace MelneVel
 
             try
             {
-                // A non-numeric number, or one outside the short range, leaves the previous video
-                // channel in place.
-                carrier.VideoChannel = short.Parse(channel.Number);
+                // A non-numeric number, or one outside the short range, resets the video channel
+                // to zero.
+                short number;
+                carrier.VideoChannel = short.TryParse(channel.Number, out number) ? number : (short)0;
             }
             catch (Exception)
             { }
