@@ -132,15 +132,15 @@ namespace MelneVel
             }
             // Default span for every channel type; the analog and digital branches below replace
             // it, so channels of type Other keep this value.
-            Span = 6;
-            // A channel number that is not a whole number from 0 to 255 makes byte.Parse throw;
-            // the empty catch then leaves ChannelNumber unchanged, and TraceInfo.Channel may
-            // already have been set.
+            Span = 6000000;
+            // A channel number that is not a whole number from 0 to 255 resets ChannelNumber to
+            // zero, and TraceInfo.Channel may already have been set.
             try
             {
                 if (TraceInfo != null)
                     TraceInfo.Channel = channel.Number;
-                ChannelNumber = byte.Parse(channel.Number);
+                byte number;
+                ChannelNumber = byte.TryParse(channel.Number, out number) ? number : (short)0;
             }
             catch { }
 
