@@ -790,7 +790,7 @@ namespace MelneVel
 			}
 			
 			CTBInChannelFreqOffset = (int)DalraNixUtil.GetNodePropertyLong(statusNode, "CTBInChGatedFreqOffset", 0);
-			CTBCoherentDistortionEnable = DalraNixUtil.GetNodePropertyBool(statusNode, "CTBCoherentDistortionEnable",false);
+			CTBCoherentDistortionEnable = DalraNixUtil.GetNodePropertyBool(statusNode, "CoherentDistortionEnable", DalraNixUtil.GetNodePropertyBool(statusNode, "CTBCoherentDistortionEnable", false));
 
 			XmlNode tracesConfiguration = DalraNixUtil.GetNodeRef(statusNode, "TracesConfiguration");
 			XmlNode configNode = DalraNixUtil.GetNodeRef(tracesConfiguration, "Config");
@@ -1133,10 +1133,10 @@ namespace MelneVel
 			try
 			{
 				if (TraceInfo != null) TraceInfo.Channel = channel.Number;
-				// byte.Parse throws for any value outside 0 to 255 or with non-digit text. The
-				// catch only logs it, so ChannelNumber keeps its previous value. TraceInfo.Channel
-				// is set first and still takes the raw text.
-				this.ChannelNumber = byte.Parse(channel.Number.Trim());
+				// Any value outside 0 to 255 or with non-digit text resets ChannelNumber to zero.
+				// TraceInfo.Channel is set first and still takes the raw text.
+				byte number;
+				this.ChannelNumber = byte.TryParse(channel.Number.Trim(), out number) ? number : (short)0;
 			}
 			catch (Exception error)
 			{
