@@ -981,7 +981,7 @@ namespace MelneVel
                     }
                     writer.CloseTag();
 
-                    writer.OpenTag("PostTap ", true,
+                    writer.OpenTag("PostTap", true,
                         new DalraNixAttribute("NbrOfElement", (int)m_nPostTaps));
                     for (byte bCurrent = 0; bCurrent < m_nPostTaps; bCurrent++)
                     {
@@ -2040,10 +2040,11 @@ namespace MelneVel
             try
             {
                 // The trace channel is set before parsing. A number that is not numeric, or above
-                // 255, leaves ChannelNumber unchanged but has still reached TraceInfo.
+                // 255, resets ChannelNumber to zero but has still reached TraceInfo.
                 if (TraceInfo != null)
                     TraceInfo.Channel = channel.Number;
-                ChannelNumber = byte.Parse(channel.Number);
+                byte number;
+                ChannelNumber = byte.TryParse(channel.Number, out number) ? number : (byte)0;
             }
             catch
             {
