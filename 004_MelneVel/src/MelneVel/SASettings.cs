@@ -121,7 +121,7 @@ namespace MelneVel
             // at 72 and V2 at 73. V2's noise flag shares offset 65 with IsNoiseMarker, and H1 and
             // H2 positions sit at 92 and 94.
             V1.PositionLength = 8;
-            V1.PositionPosition = 2;
+            V1.PositionPosition = 76;
             V1.EnabledLength = 1;
             V1.EnabledPosition = 72;
 
@@ -148,9 +148,8 @@ namespace MelneVel
             SetMarker(H2.MarkerType, H2);
 
             BufferMarker FMMarker = new BufferMarker(eMarkerType.FM, DataBuffer);
-            // The FM marker position and V2's noise flag both use byte 65, so writing one changes
-            // the other.
-            FMMarker.PositionPosition = 65;
+            // The FM marker position uses byte 66, the same byte as FMHorizontalMarkerPosition.
+            FMMarker.PositionPosition = 66;
             FMMarker.PositionLength = 1;
             SetMarker(FMMarker.MarkerType, FMMarker);
             SetMarker(eMarkerType.Tilt, new TiltMarker());
