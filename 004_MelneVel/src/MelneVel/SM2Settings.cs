@@ -63,9 +63,10 @@ namespace MelneVel
                 {
                     TraceInfo.Channel = channel.Number;
                 }
-                // ChannelNumber in this class also writes offset 28, the same bytes as Frequency,
-                // so this call overwrites the frequency set just above.
-                ChannelNumber = System.Byte.Parse(channel.Number);
+                // ChannelNumber writes carrier 0's video channel at offset 36, clear of Frequency
+                // at 28.
+                byte number;
+                ChannelNumber = byte.TryParse(channel.Number, out number) ? number : (short)0;
             }
             catch
             {
@@ -80,7 +81,8 @@ namespace MelneVel
                     // Carrier 1 is set only for analog channels. For other channel types it keeps
                     // its earlier contents.
                     car.CenterFrequency = analog.VA1Separation + analog.VideoFrequency;
-                    car.AudioChannel = Byte.Parse(channel.Number);
+                    byte number;
+                    car.AudioChannel = byte.TryParse(channel.Number, out number) ? number : (short)0;
                     this[1] = car;
                 }
             }
@@ -124,18 +126,17 @@ namespace MelneVel
         }
 
         /// <summary>
-        /// This is a short at offset 28, so it overlaps the first two bytes of Frequency rather
-        /// than the base video channel field at 36.
+        /// This is a short at offset 36, the base video channel field, apart from Frequency.
         /// </summary>
         public short VideoChannel
         {
             get
             {
-                return DataBuffer.GetShort(28);
+                return DataBuffer.GetShort(36);
             }
             set
             {
-                DataBuffer.SetShort(value, 28);
+                DataBuffer.SetShort(value, 36);
             }
         }
 
