@@ -558,9 +558,8 @@ namespace MelneVel
       }
       set
       {
-        // The test looks at the old count instead of the new value. Because the count is a byte,
-        // values from 251 to 255 can be stored even though the array holds 250.
-        if (m_nNumberChannels > 250)
+        // The new value is checked so that the count never exceeds the 250-entry array.
+        if (value > 250)
         {
           throw new Exception("Unable to set the number of channels to more than 250");
         }
@@ -1073,7 +1072,7 @@ namespace MelneVel
             foreach (MeasurementChannel mc in MeasureContainer)
             {
               // see, if the array size has to be increased
-              NumberOfChannels = (byte)System.Math.Max((UInt16)NumberOfChannels, mc.ChannelIndex);
+              NumberOfChannels = checked((byte)System.Math.Max((UInt16)NumberOfChannels, mc.ChannelIndex + 1));
 
               // make sure the array contains an element at the positionm, and the measurement can be merged (not Trendsmn style)
               if (m_Channels[mc.ChannelIndex] == null)
