@@ -184,6 +184,7 @@ namespace MelneVel.Settings
 			case eMarkerType.CoherentDistortion:
 				mOrientation = MarkerOrientation.Vertical;
 				mstrIdentifier = "1";
+				mstrType = "coherent_distortion";
 				break;
 			}
 		}
