@@ -183,7 +183,7 @@ namespace ObroTo
                 {
                     this.mFilePath = filePath;
                     string dir = Path.GetDirectoryName(this.FilePath);
-                    if (!Directory.Exists(dir))
+                    if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
                     {
                         Directory.CreateDirectory(dir);
                     }
