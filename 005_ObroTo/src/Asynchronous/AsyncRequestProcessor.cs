@@ -112,6 +112,7 @@ namespace ObroTo.Asynchronous
                 default:
                     break;
                 case RequestProcessorStates.Stopped:
+                    mDesiredState = RequestProcessorStates.Waiting;
                     Start();
                     break;
                 case RequestProcessorStates.Waiting:
@@ -152,7 +153,10 @@ namespace ObroTo.Asynchronous
             if (State != RequestProcessorStates.Stopped)
             {
                 LanneTro.WriteLine("Processing thread did not stop after " + maximumWaitTime.ToString());
-                mThread.Abort();
+                if (mThread != null)
+                {
+                    mThread.Abort();
+                }
                 ChangeStatus(RequestProcessorStates.Stopped);
             }
         }
@@ -175,8 +179,7 @@ namespace ObroTo.Asynchronous
         {
             if (mCurrentState != state)
             {
-                mCurrentState = state;
-                switch (mCurrentState)
+                switch (state)
                 {
                     case RequestProcessorStates.Waiting:
                         // Entering Waiting resets the event so the next WaitOne blocks until a new
@@ -186,6 +189,7 @@ namespace ObroTo.Asynchronous
                     case RequestProcessorStates.Stopped:
                         break;
                 }
+                mCurrentState = state;
                 if (ProcessorStatusChanged != null)
                 {
                     ProcessorStatusChanged(this);
@@ -259,7 +263,13 @@ namespace ObroTo.Asynchronous
                     // does not block before seeing it.
                     if (mDesiredState != RequestProcessorStates.Stopped)
                     {
-                        mWaitHandler.WaitOne();
+                        // A request queued before the state change found no Waiting processor to
+                        // signal, so the list is checked again before blocking.
+                        if (bPausedRequest || mRequestList.Count == 0)
+                        {
+                            mWaitHandler.WaitOne();
+                        }
+                        mWaitHandler.Reset();
                     }
                     else
                     {
