@@ -160,7 +160,17 @@ namespace ObroTo.Asynchronous
                 }
             }
             // Requests still waiting are dropped, not run; their results are never executed.
-            mPendingRequests.Clear();
+            lock (mPendingRequests)
+            {
+                mPendingRequests.Clear();
+            }
+            // Processors that stopped before the pool watched them raise no event, so they are
+            // removed here.
+            GarbageCollectProcessors();
+            if (mRequestProcessorList.Count == 0)
+            {
+                ChangeStatus(ProcessorPoolState.Closed);
+            }
         }
 
 
