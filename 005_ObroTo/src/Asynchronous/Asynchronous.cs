@@ -280,7 +280,7 @@ namespace ObroTo.Asynchronous
 			}
 			catch(System.Exception err)
 			{
-				mPendingException = err.InnerException;
+				mPendingException = (err.InnerException != null) ? err.InnerException : err;
 			}
 			// The wait handle is set before completion handlers run, so a waiter may resume before
 			// they finish.
