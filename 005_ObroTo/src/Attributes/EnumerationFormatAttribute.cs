@@ -71,6 +71,8 @@ namespace ObroTo.Attributes
 			string[] names = Enum.GetNames(enumType);
 
 			string enumName = enumType.Name;
+			mStrings = new Hashtable();
+			mFormat = DefaultEnumerations.Custom;
 
 			foreach(string name in names)
             {
@@ -78,9 +80,11 @@ namespace ObroTo.Attributes
 				{
                     string searchName = enumName + "." + name;
 
-					// The looked-up string is discarded, so mFormat stays None after this
-					// constructor.
+					// The looked-up string is stored; entries without a resource text fall back
+					// to GetDisplayableName when formatted.
 					string str = rm.GetString(searchName);
+					if(str != null)
+						mStrings[name] = str;
 				}
 				catch(Exception)
 				{
