@@ -17,7 +17,7 @@ namespace ObroTo
     [DllImport("KERNEL32.DLL", EntryPoint="GetModuleFileName", CharSet=CharSet.Unicode, SetLastError=true, CallingConvention=CallingConvention.StdCall)]
     public static extern int GetModuleFileName(IntPtr hmodule,
       [In, Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex=2) ] byte[] path,
-      [In, Out] ref int pathlen
+      int pathlen
     );
 
     /// <summary>
@@ -65,10 +65,10 @@ namespace ObroTo
 
       // 1024 bytes hold 512 UTF-16 characters, the limit for the module path here.
       byte[] path = new byte[1024];
-      int pathlen = path.Length;
+      int pathlen = path.Length / 2;
 
       // Get the entire path file... /bla/bla/bla/file.ext
-      GetModuleFileName(IntPtr.Zero, path, ref pathlen);
+      GetModuleFileName(IntPtr.Zero, path, pathlen);
       // The whole buffer is decoded, including trailing zero characters; cutting at the last
       // separator below drops them with the file name.
       ReturnValue = Encoding.Unicode.GetString(path);

@@ -11,7 +11,7 @@
 #include <strings.h>
 #include <sys/stat.h>
 
-int GetModuleFileName(void *module, unsigned char *path, int *pathlen)
+int GetModuleFileName(void *module, unsigned char *path, int pathlen)
 {
     char cmdline[8192], full[PATH_MAX];
     const char *exe = NULL;
@@ -34,8 +34,8 @@ int GetModuleFileName(void *module, unsigned char *path, int *pathlen)
     }
     if (exe == NULL || realpath(exe, full) == NULL)
         return 0;
-    /* The buffer is *pathlen bytes; each character takes two, and one terminator is kept. */
-    for (i = 0; full[i] != '\0' && (int)(2 * i + 3) < *pathlen; i++) {
+    /* The buffer holds pathlen UTF-16 characters, one of them the terminator. */
+    for (i = 0; full[i] != '\0' && (int)(i + 1) < pathlen; i++) {
         path[2 * i] = (unsigned char)full[i];
         path[2 * i + 1] = 0;
         chars++;
