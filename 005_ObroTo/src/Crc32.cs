@@ -173,8 +173,8 @@ namespace ObroTo
                 {
                     // memoriss current position
                     long position = stream.Position;
-                    // Errors part-way through are swallowed, leaving the CRC of whatever was read
-                    // before the failure.
+                    // Errors part-way through are passed on to the caller once the position is
+                    // restored.
                     try
                     {
                         // where to read
@@ -206,6 +206,7 @@ namespace ObroTo
                     }
                     catch(Exception)
                     {
+                        throw;
                     }
                     finally
                     {
