@@ -13,11 +13,12 @@ namespace ObroTo.DataAccess
 		Thread mThread = null;
 
 		/// <summary>
-		/// The reader field is never assigned from iReader, so Initialize adds no rows and the
-		/// background fill starts only when iInitialRecordCount is zero.
+		/// The reader is stored, Initialize reads the first rows, and the background fill
+		/// starts when that many rows were read.
 		/// </summary>
 		public AsyncFillDataTable(System.Data.IDataReader iReader, int iInitialRecordCount)
 		{
+			miReader = iReader;
 			Initialize(iInitialRecordCount);
 			if(this.Rows.Count == iInitialRecordCount)
 			{
@@ -28,7 +29,7 @@ namespace ObroTo.DataAccess
 
 		protected void Initialize(int iInitialRecordCount)
 		{
-			// Columns are rebuilt from the schema table's own columns, and the first rows are read
+			// Columns are rebuilt from the schema table's rows, and the first rows are read
 			// synchronously.
 			if(miReader != null && miReader.IsClosed != true)
 			{
@@ -37,11 +38,10 @@ namespace ObroTo.DataAccess
 				this.Columns.Clear();
 				if( dt != null)
 				{
-					foreach(DataColumn c in dt.Columns)
+					foreach(DataRow r in dt.Rows)
 					{
 						this.Columns.Add(new DataColumn(
-							  c.ColumnName, c.DataType, 
-							  c.Expression, c.ColumnMapping
+							  (string)r["ColumnName"], (System.Type)r["DataType"]
 							  ));
 					}
 				}
@@ -75,9 +75,9 @@ namespace ObroTo.DataAccess
 		object[] GetNextRow()
 		{
 			object[] values = null;
-			// Read is attempted only when the reader reports closed, so rows are returned only in
+			// Read is attempted only when the reader reports open, so rows are returned only in
 			// that state.
-			if(miReader != null && miReader.IsClosed == true &&
+			if(miReader != null && miReader.IsClosed != true &&
 				miReader.Read())
 			{
 				int iSize = miReader.FieldCount;
