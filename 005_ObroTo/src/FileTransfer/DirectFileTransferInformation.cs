@@ -33,7 +33,7 @@ namespace ObroTo.FileTransfer
         public DirectFileTransferInformation(string Path)
         {
             mPath = Path;
-            System.IO.FileStream fs = new System.IO.FileStream(Path, System.IO.FileMode.Open);
+            System.IO.FileStream fs = new System.IO.FileStream(Path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             System.IO.BinaryReader brdr = new System.IO.BinaryReader(fs);
             // Files over 2 GB overflow the int cast; the whole file is read into memory at
             // construction.
