@@ -107,13 +107,13 @@ namespace ObroTo.Math
         public static PolarCoordinates FromCartesianCoordinates(float X, float Y)
         {
             PolarCoordinates result;
-            // Amplitude is always zero or more. The point (0, 0) gives 0, and then Y / amplitude
-            // is NaN, so the angle is NaN.
+            // Amplitude is always zero or more. The point (0, 0) gives 0; Y / amplitude is then
+            // taken as 0, and the quadrant switch below gives 180°.
             float amplitude = (float)System.Math.Sqrt(System.Math.Pow(X, 2) + System.Math.Pow(Y, 2));
             // Asin only gives angles between -90° and 90°. The quadrant switch below moves the
             // angle into the right half-plane. For example (-1, 1) gives Asin of 0.707, which is
             // 45°, and 180 - 45 gives 135°.
-            Angle angle = new Angle((float)System.Math.Asin(Y / amplitude), ObroTo.Math.Angle.AngleSystems.Radian);
+            Angle angle = new Angle((float)System.Math.Asin(amplitude == 0 ? 0 : Y / amplitude), ObroTo.Math.Angle.AngleSystems.Radian);
 
             switch (Cartesian.GetCadran(X, Y))
             {
