@@ -294,8 +294,8 @@ namespace ObroTo.Storage
         // load the prop format information
         newProp.miSize = (int)DalraNixUtil.GetNodeAttributeLong(node, "Size", 0);
         // Only children whose name is FormatDescriptor are kept by
-        // FormatDescriptor.CreateFromNode, even though the query selects <Format>.
-        System.Collections.IEnumerable enumFmtDescProps = DalraNixUtil.SelectNodes(node, "child::Format");
+        // FormatDescriptor.CreateFromNode, so the query selects <FormatDescriptor>.
+        System.Collections.IEnumerable enumFmtDescProps = DalraNixUtil.SelectNodes(node, "child::FormatDescriptor");
         System.Collections.ArrayList alFmtDesc = new System.Collections.ArrayList();
         foreach (System.Xml.XmlNode fmtDescNode in enumFmtDescProps)
         {
