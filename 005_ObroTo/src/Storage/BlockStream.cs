@@ -363,6 +363,15 @@ namespace ObroTo.Storage
 			
 			try
 			{
+				// A file-backed stream saved to its own file only needs flushing.
+				FileStream current = mSource as FileStream;
+				if (current != null && string.Equals(Path.GetFullPath(current.Name), Path.GetFullPath(filePath), StringComparison.Ordinal))
+				{
+					current.Flush();
+					mLoadedFilePath = filePath;
+					return;
+				}
+				
 				// Create file stream.
 				stream = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read, 4096);
 				
