@@ -40,7 +40,7 @@ public class RalroroDataStore : MarshalByRefObject, IAsyncRequestProcessorPoolUs
 
     public RalroroDataStore(string rootDir)
     {
-        mRootDir = rootDir;
+        mRootDir = (string.IsNullOrEmpty(rootDir) || rootDir.EndsWith("\\") || rootDir.EndsWith("/")) ? rootDir : rootDir + "\\";
         // The store creates its own connections unless the second constructor supplies another
         // creator.
         mDatabaseConnectionCreator = this;
@@ -157,9 +157,13 @@ public class RalroroDataStore : MarshalByRefObject, IAsyncRequestProcessorPoolUs
             // Both sides are made full paths so that ".." segments are resolved before the prefix
             // comparison.
             string root = Path.GetFullPath(string.IsNullOrEmpty(mRootDir) ? "." + Path.DirectorySeparatorChar : mRootDir);
+            if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
+            {
+                root = root + Path.DirectorySeparatorChar;
+            }
             string fullPath = Path.GetFullPath(path);
-            // A plain prefix test: a sibling folder whose name starts with the root's name also
-            // passes when the root has no trailing separator.
+            // A prefix test against the root with its trailing separator, so sibling folders whose
+            // names start with the root's name do not pass.
             return fullPath.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
         catch (Exception)
@@ -258,8 +262,8 @@ public class RalroroDataStore : MarshalByRefObject, IAsyncRequestProcessorPoolUs
         bool retVal = false;
         try
         {
-            // Uses RootDirectory, which keeps a trailing separator only when it was set through
-            // that property; the constructor stores rootDir as given.
+            // Uses RootDirectory, which keeps a trailing separator whether set through that
+            // property or the constructor.
             string filePath = RootDirectory + relativeFilePath;
             if (!IsUnderRoot(filePath))
             {
