@@ -195,7 +195,7 @@ namespace ObroTo.Storage
             Block[] childs = block.Childs;
             // Each child is exported with its own definition, so nested containers recurse to any
             // depth. Children without a definition are skipped.
-            foreach (Block child in childs)
+            foreach (Block child in childs ?? new Block[0])
             {
               BinaryBlockFormat childDef = child.Definition;
               if (childDef != null)

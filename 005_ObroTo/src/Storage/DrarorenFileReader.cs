@@ -837,11 +837,15 @@ namespace ObroTo.Storage
 						switch(this.Definition.Morphology)
 						{
 							case BlockMorphologies.Container :
-								// Childs is null when the count is 0; a Container with no children
-								// would make this loop throw a NullReferenceException.
-								foreach(DrarorenFileReaderBlock blk in this.Childs)
+								// Childs is null when the count is 0, so a Container with no
+								// children adds no child nodes.
+								DrarorenFileReaderBlock[] childs = this.Childs;
+								if(childs != null)
 								{
-									blk.AppendToXml(retVal);
+									foreach(DrarorenFileReaderBlock blk in childs)
+									{
+										blk.AppendToXml(retVal);
+									}
 								}
 								break;
 							case BlockMorphologies.Composite :
