@@ -325,7 +325,7 @@ namespace ObroTo.Storage
 
 		/// <summary>
 		/// Unlike Read, the position is absolute here and Offset is not added; Block.Write adds it
-		/// before calling down. Exceptions are swallowed, so a failed write is silent.
+		/// before calling down. Exceptions are passed on to the caller.
 		/// </summary>
 		public virtual void Write(byte[] data, long position, int length, WriteModes mode)
 		{
@@ -349,6 +349,7 @@ namespace ObroTo.Storage
 				}
 				catch(Exception)
 				{
+					throw;
 				}
 				finally
 				{
