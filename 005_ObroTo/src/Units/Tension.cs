@@ -165,10 +165,9 @@ namespace ObroTo.Units
                                 Result = SourceValue - 60;
                                 break;
                             case DefaultUnits.mW:
-                                // This treats a mW source as dBm and skips the impedance offset.
-                                // It is also recursive: a mV conversion through here lands on this
-                                // same line.
-                                Result = 10 * System.Math.Log10( SourceValue ); 
+                                // A mW source is turned into dBm first, and the dBm-to-dBmV step
+                                // then adds the impedance offset. A mV conversion also ends up here.
+                                Result = Convert(10 * System.Math.Log10( SourceValue ), DefaultUnits.dBm, DefaultUnits.dBmV, ImpedenceType); 
                                 break;
                             case DefaultUnits.mV:
                                 // P = V² / R, with mV changed to V and the result in mW. The
