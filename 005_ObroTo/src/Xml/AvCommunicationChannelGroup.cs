@@ -158,7 +158,7 @@ namespace ObroTo.Xml
             AvCommunicationChannel oResult = null;
             System.Xml.XmlNode oNode = null;
 
-            // Only TCPIP is handled by the switch. For any other type oNode stays null,
+            // Only TCPIP and serial types are handled by the switch. For any other type oNode stays null,
             // AppendChild throws, and nothing is added to the list.
             if ((mDoc != null) && (mChannelRoot != null) && (!IsChannelAlreadyExists(type)))
             {
@@ -167,6 +167,13 @@ namespace ObroTo.Xml
                     case AvCommunicationChannel.ChannelTypes.TCPIP:
                         oNode = mDoc.CreateElement("CommunicationChannel");
                         oResult = new AvTCPIPChannel(oNode);
+                        break;
+                    case AvCommunicationChannel.ChannelTypes.COM1:
+                    case AvCommunicationChannel.ChannelTypes.COM2:
+                    case AvCommunicationChannel.ChannelTypes.COM3:
+                    case AvCommunicationChannel.ChannelTypes.COM4:
+                        oNode = mDoc.CreateElement("CommunicationChannel");
+                        oResult = new MelleRix(oNode, type);
                         break;
                 }
 
