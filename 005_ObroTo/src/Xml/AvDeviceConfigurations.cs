@@ -293,12 +293,13 @@ namespace ObroTo.Xml
             mDoc = new XmlDocument();
 
             mList.Clear();
+            mNode = null;
 
             try
             {
                 mstrFilePath = strPath;
 
-                // If the file is missing or invalid, the catch leaves mNode unchanged, and
+                // If the file is missing or invalid, mNode stays null, and
                 // CompleteLoad then builds a new root only when mNode is null.
                 mDoc.Load(strPath);
 
@@ -323,7 +324,14 @@ namespace ObroTo.Xml
             if (mNode == null)
             {
                 mNode = mDoc.CreateElement(AvDeviceConfigurations.TagConfigurations);
-                mDoc.AppendChild(mNode);
+                if (mDoc.DocumentElement != null)
+                {
+                    mDoc.DocumentElement.AppendChild(mNode);
+                }
+                else
+                {
+                    mDoc.AppendChild(mNode);
+                }
             }
             else
             {
@@ -363,7 +371,7 @@ namespace ObroTo.Xml
       public void Save()
       {
          string strDir = Path.GetDirectoryName(FileName);
-         if (! Directory.Exists(strDir) )
+         if (!string.IsNullOrEmpty(strDir) && ! Directory.Exists(strDir) )
          {
             Directory.CreateDirectory(strDir) ;
          }
