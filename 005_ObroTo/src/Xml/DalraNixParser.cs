@@ -304,8 +304,8 @@ namespace ObroTo.Xml
 
 		/// <summary>
 		/// The numeric getters format the default with the current culture but parse with
-		/// DalraNixUtil.GlobalXmlCulture, and with NumberStyles 0 no sign, spaces or separators are
-		/// accepted. Empty or invalid text throws.
+		/// DalraNixUtil.GlobalXmlCulture, and no spaces or separators are accepted; only the signed
+		/// getters accept a leading sign. Empty or invalid text throws.
 		/// </summary>
 		public UInt64 GetUInt64(string strNodeName, XmlElementType eElementType, UInt64 uiDefault)
 		{
@@ -339,19 +339,19 @@ namespace ObroTo.Xml
 		public Int64 GetInt64(string strNodeName, XmlElementType eElementType, Int64 iDefault)
 		{
 			string str = GetString(strNodeName, eElementType, iDefault.ToString());
-			return Int64.Parse(str, 0, DalraNixUtil.GlobalXmlCulture);
+			return Int64.Parse(str, System.Globalization.NumberStyles.AllowLeadingSign, DalraNixUtil.GlobalXmlCulture);
 		} // GetInt64()
 
 		public Int32 GetInt32(string strNodeName, XmlElementType eElementType, Int32 iDefault)
 		{
 			string str = GetString(strNodeName, eElementType, iDefault.ToString());
-			return Int32.Parse(str, 0, DalraNixUtil.GlobalXmlCulture);
+			return Int32.Parse(str, System.Globalization.NumberStyles.AllowLeadingSign, DalraNixUtil.GlobalXmlCulture);
 		} // GetInt32()
 
 		public Int16 GetInt16(string strNodeName, XmlElementType eElementType, Int16 iDefault)
 		{
 			string str = GetString(strNodeName, eElementType, iDefault.ToString());
-			return Int16.Parse(str, 0, DalraNixUtil.GlobalXmlCulture);
+			return Int16.Parse(str, System.Globalization.NumberStyles.AllowLeadingSign, DalraNixUtil.GlobalXmlCulture);
 		} // GetInt16()
 
 		/// <summary>
