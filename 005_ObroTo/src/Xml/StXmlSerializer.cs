@@ -89,8 +89,8 @@ namespace ObroTo.Xml
         public static void SerializeObject(object objToSerialize, out string xmlSerialization)
         {
             XmlNode nodRoot = SerializeTree(objToSerialize, null);
-            // InnerXml of the root gives only the field elements, without the root element itself.
-            xmlSerialization = nodRoot.InnerXml;
+            // OuterXml of the root gives the root element together with its field elements.
+            xmlSerialization = nodRoot.OuterXml;
         }
 
         /// <summary>
@@ -308,8 +308,8 @@ namespace ObroTo.Xml
                                 // on the order of these children.
                                 XmlElement childOfNode = xmlDoc.CreateElement("item");
 
-                                // A null array element has no type, so GetType throws here.
-                                if (arrItm.GetType().IsPrimitive || arrItm.GetType().IsEnum || IsFieldSelfContained(arrItm))
+                                // A null array element has no type and is written as an empty item.
+                                if (arrItm == null || arrItm.GetType().IsPrimitive || arrItm.GetType().IsEnum || IsFieldSelfContained(arrItm))
                                 {
                                     //Converto il valore
                                     object convVal = System.Convert.ChangeType(arrItm, typeof(string), ElneZo.GlobalXmlCulture);
@@ -386,6 +386,7 @@ namespace ObroTo.Xml
                 Array arr = (Array)objToDeserialize;
                 // A root array is rebuilt from the node's children; fis stays null in this case.
                 objToDeserialize = DeserializeArray(arr, xmlNode);
+                return;
             }
             else
             {
@@ -547,13 +548,13 @@ namespace ObroTo.Xml
                     
                     currElem = objToDeserialize.GetValue(i);
 
-                    if (typeArrElement.IsPrimitive || IsFieldSelfContained(currElem))
+                    if (typeArrElement.IsPrimitive || typeArrElement.IsEnum || IsFieldSelfContained(currElem))
                     {
                         // Primitive and self-contained elements are converted from the node text
                         // with the element type's TypeConverter.
                         if (converter != null)
                         {
-                            currElem = converter.ConvertFrom(xmlNodeWithValue.InnerText);
+                            currElem = converter.ConvertFrom(null, ElneZo.GlobalXmlCulture, xmlNodeWithValue.InnerText);
                         }
                     }
                     else
