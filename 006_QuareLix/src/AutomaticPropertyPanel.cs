@@ -363,8 +363,21 @@ namespace QuareLix
 		private void InitializeDynamicComponents()
 		{
 			// Old controls are removed before the null check, so assigning null leaves the panel
-			// empty. The previous AutoItems list is kept in that case.
+			// empty. The previous AutoItems list is dropped in that case.
+			Control[] lOldControls = new Control[Controls.Count];
+			Controls.CopyTo(lOldControls, 0);
 			Controls.Clear();
+			AutoItems = null;
+			foreach (Control lOldCtrl in lOldControls)
+			{
+				Item lOldItem = lOldCtrl.Tag as Item;
+				if (lOldItem == null)
+					continue;
+				Font lOldFont = lOldItem.IsCategory ? lOldCtrl.Font : null;
+				lOldCtrl.Dispose();
+				if (lOldFont != null)
+					lOldFont.Dispose();
+			}
 			if (mObject != null)
 			{
 				AutoItems = new ArrayList();
