@@ -242,9 +242,9 @@ namespace QuareLix
 
 		public PolarCoordinates GetPolarCoordinates(PointF source, PointF origin)
 		{
-			// The origin is added to the source point here, the opposite of the subtraction used
-			// when going to screen coordinates.
-			PointF temp = new PointF(source.X + origin.X, source.Y + origin.Y);
+			// The origin is removed from the source point and Y is flipped here, the inverse of
+			// the conversion used when going to screen coordinates.
+			PointF temp = new PointF(source.X - origin.X, origin.Y - source.Y);
 			return PolarCoordinates.FromCartesianCoordinates(temp.X, temp.Y);
 		}
 
