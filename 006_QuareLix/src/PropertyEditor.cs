@@ -44,7 +44,7 @@ namespace QuareLix
 			// Reference types that implement ICloneable are edited on a copy, so closing the
 			// dialog leaves the original instance untouched. Any other value is edited in place
 			// and returned as it is.
-			if (value.GetType().IsClass && value is ICloneable)
+			if (value != null && value.GetType().IsClass && value is ICloneable)
 			{
 				ICloneable cValue = value as ICloneable;
 				result = cValue.Clone();
