@@ -55,7 +55,7 @@ namespace QuareLix
 					target = tempResult;
 			}
 			// When nothing matches, the current selection is left unchanged.
-			if (target.iResult >= 0)
+			if (target.iResult >= 0 && target.iResult < 1000)
 				tree.SelectedNode = target.node;
 		}
 	}
