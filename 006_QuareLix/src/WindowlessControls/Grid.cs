@@ -107,10 +107,8 @@ namespace QuareLix.WindowlessControls
 
 		public bool DrawTopBottomLeftRight
 		{
-			// Chained == compares booleans left to right, so this is not a plain all-equal test;
-			// for example all four true gives true == true == true, which is true, but all false
-			// gives false == false, which is true, == false, which is false.
-			get { return mDrawRight == mDrawLeft == mDrawBottom == mDrawTop; }
+			// True only when all four edges are drawn.
+			get { return mDrawRight && mDrawLeft && mDrawBottom && mDrawTop; }
 			set 
 			{
 				mDrawRight = mDrawLeft = mDrawBottom = mDrawTop = value;
