@@ -211,7 +211,7 @@ namespace QuareLix.WindowlessControls.Markers
 				End = YPT;
 				// For the vertical case the slope is inverted to dx/dy so the line can be extended
 				// to the top and bottom edges.
-				double Slope = (double)SizeOfMarker.Width / (double)SizeOfMarker.Height;
+				double Slope = SizeOfMarker.Height == 0 ? 0 : (double)SizeOfMarker.Width / (double)SizeOfMarker.Height;
 				if (XPT.Y > 0)
 				{
 					Org.X = (int)(XPT.X - XPT.Y * Slope);
