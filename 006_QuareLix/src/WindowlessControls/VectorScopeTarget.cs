@@ -260,7 +260,7 @@ namespace QuareLix.WindowlessControls
         {
             bool res = false;
 
-            if (base.HitTest(cursorCoordinates))
+            if (mPolarSystem != null && base.HitTest(cursorCoordinates))
             {
                 // The Y difference is flipped because screen y grows downward while polar y grows
                 // upward.
