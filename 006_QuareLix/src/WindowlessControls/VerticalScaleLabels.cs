@@ -114,6 +114,7 @@ namespace QuareLix.WindowlessControls
 					if(this.mUnits != null)
 						this.mUnitsLabel.Text = this.mUnits.Abbreviation;
 
+					this.AdjustScaleLabels();
 					this.OnUnitsChanged(EventArgs.Empty);
 					this.Refresh();
 				}
