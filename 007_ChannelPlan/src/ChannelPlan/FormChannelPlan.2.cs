@@ -740,10 +740,10 @@ namespace ChannelPlan
 			// returned as it is, assuming it is already in MSymbols/sec.
 			if ( sSymbSec.IndexOf(".") < 0 ) {
 				try {
-					// double.Parse uses the current culture, so text that does not parse
-					// (including a comma decimal separator where a point is expected) falls
-					// through to "0" rather than throwing.
-					sSymbSec = (double.Parse(sSymbSec.Trim()) / 1.0e6).ToString("0.000000");
+					// The stored digits are parsed and shown in the invariant culture, so the
+					// display always has a point; text that does not parse falls through to "0"
+					// rather than throwing.
+					sSymbSec = (double.Parse(sSymbSec.Trim(), CultureInfo.InvariantCulture) / 1.0e6).ToString("0.000000", CultureInfo.InvariantCulture);
 				}
 				catch(Exception exc) {
 					sSymbSec = "0";
@@ -768,7 +768,7 @@ namespace ChannelPlan
 				try {
 					// The "f0" format rounds to a whole number, so any precision finer than one
 					// symbol per second is dropped on save.
-					sSymbSec = (double.Parse(sSymbSec.Trim()) * 1.0e6).ToString("f0");
+					sSymbSec = (double.Parse(sSymbSec.Trim(), CultureInfo.InvariantCulture) * 1.0e6).ToString("f0", CultureInfo.InvariantCulture);
 				}
 				catch(Exception exc) {
 					sSymbSec = "0";
