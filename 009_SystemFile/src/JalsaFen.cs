@@ -134,9 +134,12 @@ namespace SystemFile
 		
 		protected override void SaveChild(BlockStream bs)
 		{
-			// A missing plan is skipped here, but LoadChild still expects one on reading.
-			if (mChannelPlan != null)
+			// A missing plan is written as an empty plan block of 380 data bytes and no channels,
+			// as LoadChild always expects one on reading.
+			if (mChannelPlan != null && mChannelPlan.DataBlock != null)
 				(mChannelPlan as SystemFile.ChannelPlan.AvChannelPlan).Save(bs);
+			else
+				bs.AppendNewBlock((ushort)BlockType.ChannelPlan, 380);
 			
 			if (mLocations != null)
 			{
@@ -171,11 +174,11 @@ namespace SystemFile
 		{
 			sdOld = base.Clone (sdOld, recursive, bs);
 			
-			// The channel plan must be set here, as it is dereferenced without a null check.
+			// A channel plan that was never set is copied as null.
 			if (!recursive)
 				return sdOld;
 			
-			(sdOld as JalsaFen).mChannelPlan = mChannelPlan.Clone((sdOld as JalsaFen).mChannelPlan, recursive, bs);
+			(sdOld as JalsaFen).mChannelPlan = (mChannelPlan == null || mChannelPlan.DataBlock == null) ? null : mChannelPlan.Clone((sdOld as JalsaFen).mChannelPlan, recursive, bs);
 			(sdOld as JalsaFen).mLocations = JalsaFenData.CloneArray(mLocations, recursive, bs);
 			(sdOld as JalsaFen).mSimpleChannels = JalsaFenData.CloneArray(mSimpleChannels, recursive, bs);
 			(sdOld as JalsaFen).mSetups = JalsaFenData.CloneArray(mSetups, recursive, bs);
