@@ -187,14 +187,23 @@ namespace ModesBLL
 		protected virtual ReportDocument GetFilledReport( bool blackAndWhite )
 		{
 			ReportDocument report = null;
-			if (ReportingAvailable)
+			if (ReportingAvailable && this.ReportDocument != null)
 			{
 				report = this.ReportDocument;
 				DataSet ReportSet = GetReportDataset( blackAndWhite );
 
 				// Writes the dataset schema to a relative path in the current working directory on
-				// every fill.
-				ReportSet.WriteXmlSchema("schemaVectorscope.xsd");
+				// every fill. A failed write does not stop the fill.
+				try
+				{
+					ReportSet.WriteXmlSchema("schemaVectorscope.xsd");
+				}
+				catch (IOException)
+				{
+				}
+				catch (UnauthorizedAccessException)
+				{
+				}
 
 				report.SetDataSource(ReportSet);
 				report.Refresh();
@@ -284,11 +293,12 @@ namespace ModesBLL
 				case ExportFormat.BmpGraph:
 					MemoryStream mem = new MemoryStream();
 					// Rendered in colour, because the second argument is false. The stream is
-					// returned positioned at its end.
+					// rewound before it is returned.
 					using (Image img = GetLayoutImage( new Size(600,600), false  ) )
 					{
 						img.Save( mem, System.Drawing.Imaging.ImageFormat.Bmp );
 					}
+					mem.Position = 0;
 					RetVal = mem;
 					break;
 				case ExportFormat.XML:
@@ -298,10 +308,11 @@ namespace ModesBLL
 				case ExportFormat.BmpAll:
 					break;
 				default:
-					// GetFilledReport returns null when no report is available, and then this line
-					// throws.
+					// GetFilledReport returns null when no report is available, and then no
+					// stream is returned.
 					ReportDocument Repor = GetFilledReport( false );
-					RetVal = Repor.ExportToStream( ToCrystalExportFomat(format) );
+					if ( Repor != null )
+						RetVal = Repor.ExportToStream( ToCrystalExportFomat(format) );
 					break;
 			}
 			return RetVal;
@@ -327,7 +338,8 @@ namespace ModesBLL
 					break;
 				default:
 					ReportDocument Repor = GetFilledReport( false );
-					Repor.ExportToDisk( ToCrystalExportFomat(format), fileName );
+					if ( Repor != null )
+						Repor.ExportToDisk( ToCrystalExportFomat(format), fileName );
 					break;
 			}
 		}
@@ -394,10 +406,10 @@ namespace ModesBLL
 				ReportDocument theReport = (ReportDocument)reportSource;
 
 				CrystalDecisions.Shared.PageMargins Margins = theReport.PrintOptions.PageMargins;
-				Margins.bottomMargin = mGlobalPrinterSettings.DefaultPageSettings.Margins.Bottom;
-				Margins.leftMargin = mGlobalPrinterSettings.DefaultPageSettings.Margins.Left;
-				Margins.rightMargin = mGlobalPrinterSettings.DefaultPageSettings.Margins.Right;
-				Margins.topMargin = mGlobalPrinterSettings.DefaultPageSettings.Margins.Top;
+				Margins.bottomMargin = mGlobalPrinterSettings.DefaultPageSettings.Margins.Bottom * 1440 / 100;
+				Margins.leftMargin = mGlobalPrinterSettings.DefaultPageSettings.Margins.Left * 1440 / 100;
+				Margins.rightMargin = mGlobalPrinterSettings.DefaultPageSettings.Margins.Right * 1440 / 100;
+				Margins.topMargin = mGlobalPrinterSettings.DefaultPageSettings.Margins.Top * 1440 / 100;
 				theReport.PrintOptions.ApplyPageMargins(Margins);
 
 				theReport.PrintOptions.PrinterName = mGlobalPrinterSettings.PrinterName;

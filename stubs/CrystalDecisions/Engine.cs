@@ -84,7 +84,8 @@ namespace CrystalDecisions.CrystalReports.Engine
 				doc.PrinterSettings.Copies = (short)nCopies;
 				doc.PrinterSettings.Collate = collated;
 				PageMargins m = mPrintOptions.PageMargins;
-				doc.DefaultPageSettings.Margins = new Margins(m.leftMargin, m.rightMargin, m.topMargin, m.bottomMargin);
+				// Margins are in hundredths of an inch.
+				doc.DefaultPageSettings.Margins = new Margins(m.leftMargin * 100 / 1440, m.rightMargin * 100 / 1440, m.topMargin * 100 / 1440, m.bottomMargin * 100 / 1440);
 				doc.DefaultPageSettings.Landscape = mPrintOptions.PaperOrientation == PaperOrientation.Landscape;
 				doc.PrintPage += delegate(object sender, PrintPageEventArgs e)
 				{

@@ -16,7 +16,7 @@ namespace CrystalDecisions.Shared
 	}
 
 	/// <summary>
-	/// Page margins, in the units of the printer settings they are copied from.
+	/// Page margins, in twips (1/1440 inch).
 	/// </summary>
 	public struct PageMargins
 	{
