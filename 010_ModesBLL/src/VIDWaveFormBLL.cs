@@ -43,11 +43,11 @@ namespace ModesBLL
 
 		/// <summary>
 		/// Runs on the finalizer thread; mScaleFont is only created in InitializeComponents, so
-		/// this throws if that never ran.
+		/// it may still be null here if that never ran.
 		/// </summary>
 		~VIDWaveFormBLL()
 		{
-			mScaleFont.Dispose();
+			if (mScaleFont != null) mScaleFont.Dispose();
 		}
 
 		protected override Size ReportGraphicSize
