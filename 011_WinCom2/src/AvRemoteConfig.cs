@@ -134,6 +134,10 @@ namespace WinCom2
                     System.Threading.TimerCallback timerDelegate = new System.Threading.TimerCallback(RetrieveTCPIPSettings);
                     mRetrieveTimer = new System.Threading.Timer(timerDelegate, this,  500, System.Threading.Timeout.Infinite);  
                 }
+                else
+                {
+                    mRetrieveTimer.Change(500, System.Threading.Timeout.Infinite);
+                }
             }
             else
             {
@@ -186,6 +190,7 @@ namespace WinCom2
                 if (mtAbortTimer == null)
                 {
                     mtAbortTimer = new System.Timers.Timer(500);
+                    mtAbortTimer.SynchronizingObject = this;
                     mtAbortTimer.Elapsed += new System.Timers.ElapsedEventHandler(AbortConnection);
                     mtAbortTimer.Start();
                 }
@@ -671,6 +676,7 @@ namespace WinCom2
             {
                 mCommunicationInProgress = false;
             }
+            m_bWaitingForSettings = false;
             if (!m_bClosing)
             {
                 MessageBox.Show(ex.Message);
@@ -689,7 +695,15 @@ namespace WinCom2
 
         private void AvRemoteConfig_Closed(object sender, System.EventArgs e)
         {
-            mRlForm.mRLBLL.EventHandler = mOldEvent;
+            if (mRlForm.mRLBLL.EventHandler == this)
+            {
+                mRlForm.mRLBLL.EventHandler = mOldEvent;
+            }
+            if (mRetrieveTimer != null)
+            {
+                mRetrieveTimer.Dispose();
+                mRetrieveTimer = null;
+            }
             mRlForm.RemoveProgressHandler(this);
             try
             {
