@@ -265,6 +265,8 @@ namespace WinCom2
                         {
                             AvPgmException.Show(mRlForm, ex.ToString());
                             mState = DOWNLOAD_SEQUENCE_STATE.eCompleted;
+                            mRlForm.OnRefreshLocalFolder();
+                            TerminateHandler();
                         }
                         break;
                     }
