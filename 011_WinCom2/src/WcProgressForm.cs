@@ -298,8 +298,8 @@ namespace WinCom2
 		}
 				
 		/// <summary>
-		/// The form closes here only when auto-close is on and the window exists. Otherwise
-		/// completion leaves the form open.
+		/// The form closes here only when auto-close is on. Completion before the window exists
+		/// keeps the dialog from opening; otherwise completion leaves the form open.
 		/// </summary>
 		public void OnCompleted(object userState)
 		{
@@ -307,6 +307,10 @@ namespace WinCom2
 			if ( this.AutoCloseOnCompletion && this.Created && !this.Disposing )
 			{								
 				base.BeginInvoke( new MethodInvoker( OnInvokedCompleted ) );					
+			}
+			else if ( this.AutoCloseOnCompletion && !this.Created && mProgressEvent == null )
+			{
+				mAllowCreation = false;
 			}
 		}
 
