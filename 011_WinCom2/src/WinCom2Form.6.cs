@@ -107,7 +107,7 @@ namespace WinCom2
 			private LOGON_SEQUENCE_STATE			mState;
 
 			public LogonEventHandler(WinCom2Form rlForm)
-				: base(rlForm, true)
+				: base(rlForm, false)
 			{
 				mState				= LOGON_SEQUENCE_STATE.ePendingLogon;
 				mRlForm.mLogonInProgress = true;
@@ -115,7 +115,7 @@ namespace WinCom2
 			}
 
 			/// <summary>
-			/// The base call does nothing while mAutoComplete is true, so it does not end the
+			/// The base call does nothing while mAutoComplete is false, so it does not end the
 			/// sequence early. Only reaching eCompleted below ends it.
 			/// </summary>
 			public override void OnCompleted(object Result, object UserParam)
