@@ -108,6 +108,12 @@ namespace WinCom2
 						}
 						break;
 					case Upgrade.SelectFile:
+						// if we are not running on the foreground thread, make a foreground invocation
+						if (mRlForm.mCreatingThread != System.Threading.Thread.CurrentThread)
+						{
+							mRlForm.BeginInvoke(new MethodInvoker(this.StartCurrentStep));
+							break;
+						}
 						OpenFileDialog dlg = new OpenFileDialog();
 
 						dlg.Title = "Select upgrade file";
@@ -625,8 +631,8 @@ namespace WinCom2
 			}
 
 			/// <summary>
-			/// Each finished upload starts the next one; an exception ends the sequence but does
-			/// not call TerminateHandler.
+			/// Each finished upload starts the next one; an exception ends the sequence and the
+			/// handler.
 			/// </summary>
 			public override void OnCompleted(Object Result, Object UserParam)
 			{
@@ -643,6 +649,8 @@ namespace WinCom2
 						{
 							AvPgmException.Show(mRlForm, ex.ToString());
 							mState = UPLOAD_SEQUENCE_STATE.eCompleted;
+							mRlForm.OnRefreshRemoteFolder();
+							TerminateHandler();
 						}
 						break;
 					}
@@ -698,15 +706,15 @@ namespace WinCom2
 
 			public void Start()
 			{
-				// The request is sent before the dialog is added, so a very fast completion can
-				// arrive before any progress handler is attached.
-				mRlBLL.Reboot(RebootType.Firmware, this);
-
 				// Call target type to place the progress window handler interface to the target file
 				WcProgressForm	myProgressForm = new WcProgressForm(mRlForm);
 				miProgressHandler = myProgressForm;
 				mRlForm.AddProgressHandler(miProgressHandler, this, null);
 				AllowAbortion = true;
+
+				// The request is sent once the dialog is added, so a very fast completion keeps
+				// the dialog from opening.
+				mRlBLL.Reboot(RebootType.Firmware, this);
 				
 				myProgressForm.ShowDialog(mRlForm);
 			}
