@@ -218,7 +218,7 @@ namespace WinCom2BLL
       
         public bool LoadFromXML(string XML)
         {
-            // Set before parsing, so Loaded is true even when the XML was rejected.
+            // Set before parsing and cleared again when the XML is rejected.
             m_bLoaded = true;
 
             // Load the whole tree
@@ -237,6 +237,7 @@ namespace WinCom2BLL
             {
                 System.Diagnostics.Trace.WriteLine(e.Message);
                 System.Diagnostics.Trace.Write(XML);
+                m_bLoaded = false;
                 return false;
             }
 

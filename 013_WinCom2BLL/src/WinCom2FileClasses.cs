@@ -309,7 +309,7 @@ namespace WinCom2BLL
 
         public bool LoadDirectoryFromXML(string XML)
         {
-            // Like TargetTypes, Loaded is set before parsing, so it is also true after a failed
+            // Like TargetTypes, Loaded is set before parsing and cleared again after a failed
             // parse.
             m_bLoaded = true;
 
@@ -325,6 +325,7 @@ namespace WinCom2BLL
             }
             catch (Exception)
             {
+                m_bLoaded = false;
                 return false;
             }
 
