@@ -178,10 +178,9 @@ namespace WinCom2BLL
             for (int i = 0; i < FileDescriptors.GetLength(0); i++)
                 fileset[i] = ((FileDescriptor)FileDescriptors[i]).FullPath;
 
-            base.DeleteFiles(fileset, UserParam);
-            // Returns false whatever base.DeleteFiles reports; completion is known only from the
+            // Returns what base.DeleteFiles reports; completion is known only from the
             // event.
-            return false;
+            return base.DeleteFiles(fileset, UserParam);
         }
 
         public bool RenameFile(IFile FileDescriptor, string NewFileName, object UserParam)
