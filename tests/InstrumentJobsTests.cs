@@ -227,10 +227,20 @@ namespace Tests
             IFolder data = m_Client.Data();
             IFile[] old = Enumerable.Range(0, data.FileCount).Select(i => data[i]).Where(e => e.Name.StartsWith("old")).Cast<IFile>().ToArray();
 
-            m_Client.Run(b => { b.DeleteFiles(old, null); return true; });
+            m_Client.Run(b => b.DeleteFiles(old, null));
 
             Assert.Equal(2, old.Length);
             Assert.False(File.Exists(m_Instrument.Served("data/old1.txt")) || File.Exists(m_Instrument.Served("data/old2.txt")));
+        }
+
+        [Fact]
+        public void ADeleteTheInstrumentRefusesReportsAnError()
+        {
+            Directory.CreateDirectory(m_Instrument.Served("data/keep"));
+            m_Client.Connect(m_Instrument);
+
+            Assert.NotNull(m_Client.Answer(b => b.DeleteFile("/data/keep", null)));
+            Assert.True(Directory.Exists(m_Instrument.Served("data/keep")));
         }
 
         [Fact]

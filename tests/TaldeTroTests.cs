@@ -78,6 +78,22 @@ namespace Tests
         }
 
         [Fact]
+        public void FrameReceivedAByteAtATimeIsParsed()
+        {
+            byte[] frame = InitDownload("a.xml", 1).GetMessageBuffer();
+            var buffer = new MultipleBuffer();
+            DrarorenPacket parsed = null;
+
+            for (int i = 0; i < frame.Length && parsed == null; i++)
+            {
+                Receive(buffer, frame, i, 1);
+                parsed = (DrarorenPacket)DrarorenPacket.ParseNextPacket(buffer);
+            }
+
+            Assert.Equal("a.xml", new InitFileTransferCommandParser(parsed).FileName);
+        }
+
+        [Fact]
         public void FrameWithABadCheckIsDroppedAndTheNextOneParsed()
         {
             byte[] bad = InitDownload("bad.xml", 1).GetMessageBuffer();
