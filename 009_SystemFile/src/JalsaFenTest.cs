@@ -262,7 +262,7 @@ namespace SystemFile
 		public override JalsaFenData CreateNewInstance()
 		{
 			// The copy keeps this instance's text encoding.
-			return (JalsaFenData)new JalsaFenTest(this.TextEncoding);
+			return new JalsaFenTest(this.TextEncoding);
 		}
 		#endregion
 

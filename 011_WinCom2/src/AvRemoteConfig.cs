@@ -169,7 +169,7 @@ namespace WinCom2
                     if (mtAbortTimer != null)
                     {
                         mtAbortTimer.Stop();
-                        ((System.ComponentModel.Component)mtAbortTimer).Dispose();
+                        mtAbortTimer.Dispose();
                         mtAbortTimer = null;
                     }
                     m_bCanClose = true;

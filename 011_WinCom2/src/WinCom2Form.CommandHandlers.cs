@@ -168,7 +168,7 @@ namespace WinCom2
 									if ((device = mRlForm.mConnections[mRlForm.mstrCurrentConnectionName]) != null)
 									{
 										device.Model = AvDevice.DeviceModels.WinCom2000;
-										((DalraNixParser) device).Modified = true;
+										device.Modified = true;
 										mRlForm.mConnections.Save();
 										mState = LOGON_SEQUENCE_STATE.ePendingDisconnectForWinCom2000;
 										mRlForm.mRLBLL.Disconnect(this);
@@ -546,7 +546,7 @@ namespace WinCom2
 							if (oRemoteConfig.ConnectionChanged == true)
 							{
 								oDevice.Channel.TCPIP.Address = oRemoteConfig.IpAddress;
-								((DalraNixParser) oDevice).Modified	= true;
+								oDevice.Modified	= true;
 								mConnections.Save();
 							}
 								
@@ -856,7 +856,7 @@ namespace WinCom2
 
 				at2000Translator.Export(new string[]{ChannelPlan}, CSVFile, AvChannelPlan.ENUM_EXPORT_FORMAT.CPEF_BASIC_CSV);
 								
-				translator = (AvChannelPlan.At2000Translator) at2000Translator;
+				translator = at2000Translator;
 
 				return true;
 			}

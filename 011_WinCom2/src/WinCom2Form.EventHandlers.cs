@@ -162,7 +162,7 @@ namespace WinCom2
 			OnRefreshUIToolbarState();
 			OnRefreshUIClipboardState();
 			if( mPrivateFeaturesUnlocked && mRemoteFolder!=null )
-				SetMessage( ((IFileDescriptor)mRemoteFolder).Name );
+				SetMessage( mRemoteFolder.Name );
 		}
 
 		private void filesLocal_DoubleClick(object sender, System.EventArgs e)
@@ -901,7 +901,7 @@ namespace WinCom2
 			if( drive!=null )
 			{
 				// The drive type is looked up from the root name, such as "C:\".
-				driveType = (DriveTypes)(int)GetDriveType( drive.Root.Name );
+				driveType = (DriveTypes)GetDriveType( drive.Root.Name );
 			}
 			return driveType;
 		}

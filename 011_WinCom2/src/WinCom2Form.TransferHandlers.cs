@@ -522,9 +522,9 @@ namespace WinCom2
 				{
 					for (int index = 0; index < mRlForm.mRemoteFolder.FileCount; index++)
 					{
-						if (mRlForm.mRemoteFolder[(int)index].Name.ToLower() == info.Name.ToLower())
+						if (mRlForm.mRemoteFolder[index].Name.ToLower() == info.Name.ToLower())
 						{
-							fileName = mRlForm.mRemoteFolder[(int)index].Name;
+							fileName = mRlForm.mRemoteFolder[index].Name;
 							bSameFileExist = true;
 							break;
 						}

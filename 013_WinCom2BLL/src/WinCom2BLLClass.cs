@@ -32,12 +32,12 @@ namespace WinCom2BLL
                 // Both folder listings and type lists are plain gets of an XML file, so they end
                 // the same way and advance the sub-operation counter.
                 case (AvCLLAsyncState.Operations.Bind):
-                    Result = ((IAT2000RemoteEnd)m_AT2500RemoteEnd).FileManagement.EndGet(ar);
+                    Result = m_AT2500RemoteEnd.FileManagement.EndGet(ar);
                     state.m_nCurrentSubOperationNumber++;
                     break;
 
                 case (AvCLLAsyncState.Operations.GetTargetTypes):
-                    Result = ((IAT2000RemoteEnd)m_AT2500RemoteEnd).FileManagement.EndGet(ar);
+                    Result = m_AT2500RemoteEnd.FileManagement.EndGet(ar);
                     state.m_nCurrentSubOperationNumber++;
                     break;
 
@@ -105,7 +105,7 @@ namespace WinCom2BLL
             // or a "NETCONFIG" entry, this returns false without starting anything.
             if (m_LastTargetTypes != null)
             {
-                type = (ITargetType)m_LastTargetTypes["NETCONFIG"];
+                type = m_LastTargetTypes["NETCONFIG"];
                 if (type != null)
                     return RetrieveFile(((TargetType)type).m_strPath, LocalFileName, UserParam);
             }
@@ -130,7 +130,7 @@ namespace WinCom2BLL
             {
                 // Unlike the retrieve path, a missing type list or a missing "NETCONFIG" entry
                 // throws here instead of returning false.
-                type = (ITargetType)m_LastTargetTypes["NETCONFIG"];
+                type = m_LastTargetTypes["NETCONFIG"];
                 if (type != null)
                 {
                     try
@@ -143,7 +143,7 @@ namespace WinCom2BLL
                         if (CreateAsyncState(AvCLLAsyncState.Operations.ConfigureRemoteIP, config, UserParam))
                         {
                             this.OnStatusChanged("About to send the new TCP/IP config");
-                            m_AsyncState.ar = ((IAT2000RemoteEnd)m_AT2500RemoteEnd).FileManagement.BeginSend(((TargetType)type).m_strPath, LocalFileName, m_AsyncState);
+                            m_AsyncState.ar = m_AT2500RemoteEnd.FileManagement.BeginSend(((TargetType)type).m_strPath, LocalFileName, m_AsyncState);
                             return true;
                         }
                         return false;
@@ -251,7 +251,7 @@ namespace WinCom2BLL
             {
                 // The returned object is still empty here; it is filled in DispatchEvent when the
                 // get completes, and Loaded turns true at that point.
-                m_AsyncState.ar = ((IAT2000RemoteEnd)m_AT2500RemoteEnd).FileManagement.BeginGet("file.type.xml", m_AsyncState);
+                m_AsyncState.ar = m_AT2500RemoteEnd.FileManagement.BeginGet("file.type.xml", m_AsyncState);
                 // The cache is replaced as soon as the request starts, so the configuration
                 // methods may see a list that is not loaded yet.
                 m_LastTargetTypes = Result;
@@ -270,7 +270,7 @@ namespace WinCom2BLL
             {
                 // Uses a different file name from GetTargetTypes but the same parsing and the same
                 // cache.
-                m_AsyncState.ar = ((IAT2000RemoteEnd)m_AT2500RemoteEnd).FileManagement.BeginGet("fPiPlPe.tPyPpPe.xml", m_AsyncState);
+                m_AsyncState.ar = m_AT2500RemoteEnd.FileManagement.BeginGet("fPiPlPe.tPyPpPe.xml", m_AsyncState);
                 m_LastTargetTypes = Result;
                 return Result;
             }
@@ -288,7 +288,7 @@ namespace WinCom2BLL
             {
                 // The device lists a folder when its enumerator file is fetched inside that
                 // folder, e.g. "/data" with enumerator "dir.xml" fetches "/data/dir.xml".
-                m_AsyncState.ar = ((IAT2000RemoteEnd)m_AT2500RemoteEnd).FileManagement.BeginGet(SpecificDescriptor.GetEnumeratorFullPath(), m_AsyncState);
+                m_AsyncState.ar = m_AT2500RemoteEnd.FileManagement.BeginGet(SpecificDescriptor.GetEnumeratorFullPath(), m_AsyncState);
             }
             else
                 return false;

@@ -50,7 +50,7 @@ namespace QuareLix.Docking
 			switch (type)
 			{
 				case ButtonTypes.Close:
-					obtainedImage = (Image) Image.FromFile("HeaderButtonClose.ico");
+					obtainedImage = Image.FromFile("HeaderButtonClose.ico");
 					break;
 				case ButtonTypes.Pin:
 					obtainedImage = Image.FromFile("HeaderButtonPin.ico");

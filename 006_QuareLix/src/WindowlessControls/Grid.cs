@@ -193,7 +193,7 @@ namespace QuareLix.WindowlessControls
 					if (DrawBottom)
 					{
 						// Height - 1 keeps the bottom line inside the client area.
-						drawingCoord = ClientToDrawingY(e.DrawingOrigin, (int)((float)(this.Height) - 1));
+						drawingCoord = ClientToDrawingY(e.DrawingOrigin, this.Height - 1);
 						e.Graphics.DrawLine (gridPen, (int)mArrayListX[0] , drawingCoord, (int)mArrayListX[1], drawingCoord);	
 						mArrayListY.Add(drawingCoord);
 					}
@@ -207,7 +207,7 @@ namespace QuareLix.WindowlessControls
 					}
 					if (DrawRight)
 					{
-						drawingCoord = ClientToDrawingX(e.DrawingOrigin, (int)((float)(this.Width) - 1));
+						drawingCoord = ClientToDrawingX(e.DrawingOrigin, this.Width - 1);
 						e.Graphics.DrawLine (gridPen, drawingCoord, (int)mArrayListY[0] , drawingCoord, (int)mArrayListY[1]);	
 						mArrayListX.Add(drawingCoord);
 					}

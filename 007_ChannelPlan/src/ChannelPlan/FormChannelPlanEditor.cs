@@ -343,7 +343,7 @@ namespace ChannelPlan
             // stored name that is empty or blank.
             planName = planName.Trim().ToLower();
 
-            XmlNodeList allCPlanNodes = ((XmlNode)ActiveDocument.DocumentElement).
+            XmlNodeList allCPlanNodes = ActiveDocument.DocumentElement.
                 SelectNodes(@"channelplan/cpheader/name", nsmgrCPlans);
 
             foreach (XmlNode aNode in allCPlanNodes)
