@@ -161,8 +161,7 @@ namespace QuareLix
 			int ColumnWidth = LeftOffset + LabelWidth + LabelControlOffset + MinimumControlWidth + RightOffset;
 			// This never returns fewer than one column, even when the panel is narrower than a
 			// single column.
-			int NumberOfColumns = Math.Max((int)this.ClientRectangle.Width / ColumnWidth, 1);
-			return NumberOfColumns;
+			return Math.Max(this.ClientRectangle.Width / ColumnWidth, 1);
 		}
 
 		/// <summary>

@@ -264,8 +264,7 @@ namespace QuareLix
 			// PolarSystem must be set before this call, since its radius is read without a null
 			// check.
 			fromSource = GetConvertedCoordinates(fromSource, PolarSystem.Radius);
-			PointF temp = GetCartesianCoordinates(fromSource);
-			return temp;
+			return GetCartesianCoordinates(fromSource);
 		}
 		#endregion
 	}

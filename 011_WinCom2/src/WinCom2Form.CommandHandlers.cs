@@ -513,8 +513,6 @@ namespace WinCom2
 		internal void OnUnlockPrivateFeatures()
 		{
 			mPrivateFeaturesUnlocked = !mPrivateFeaturesUnlocked;
-
-			bool connected = mRLBLL.Connected;
 		}
 
 

@@ -994,11 +994,7 @@ namespace WinCom2
 					//
 				else if ( subItem == menuItemLogon )
 				{
-					string currName = null;
-					{
-						string name = pgmOptions.LastConnection;
-						currName = name;
-					}
+					string currName = pgmOptions.LastConnection;
 					// The last connection name shows in the Logon text only while that connection
 					// still exists.
 					if ( currName != null && mConnections[currName] != null )

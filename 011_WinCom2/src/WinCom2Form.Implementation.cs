@@ -138,8 +138,7 @@ namespace WinCom2
 		/// </summary>
 		private void OnCopyLocalItems()
 		{
-			IDataObject	AvclipboardData = GetLocalItemsDataObject();   
-			Clipboard.SetDataObject(AvclipboardData);
+			Clipboard.SetDataObject(GetLocalItemsDataObject());
 			OnRefreshUIClipboardState();
 		}//OnCopyLocalItems()
 
@@ -265,8 +264,7 @@ namespace WinCom2
 		/// </summary>
 		private void OnCopyRemoteItems()
 		{
-			IDataObject AvclipboardData = GetRemoteItemsDataObject();
-			Clipboard.SetDataObject(AvclipboardData);
+			Clipboard.SetDataObject(GetRemoteItemsDataObject());
 			OnRefreshUIClipboardState();
 		}//OnCopyRemoteItems()
 
@@ -1121,8 +1119,7 @@ namespace WinCom2
 			{
 				// Menu items are matched to the current type by display text, since the menu omits
 				// private types and its indexes do not line up with mTargetTypes.
-				bool lCheck = (contextMenuFileTypes.MenuItems[i].Text == mTargetTypes[this.mCurrentTypeIndex].DisplayName) ? true : false;
-				contextMenuFileTypes.MenuItems[i].Checked = lCheck;
+				contextMenuFileTypes.MenuItems[i].Checked = (contextMenuFileTypes.MenuItems[i].Text == mTargetTypes[this.mCurrentTypeIndex].DisplayName);
 			}
 		}
 

@@ -505,8 +505,7 @@ namespace WinCom2
 			private bool IsCurrentFileTypeDirectory()
 			{
 				FileInfo info = new FileInfo(CurrentPath);
-				bool bDirectory = ((info.Attributes & System.IO.FileAttributes.Directory) != 0);
-                return bDirectory;
+				return ((info.Attributes & System.IO.FileAttributes.Directory) != 0);
 			}
 
 			/// <summary>
@@ -612,9 +611,7 @@ namespace WinCom2
 						}
 						else
 						{
-							ITargetType type = mRlForm.GetCurrentType();
-							IFileTargetType fileTargetType = (IFileTargetType) type;
-							fileTargetType.Replace(CurrentPath, this);
+							((IFileTargetType)mRlForm.GetCurrentType()).Replace(CurrentPath, this);
 						}
 						mState = UPLOAD_SEQUENCE_STATE.ePendingUpload;
 						break;

@@ -36,12 +36,8 @@ namespace DeviceInfo.AT2000
         /// <returns>A string</returns> 
         static public string ModeNameToString(eAT2000Modes mode)
         {
-            string res;
-
             // Gives the same label as GetModeNameAsATMenu.
-            res = GetModeNameAsATMenu(mode);
-
-            return res;
+            return GetModeNameAsATMenu(mode);
         }
  
         static public string ModeNameFromModeNumber(int ModeNumber)

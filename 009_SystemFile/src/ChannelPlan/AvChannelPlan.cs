@@ -224,8 +224,7 @@ namespace SystemFile.ChannelPlan
     {
       // The count is written before the children are saved, so a later load reads exactly this
       // many channels. More than 65535 channels would wrap around in the UInt16 cast.
-      int intTemp = mChannels == null ? 0 : mChannels.Count;
-      DataBlock.SetUInt16(310, (UInt16) intTemp);
+      NumberOfChannelsInternal = (UInt16)(mChannels == null ? 0 : mChannels.Count);
     }
 
     protected override void SaveChild(BlockStream bs)

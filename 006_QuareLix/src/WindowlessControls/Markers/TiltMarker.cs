@@ -35,15 +35,13 @@ namespace QuareLix.WindowlessControls.Markers
 		{
 			get
 			{
-				Point pt = new Point(this.MarkerPosition.X + MarkerSize.Width, this.MarkerPosition.Y + MarkerSize.Height);
-				return pt;
+				return new Point(this.MarkerPosition.X + MarkerSize.Width, this.MarkerPosition.Y + MarkerSize.Height);
 			}
 			set
 			{
 				// The size is the end point relative to the start point. With a start of (10, 20)
 				// and an end of (40, 5) the size is (30, -15).
-				Size TmpSize = new Size(value.X - this.MarkerPosition.X, value.Y - this.MarkerPosition.Y);
-				MarkerSize = TmpSize;
+				MarkerSize = new Size(value.X - this.MarkerPosition.X, value.Y - this.MarkerPosition.Y);
 			}
 		}
 
