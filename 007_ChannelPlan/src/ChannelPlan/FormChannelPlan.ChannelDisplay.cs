@@ -45,14 +45,14 @@ namespace ChannelPlan
 		{
 			// Every field is reset before reading, so if no stored object is found the form starts
 			// from null paths and zero-sized bounds instead of leftover values.
-			mCPlanPrefs.Culture         = null;
-			mCPlanPrefs.LastCPlanFile   = null;
-			mCPlanPrefs.LastCPlanPath   = null;
-			mCPlanPrefs.LastCPEdWinX    = 0;
-			mCPlanPrefs.LastCPEdWinY    = 0;
-			mCPlanPrefs.LastCPEdWinW    = 0;
-			mCPlanPrefs.LastCPEdWinH    = 0;
-			mCPlanPrefs.LastCPEdSplit   = 0;
+			mCPlanPrefs.Culture         = sCPlanCULTURE_DFT;
+			mCPlanPrefs.LastCPlanFile   = sCPlanCPLANFILE_DFT;
+			mCPlanPrefs.LastCPlanPath   = sCPlanCPLANPATH_DFT;
+			mCPlanPrefs.LastCPEdWinX    = lCPlanCPED_WSIZE_DFT;
+			mCPlanPrefs.LastCPEdWinY    = lCPlanCPED_WSIZE_DFT;
+			mCPlanPrefs.LastCPEdWinW    = lCPlanCPED_WSIZE_DFT;
+			mCPlanPrefs.LastCPEdWinH    = lCPlanCPED_WSIZE_DFT;
+			mCPlanPrefs.LastCPEdSplit   = lCPlanCPED_SPLIT_DFT;
 
 			object oPrefs = ApplicationSettings.GetObject(mCPlanPrefs, sCPPrefRoot);
 

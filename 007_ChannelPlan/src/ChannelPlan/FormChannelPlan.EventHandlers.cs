@@ -277,17 +277,17 @@ namespace ChannelPlan
 			if (! rectScreenSize.IntersectsWith (rectLastSavedWinBounds))
 			{
 				// the saved bounds are off the screen, so fall back to the default position
-				mCPlanPrefs.LastCPEdWinX = 0;
-				mCPlanPrefs.LastCPEdWinY = 0;
-				mCPlanPrefs.LastCPEdWinW = 0;
-				mCPlanPrefs.LastCPEdWinH = 0;
+				mCPlanPrefs.LastCPEdWinX = lCPlanCPED_WSIZE_DFT;
+				mCPlanPrefs.LastCPEdWinY = lCPlanCPED_WSIZE_DFT;
+				mCPlanPrefs.LastCPEdWinW = lCPlanCPED_WSIZE_DFT;
+				mCPlanPrefs.LastCPEdWinH = lCPlanCPED_WSIZE_DFT;
 			}
 			// A zero in any of the four values means no usable saved placement. A window saved
 			// exactly at X = 0 or Y = 0 is therefore also treated as unsaved.
-			if (mCPlanPrefs.LastCPEdWinX != 0 &&
-				mCPlanPrefs.LastCPEdWinY != 0 &&
-				mCPlanPrefs.LastCPEdWinW != 0 &&
-				mCPlanPrefs.LastCPEdWinH != 0)
+			if (mCPlanPrefs.LastCPEdWinX != lCPlanCPED_WSIZE_DFT &&
+				mCPlanPrefs.LastCPEdWinY != lCPlanCPED_WSIZE_DFT &&
+				mCPlanPrefs.LastCPEdWinW != lCPlanCPED_WSIZE_DFT &&
+				mCPlanPrefs.LastCPEdWinH != lCPlanCPED_WSIZE_DFT)
 			{
 				try
 				{
@@ -303,7 +303,7 @@ namespace ChannelPlan
 			}
 
 			// A zero split position means none was saved, and the designer's default is kept.
-			if (mCPlanPrefs.LastCPEdSplit != 0)
+			if (mCPlanPrefs.LastCPEdSplit != lCPlanCPED_SPLIT_DFT)
 				this.splitterListDetail.SplitPosition = (int)mCPlanPrefs.LastCPEdSplit;
 		}
 		
