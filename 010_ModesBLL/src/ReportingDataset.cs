@@ -64,19 +64,19 @@ namespace ModesBLL
 			reportImage.Save(stream, ImageFormat.Jpeg);
 			stream.Flush();
 
-			DataColumn InputConstraintColumn = new DataColumn("Image", System.Type.GetType("System.Byte[]"));
+			DataColumn imageColumn = new DataColumn("Image", System.Type.GetType("System.Byte[]"));
 			DataTable tbl = new DataTable("ModesBLL.Image");
-			tbl.Columns.Add(InputConstraintColumn);
+			tbl.Columns.Add(imageColumn);
 			this.Tables.Add(tbl);
 
-			DataRow modulationRow = tbl.NewRow();
+			DataRow imageRow = tbl.NewRow();
 			// GetBuffer returns the whole internal array, so the stored bytes may include unused
 			// space after the JPEG data.
-			modulationRow[InputConstraintColumn.ColumnName] = stream.GetBuffer();
-			this.Tables[tbl.TableName].Rows.Add(modulationRow);
+			imageRow[imageColumn.ColumnName] = stream.GetBuffer();
+			this.Tables[tbl.TableName].Rows.Add(imageRow);
 
 			// Marks the row as unchanged, so the dataset holds no pending changes.
-			modulationRow.AcceptChanges();
+			imageRow.AcceptChanges();
 			stream.Close();
 		}
 	}

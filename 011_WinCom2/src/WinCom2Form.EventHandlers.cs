@@ -940,10 +940,10 @@ namespace WinCom2
 		private DirectoryInfo[] GetSystemDrives()
 		{
 			DirectoryInfo[] drives = null;
-			string[] I = Directory.GetLogicalDrives();
-			drives = new DirectoryInfo[I.Length];
+			string[] driveNames = Directory.GetLogicalDrives();
+			drives = new DirectoryInfo[driveNames.Length];
 			int i=0;
-			foreach( string name in I )
+			foreach( string name in driveNames )
 			{
 				drives[i++] = new DirectoryInfo(name);
 			}

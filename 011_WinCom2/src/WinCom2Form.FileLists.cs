@@ -169,7 +169,7 @@ namespace WinCom2
 		/// A folder type is bound through the handler, which fills the list later. A file type has
 		/// no folder, so the list is rebuilt at once.
 		/// </summary>
-		private void OnRefreshRemoteRootFolder( object EventHandler )
+		private void OnRefreshRemoteRootFolder( object completionHandler )
 		{
 			if ( mRLBLL.Connected )
 			{
@@ -179,13 +179,13 @@ namespace WinCom2
 					if ( currTargetType.IsFolder )
 					{
 						IFolderTargetType currFolderType = (IFolderTargetType)currTargetType;
-						if ( EventHandler == null )
+						if ( completionHandler == null )
 						{
 							// With no handler passed in, a default BindFolderEventHandler for this
 							// form is used.
-							EventHandler = new BindFolderEventHandler( this );
+							completionHandler = new BindFolderEventHandler( this );
 						}
-						mRemoteFolder = currFolderType.Bind( EventHandler );
+						mRemoteFolder = currFolderType.Bind( completionHandler );
 					}
 					else
 					{
@@ -193,8 +193,8 @@ namespace WinCom2
 						OnRefreshRemoteFolderUI();
 						OnRefreshRemoteFolderList();
 						// No bind is issued, so a handler passed in is completed here.
-						if ( EventHandler != null )
-							( (CommandEventHandler)EventHandler ).OnCompleted( null, EventHandler );
+						if ( completionHandler != null )
+							( (CommandEventHandler)completionHandler ).OnCompleted( null, completionHandler );
 					}
 				}
 			}
@@ -328,16 +328,16 @@ namespace WinCom2
 		/// </summary>
 		private void OnResizeStatusBar()
 		{
-			int twOtherPanels = statusBar.Width;
+			int remainingWidth = statusBar.Width;
 
 			foreach ( StatusBarPanel panel in statusBar.Panels )
 			{
 				if ( panel != sbPanelMessage )
 				{
-					twOtherPanels -= panel.Width;
+					remainingWidth -= panel.Width;
 				}
 			}
-			sbPanelMessage.Width = System.Math.Max( twOtherPanels, sbPanelMessage.MinWidth );
+			sbPanelMessage.Width = System.Math.Max( remainingWidth, sbPanelMessage.MinWidth );
 		}
 
 		private void SetMessage( string message )
@@ -403,13 +403,13 @@ namespace WinCom2
 					// Attempt from physical files, if any
 					//
 					WcFileDataObject wcFileData = WcFileDataObject.CreateFromClipboard( dataob );
-					String[] fileInfos;
-					if ( wcFileData.GetFilePaths( out fileInfos ) )
+					String[] filePaths;
+					if ( wcFileData.GetFilePaths( out filePaths ) )
 					{
 						// Only the first dropped path's folder is compared, so a mixed selection
 						// counts as a match when its first file lies in the current local folder.
-						String filePath = Path.GetDirectoryName( fileInfos[0] );
-						if ( fileInfos.Length != 0 && filePath == mLocalFolder.FullName )
+						String filePath = Path.GetDirectoryName( filePaths[0] );
+						if ( filePaths.Length != 0 && filePath == mLocalFolder.FullName )
 						{
 							match = true;
 						}

@@ -483,30 +483,30 @@ namespace WinCom2
 		/// <returns>true if all selected items are files</returns>
 		private bool IsSelectionFilesOnly() 
 		{
-			bool lIsSelectionViewable = false;
+			bool lFilesOnly = false;
 			if (mActiveFileView == ACTIVEFILEVIEWTYPE.LocalView) 
 			{
 				if (this.filesLocal.SelectedItems.Count > 0 )
 				{
-					lIsSelectionViewable = true;
+					lFilesOnly = true;
 					foreach (ListViewItem lItem in this.filesLocal.SelectedItems) 
 					{
 						if (
 							((((FileSystemInfo)lItem.Tag).Attributes & FileAttributes.Directory) != 0))
 						{
-							lIsSelectionViewable = false;
+							lFilesOnly = false;
 							break;
 						}
 					}//for each local file
 				} 
 				else 
-					lIsSelectionViewable = false;
+					lFilesOnly = false;
 			} 
 			else if (mActiveFileView == ACTIVEFILEVIEWTYPE.RemoteView)
 			{
 				if (this.filesRemote.SelectedItems.Count > 0 )
 				{
-					lIsSelectionViewable = true;
+					lFilesOnly = true;
 					foreach (ListViewItem lItem in this.filesRemote.SelectedItems) 
 					{
 						// Remote items may carry either a file description or a target type in
@@ -516,7 +516,7 @@ namespace WinCom2
 						{
 							if (((IFileDescription)lItem.Tag).IsFolder)
 							{
-								lIsSelectionViewable = false;
+								lFilesOnly = false;
 								break;
 							}
 						}
@@ -524,16 +524,16 @@ namespace WinCom2
 						{
 							if (((IFileTargetType)lItem.Tag).IsFolder)
 							{
-								lIsSelectionViewable = false;
+								lFilesOnly = false;
 								break;
 							}
 						}
 					}//for each remote file
 				} 
 				else 
-					lIsSelectionViewable = false;
+					lFilesOnly = false;
 			} 
-			return lIsSelectionViewable;
+			return lFilesOnly;
 		}
 
 		/// <summary>
@@ -678,12 +678,12 @@ namespace WinCom2
 						try
 						{
 							string lModeName = BrariLin.AT2000Trace.GetModeNameFromXMLFileName(((FileSystemInfo)lItem.Tag).FullName);
-							byte mModeNumber = BrariLin.AT2000Trace.GetModeNumberFromModeName(lModeName);
+							byte lModeNumber = BrariLin.AT2000Trace.GetModeNumberFromModeName(lModeName);
 							bool	lViewable = false;
 							bool	lMultiple = false;
 							// Only modes 7 to 11 are exported. Mode 7 stores several channel
 							// records per trace, and the other modes store one channel.
-							switch (mModeNumber) 
+							switch (lModeNumber) 
 							{
 								case 7:	//sTOCS
 									lMultiple = true;

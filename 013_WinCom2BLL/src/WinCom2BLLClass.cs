@@ -70,11 +70,11 @@ namespace WinCom2BLL
 
                 case (AvCLLAsyncState.Operations.GetTargetTypes):
                     {
-                        TargetTypes folder = (TargetTypes)state.OperationInformation;
+                        TargetTypes targetTypes = (TargetTypes)state.OperationInformation;
                         Byte[] data = (byte[])Result;
 
-                        if (folder.LoadFromXML(ByteArrayToString(data)))
-                            m_Event.OnCompleted(folder, state.UserParam);
+                        if (targetTypes.LoadFromXML(ByteArrayToString(data)))
+                            m_Event.OnCompleted(targetTypes, state.UserParam);
                         else
                             m_Event.OnError(new Exception("Unable to parse file types information from XML"), state.UserParam);
                     } break;

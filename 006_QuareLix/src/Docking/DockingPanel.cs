@@ -1157,19 +1157,19 @@ namespace QuareLix.Docking
 				if ( oldForm.Controls.Count == 1 )
 				{
 					// There is just one panel left in the floating form
-					Control newDir = oldForm.Controls[0];
+					Control remainingControl = oldForm.Controls[0];
 
-					if ( IsInsertionPossible( newDir ) )
+					if ( IsInsertionPossible( remainingControl ) )
 					{
-						newDir.Dock = DockStyle.Fill;
+						remainingControl.Dock = DockStyle.Fill;
 					}
 
 					// The check is written with the operand types swapped, so it is true only when
 					// the remaining control is exactly a DockingPanel. That panel then becomes the
 					// form's floating panel.
-					if ( oldForm == ParentFloatingForm && newDir.GetType().IsAssignableFrom( typeof( DockingPanel ) ) )
+					if ( oldForm == ParentFloatingForm && remainingControl.GetType().IsAssignableFrom( typeof( DockingPanel ) ) )
 					{
-						DockingPanel otherDockingPanel = (DockingPanel) newDir;
+						DockingPanel otherDockingPanel = (DockingPanel) remainingControl;
 						otherDockingPanel.mDockState = DockingState.Floating;
 						otherDockingPanel.ParentFloatingForm = oldForm;
 					}

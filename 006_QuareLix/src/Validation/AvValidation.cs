@@ -25,7 +25,7 @@ namespace QuareLix.Validation
 
 		public bool ValidateDecimalRange(Control cont, decimal limitLow, decimal limitHigh) {
 			decimal val;
-			bool ident = false;
+			bool valid = false;
 			// Reversed limits are swapped, so the order of the arguments does not matter.
 			if (limitLow > limitHigh) {
 				decimal saveVal = limitHigh;
@@ -40,7 +40,7 @@ namespace QuareLix.Validation
 					SetError(cont, addInfo);
 				}
 				else
-					ident = true;
+					valid = true;
 			}
 			catch (Exception e) {
 				string addInfo = String.Format(mRes.Mgr.GetString("ErrOutOfRange"),
@@ -49,11 +49,11 @@ namespace QuareLix.Validation
 				// range text.
 				SetError(cont, e.Message);
 			}
-			return ident;
+			return valid;
 		}
 		public bool ValidateUInt32Range(Control cont, uint limitLow, uint limitHigh) {
 			uint val;
-			bool ident = false;
+			bool valid = false;
 			if (limitLow > limitHigh) {
 				uint saveVal = limitHigh;
 				limitHigh = limitLow;
@@ -67,14 +67,14 @@ namespace QuareLix.Validation
 					SetError(cont, addInfo);
 				}
 				else
-					ident = true;
+					valid = true;
 			}
 			catch (Exception e) {
 				string addInfo = String.Format(mRes.Mgr.GetString("ErrIntOutOfRange"),
 					limitLow, limitHigh);
 				SetError(cont, e.Message);
 			}
-			return ident;
+			return valid;
 		}
 
 		public bool ValidateRadioSelection(Control parent, params RadioButton[] radioBtns) {
@@ -136,15 +136,15 @@ namespace QuareLix.Validation
 		}
 
 		public bool ValidateRegexp(Control ctrl, String regexp, String errMsg) {
-			bool ident;
+			bool valid;
 			System.Text.RegularExpressions.Regex regEx = new System.Text.RegularExpressions.Regex(regexp);
 
-			ident = regEx.IsMatch(ctrl.Text);
+			valid = regEx.IsMatch(ctrl.Text);
 
-			if (!ident) {
+			if (!valid) {
 				this.SetError(ctrl, errMsg);
 			}
-			return ident;
+			return valid;
 		}
 
 		public void ResetError(Control ctrl) {

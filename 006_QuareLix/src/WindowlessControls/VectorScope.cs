@@ -127,15 +127,15 @@ namespace QuareLix.WindowlessControls
                 if (ShowRadialScales)
                 {
                     // Middle line dimensions
-                    int l = 6;
+                    int tickLength = 6;
 
                     // Draw scale lines
                     for (Angle angle = RadialScaleStart; angle.Degrees < Angle.ThreeSixty.Degrees; angle += RadialScaleInterval)
                     {
-                        // Each tick is centred on the circle and straddles it by l/2 on each side.
+                        // Each tick is centred on the circle and straddles it by tickLength/2 on each side.
                         // With r = 65, a tick runs from 62 to 68.
-                        float start = r - (l / 2f);
-                        float stop = r + (l / 2f);
+                        float start = r - (tickLength / 2f);
+                        float stop = r + (tickLength / 2f);
 
                         PointF startPoint = Trigo.GetPolarCartesianPosition(angle, start);
                         PointF stopPoint = Trigo.GetPolarCartesianPosition(angle, stop);

@@ -1,7 +1,6 @@
 using System;
 using System.Resources;
 using System.Windows.Forms;
-using TPG = System.IO;
 using ObroTo;
 using AvChannelPlan;
 

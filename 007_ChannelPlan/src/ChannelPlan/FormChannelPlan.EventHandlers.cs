@@ -382,7 +382,7 @@ namespace ChannelPlan
 			// The channel is marked changed before the type comparison below, so reselecting the
 			// same type still sets the flag.
 			this.IsChannelDirty = true;
-			string newModun;
+			string newDefaultName;
 			string oldDefaultName;
 			// Get the header nodes of the active channel
 			XmlNode currentHeaderNode = GetNodeRef (ActiveChannel, "channelheader", nsmgrCPlans);
@@ -466,7 +466,7 @@ namespace ChannelPlan
 				}
 				// For an unknown type the default branch loads the analog template, but
 				// mCurrentChannelType and the type node still receive unknown.
-				newModun = GetNodeRef (nodeChannelDefn, "channelheader/name", nsmgrCPlans).InnerText;
+				newDefaultName = GetNodeRef (nodeChannelDefn, "channelheader/name", nsmgrCPlans).InnerText;
 				this.mCurrentChannelType = uiChannelType;
 				nodeType.InnerText = this.mCurrentChannelType.ToString ();
 
@@ -476,7 +476,7 @@ namespace ChannelPlan
                 {
                     // The user did not set a custom name for the channel, so update it with the default name
                     // for this new channel type and modulation
-                    nodeName.InnerText = newModun;
+                    nodeName.InnerText = newDefaultName;
                 }
 
 				this.RefreshCurrentChannel ();

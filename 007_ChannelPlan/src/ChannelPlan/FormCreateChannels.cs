@@ -641,7 +641,7 @@ namespace ChannelPlan {
 
 		private void OnModulationChanged() {
 			XmlNode node;
-			XmlNode nodeType;
+			XmlNode nodeValue;
 			decimal frequency;
 			decimal chanWidth;
 
@@ -650,24 +650,24 @@ namespace ChannelPlan {
 			if (cbChType.SelectedIndex==CBINDEX_CHTYPE_DIGITAL) {
 				node = mfrmMain.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital,cbDigitalModType.GetCurrentModulationXmlName());
 				XmlNode nodeDigital = node.SelectSingleNode("digital",mnsmgrCPlans);
-				nodeType = nodeDigital.SelectSingleNode("centerfreq",mnsmgrCPlans);
+				nodeValue = nodeDigital.SelectSingleNode("centerfreq",mnsmgrCPlans);
 				// Definition values are divided by MHZ_CONSTANT so the boxes show MHz. For
 				// example, 6000000 becomes 6.
-				frequency = mfrmMain.GetDecimalValue(nodeType.InnerText) / MHZ_CONSTANT;
-				nodeType = nodeDigital.SelectSingleNode("channelwidth",mnsmgrCPlans);
-				chanWidth = mfrmMain.GetDecimalValue(nodeType.InnerText) / MHZ_CONSTANT;
+				frequency = mfrmMain.GetDecimalValue(nodeValue.InnerText) / MHZ_CONSTANT;
+				nodeValue = nodeDigital.SelectSingleNode("channelwidth",mnsmgrCPlans);
+				chanWidth = mfrmMain.GetDecimalValue(nodeValue.InnerText) / MHZ_CONSTANT;
 			} else if (cbChType.SelectedIndex==CBINDEX_CHTYPE_OTHER) {
 				node = mfrmMain.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.other,cbOtherModType.GetCurrentModulationXmlName());
 				XmlNode nodeOther = node.SelectSingleNode("other",mnsmgrCPlans);
-				nodeType = nodeOther.SelectSingleNode("centerfreq",mnsmgrCPlans);
-				frequency = mfrmMain.GetDecimalValue(nodeType.InnerText) / MHZ_CONSTANT;
-				nodeType = nodeOther.SelectSingleNode("channelwidth",mnsmgrCPlans);
-				chanWidth = mfrmMain.GetDecimalValue(nodeType.InnerText) / MHZ_CONSTANT;
+				nodeValue = nodeOther.SelectSingleNode("centerfreq",mnsmgrCPlans);
+				frequency = mfrmMain.GetDecimalValue(nodeValue.InnerText) / MHZ_CONSTANT;
+				nodeValue = nodeOther.SelectSingleNode("channelwidth",mnsmgrCPlans);
+				chanWidth = mfrmMain.GetDecimalValue(nodeValue.InnerText) / MHZ_CONSTANT;
 			} else {  // Default is ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:				
 				node = mfrmMain.SelectChannelDefn(ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog,cbAnalogModType.GetCurrentModulationXmlName());
 				XmlNode nodeAnalog = node.SelectSingleNode("analog",mnsmgrCPlans);
-				nodeType = nodeAnalog.SelectSingleNode("videofreq",mnsmgrCPlans);
-				frequency = mfrmMain.GetDecimalValue(nodeType.InnerText) / MHZ_CONSTANT;
+				nodeValue = nodeAnalog.SelectSingleNode("videofreq",mnsmgrCPlans);
+				frequency = mfrmMain.GetDecimalValue(nodeValue.InnerText) / MHZ_CONSTANT;
 				XmlNode nodeUpper = nodeAnalog.SelectSingleNode("channelwidth/upper",mnsmgrCPlans);
 				decimal upperWidth = mfrmMain.GetDecimalValue(nodeUpper.InnerText) / MHZ_CONSTANT;
 				XmlNode nodeLower = nodeAnalog.SelectSingleNode("channelwidth/lower",mnsmgrCPlans);

@@ -1,5 +1,4 @@
 using System.Xml;
-using TPG = System.IO;
 using ObroTo;
 using AvChannelPlan;
 

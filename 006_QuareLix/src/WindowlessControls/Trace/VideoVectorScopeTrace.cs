@@ -223,9 +223,9 @@ namespace QuareLix.WindowlessControls.Trace
 					//
 					//	Formating pixel size
 					//
-					Size pixelSizeF = new Size(this.mPixelSize, this.mPixelSize);
+					Size pixelSize = new Size(this.mPixelSize, this.mPixelSize);
 					Point point = new Point(0, 0);
-					Rectangle rect = new Rectangle(point, pixelSizeF);
+					Rectangle rect = new Rectangle(point, pixelSize);
 
 					for(int i = 0; i < this.mData.Length; i++)
 					{
