@@ -74,7 +74,7 @@ namespace ObroTo
 		static private void AppendByte ( byte value , ref uint crc32 )
 		{
             // The table is used to "hash" the current CRC32 with this byte, forming the new resulting crc32.
-			crc32 = (uint) (((crc32) >> 8) ^ msCrcTable[value ^ 
+			crc32 = (((crc32) >> 8) ^ msCrcTable[value ^ 
 							       (byte) ((crc32) & 0x000000FF)]);
 		} // method
 

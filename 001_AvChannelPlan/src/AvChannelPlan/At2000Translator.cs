@@ -254,15 +254,15 @@ namespace AvChannelPlan
 		private void At2000_WriteHeader(BinaryWriter cpf)
 		{
 			// write file header
-			cpf.Write((ushort) AT2000CP_MAGICNUMBER);
-			cpf.Write((ushort) AT2000CP_FILEFMTVERSION);
-			cpf.Write((ushort) AT2000CP_FILESAVEREVISION);
+			cpf.Write(AT2000CP_MAGICNUMBER);
+			cpf.Write(AT2000CP_FILEFMTVERSION);
+			cpf.Write(AT2000CP_FILESAVEREVISION);
 		}
 
 		private void At2000_WriteCPlans(BinaryWriter cpf, XmlDocument nodeCPlans, string[] CPlanNames, XmlNamespaceManager m_nsmgrCPlans)
 		{
 			// write all channel plans
-			cpf.Write((ushort) AT2000CP_HEADER_CPLANS);
+			cpf.Write(AT2000CP_HEADER_CPLANS);
 			// The plans block size is fixed: 2-byte plan count plus the 21-byte active plan name.
 			cpf.Write((ushort) (23));	// constant all the way through
 
@@ -295,7 +295,7 @@ namespace AvChannelPlan
 			}
 			// Only matching plans are counted when names are given, so the count matches the plans
 			// actually written below.
-			cpf.Write((ushort)cpCount);
+			cpf.Write(cpCount);
 
 			string	StrActivePlanName = "";
 			XmlNode selnode = nodeCPlans.DocumentElement.GetAttributeNode("activeplan");
@@ -404,7 +404,7 @@ namespace AvChannelPlan
 			// As a result, break up the header into its components...
 
 			/*----writes start here:----*/
-			cpf.Write((ushort)AT2000CP_HEADER_CPLAN);
+			cpf.Write(AT2000CP_HEADER_CPLAN);
 			// Block header is a ushort tag followed by a ushort byte count of the payload; 159 =
 			// 21 + 101 + 31 + 4 name, description, author and country bytes plus the 2-byte
 			// channel count.
@@ -447,7 +447,7 @@ namespace AvChannelPlan
 
 		private void At2000_WriteChannel(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager m_nsmgrCPlans)
 		{
-			cpf.Write((ushort)AT2000CP_HEADER_CPLAN_ENTRY);
+			cpf.Write(AT2000CP_HEADER_CPLAN_ENTRY);
 			// 29 = 5 + 21 string bytes plus the type, test and direction bytes; the type-specific
 			// block that follows carries its own header.
 			cpf.Write((ushort) (29));	// total size of following info for transfer compatibility
@@ -508,7 +508,7 @@ namespace AvChannelPlan
 
 		private void OutputChannelDataAnalog(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager m_nsmgrCPlans)
 		{
-			cpf.Write((ushort)AT2000CP_HEADER_C_ANALOG);
+			cpf.Write(AT2000CP_HEADER_C_ANALOG);
 			// The declared size must match the bytes written below; adding or removing a field
 			// here means changing this count.
 			cpf.Write((ushort) (121));	// total size of following info for transfer compatibility
@@ -789,7 +789,7 @@ namespace AvChannelPlan
 		{
 			XmlNode nodeDigital = nodeChannel.SelectSingleNode("digital", m_nsmgrCPlans);
 
-			cpf.Write((ushort) AT2000CP_HEADER_C_DIGITAL);
+			cpf.Write(AT2000CP_HEADER_C_DIGITAL);
 			// 16 = centerfreq, channelwidth and symbolrate as 4-byte ints, the 2-byte modulation
 			// code and one byte each for polarity and annex.
 			cpf.Write((ushort) (16));	// total size of following info for transfer compatibility
@@ -870,7 +870,7 @@ namespace AvChannelPlan
 
 		private void OutputChannelDataOther(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager m_nsmgrCPlans)
 		{
-			cpf.Write((ushort) AT2000CP_HEADER_C_OTHER);
+			cpf.Write(AT2000CP_HEADER_C_OTHER);
 			// 23 = four 4-byte ints for the frequencies, two more for TDMA length and repeat rate
 			// is 24 bytes of ints less one; keep it in step with the writes below.
 			cpf.Write((ushort) (23));	// total size of following info for transfer compatibility
@@ -956,7 +956,7 @@ namespace AvChannelPlan
 		private void At2000_WriteEOF(BinaryWriter cpf)
 		{
 			// EOF block is the 0xFFFF tag with a zero payload size.
-			cpf.Write((ushort)AT2000CP_HEADER_EOF);
+			cpf.Write(AT2000CP_HEADER_EOF);
 			cpf.Write((ushort) (0));
 		}
 

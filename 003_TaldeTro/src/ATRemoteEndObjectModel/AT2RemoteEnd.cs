@@ -226,7 +226,7 @@ namespace ATRemoteEndObjectModel {
             oResult = m_CurrentRequest.Result;
             // Any exception recorded by MarkAsCompleted is rethrown to the End caller rather than
             // surfaced through the callbacks.
-            Exception e = ((AvAsyncRequest)m_CurrentRequest).m_ePendingException;
+            Exception e = m_CurrentRequest.m_ePendingException;
 
             // request completed
             m_CurrentRequest = null;

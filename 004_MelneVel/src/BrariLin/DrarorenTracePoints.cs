@@ -27,7 +27,7 @@ namespace BrariLin
         public double GetdBmV(int Index, int ReferenceLevel)
         {
             const double Range = 70;
-            double offset = Convert.ToDouble(ReferenceLevel - Range);
+            double offset = ReferenceLevel - Range;
             // Raw 0 maps to ReferenceLevel - 70 and 1024 to ReferenceLevel; with reference 40, raw
             // 512 gives 5 dBmV.
             double val = Points[Index] * Range / 1024 + offset;
@@ -38,7 +38,7 @@ namespace BrariLin
         public void SetdBmV(int Index, double dBmV, int ReferenceLevel)
         {
             const double Range = 70;
-            double offset = Convert.ToDouble(ReferenceLevel - Range);
+            double offset = ReferenceLevel - Range;
             // The cast truncates, and a level below the window wraps instead of clamping at 0.
             ushort val = (ushort)((dBmV - offset) * 1024 / Range);
             Points[Index] = val;
@@ -48,7 +48,7 @@ namespace BrariLin
         public double[] GetdBmVArray(int ReferenceLevel)
         {
             const double Range = 70;
-            double offset = Convert.ToDouble(ReferenceLevel - Range);
+            double offset = ReferenceLevel - Range;
             double Xsf = Range / 1024;
             double[] TraceValues = new double[500];
             for (int i = 0; i < 500; i++)

@@ -30,8 +30,8 @@ namespace MelneVel
 		{
 			XmlNode Filter = DalraNixUtil.GetNodeRef(globalstatus, "Filter");
 
-			HighValue	    = DalraNixUtil.GetNodePropertyInt32(Filter,"HighValue", (int)4);
-			LowValue		= DalraNixUtil.GetNodePropertyInt32(Filter,"LowValue", (int)4);
+			HighValue	    = DalraNixUtil.GetNodePropertyInt32(Filter,"HighValue", 4);
+			LowValue		= DalraNixUtil.GetNodePropertyInt32(Filter,"LowValue", 4);
 			// An unrecognised Type string falls back to NO_FILTER_SELECTED.
 			FilterType		= (int)DalraNixUtil.GetNodeAttributeStringLookup (Filter, "Type", AT2500FiltersConfig.FilterTypeLookup, (long)AT2500FiltersConfig.eFilterTypes.NO_FILTER_SELECTED);
 			FilterValue		= DalraNixUtil.GetNodeAttributeString(Filter, "Value", "BYPASS");

@@ -165,7 +165,7 @@ namespace MelneVel
 			m_Helper.WriteShort	(VideoChannel);
 			m_Helper.WriteShort	(AudioChannel);
 			m_Helper.WriteShort	(VerticalScale);
-			m_Helper.WriteShort	((short)(AverageTypes)(Average));
+			m_Helper.WriteShort	((short)Average);
 			m_Helper.WriteDouble(Bandwidth);
 			// Gathered results
 			m_Helper.WriteDouble(DigitalChannelPower);

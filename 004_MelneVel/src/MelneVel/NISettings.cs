@@ -177,7 +177,7 @@ namespace MelneVel
 		{
 			get
 			{
-				return (int)this.DataBuffer.GetInt32(26);
+				return this.DataBuffer.GetInt32(26);
 			}
 			set
 			{
@@ -818,7 +818,7 @@ namespace MelneVel
 				var markerObj = Marker.FromXmlNode(markerNode, markers);
 				if (markerObj is Marker)
 				{
-					this.CoherentDistortionMarker = markerObj as Marker;
+					this.CoherentDistortionMarker = markerObj;
 				}
 			}
 
@@ -1072,7 +1072,7 @@ namespace MelneVel
 				// The parsed value is a byte, so channel numbers above 255 or with non-digit text
 				// throw and leave ChannelNumber unchanged, while TraceInfo.Channel has already
 				// taken the raw text.
-				return (short)this.VideoChannel;
+				return this.VideoChannel;
 			}
 			set
 			{

@@ -608,26 +608,26 @@ namespace MelneVel
 
             // Reading modulation.
             Modulation = (QamModulations)DalraNixUtil.GetNodePropertyStringLookup(Status, "ModulationType",
-                                                                                Modulations, (int)(byte)QamModulations.QAM64);
+                                                                                Modulations, (int)QamModulations.QAM64);
             Polarity = (QAMPolarities)DalraNixUtil.GetNodePropertyStringLookup(Status, "IQPolarity",
-                                                                                QAMPolaritiesLookup, (int)(byte)QAMPolarities.Normal);
+                                                                                QAMPolaritiesLookup, (int)QAMPolarities.Normal);
 
             // Equivalent to DJR Enhanced Activation.
             NoiseNearNoiseCorrection = DalraNixUtil.GetNodePropertyBool(Status, "EnableCompensation", true);
 
             QamStandard = (QamStandards)DalraNixUtil.GetNodePropertyStringLookup(Status, "StandardUsed",
-                                                                                Standards, (int)(byte)QamStandards.NoFECDecoding);
+                                                                                Standards, (int)QamStandards.NoFECDecoding);
 
             LengthOfStatistics = (uint)DalraNixUtil.GetNodePropertyInt(Status, "UserPeriod", 0);
             SESThreshold = (uint)DalraNixUtil.GetNodePropertyInt(Status, "SESThreshold", 0);
-            UseChannelPlan = DalraNixUtil.GetNodePropertyBool(Status, "ChannelPlanUsed", (bool)false);
+            UseChannelPlan = DalraNixUtil.GetNodePropertyBool(Status, "ChannelPlanUsed", false);
 
             // Display constellation.
-            DisplayGrid = DalraNixUtil.GetNodePropertyBool(Status, "ShowGrid", (bool)false);
-            DisplayTemplate = DalraNixUtil.GetNodePropertyBool(Status, "ShowTemplate", (bool)false);
+            DisplayGrid = DalraNixUtil.GetNodePropertyBool(Status, "ShowGrid", false);
+            DisplayTemplate = DalraNixUtil.GetNodePropertyBool(Status, "ShowTemplate", false);
             FIFOLength = (ushort)DalraNixUtil.GetNodePropertyInt(Status, "SymbolFIFONbr", 0);
             FilterType = (ConstellationFilterTypes) DalraNixUtil.GetNodePropertyStringLookup(Status, "DisplayConstellationType",
-                                                                                FiltersLookup, (int)(byte)ConstellationFilterTypes.Continuous);
+                                                                                FiltersLookup, (int)ConstellationFilterTypes.Continuous);
 
             ZoomLevel = (byte)DalraNixUtil.GetNodePropertyInt(Status, "ZoomLevel", 0);
             // ne pas lire la valeur.tlm à cause de bug à l'origine de bugs
@@ -658,7 +658,7 @@ namespace MelneVel
 
                 // This is read from Status, not from the QAMThreshold node, although it sits in
                 // this block.
-                EqualizerSubMode = (EqualizerViewMode)DalraNixUtil.GetNodePropertyStringLookup(Status, "EqualizerViewType", EqualizerViewModeLookup, (int)(byte)EqualizerViewMode.All);
+                EqualizerSubMode = (EqualizerViewMode)DalraNixUtil.GetNodePropertyStringLookup(Status, "EqualizerViewType", EqualizerViewModeLookup, (int)EqualizerViewMode.All);
 
                 GroupDelayVerticalScale = (ushort)DalraNixUtil.GetNodePropertyLong(Status, "GroupDelayScaling", 10);
                 GroupDelayVerticalOffset = (short)DalraNixUtil.GetNodePropertyLong(Status, "GroupDelayReferenceLevel", 0);
@@ -897,7 +897,7 @@ namespace MelneVel
             
             writer.WriteComment(" Display type in constellation's mode section  ");
             writer.WriteNode("DisplayConstellationType", FiltersLookup[(byte)FilterType]);
-            writer.WriteNode("ZoomLevel", (byte)ZoomLevel);
+            writer.WriteNode("ZoomLevel", ZoomLevel);
             // ne sauvegarde pas la valeur.tlm à cause de bug à l'origine de bugs
             for (int i = 0; i < 8; i++)
             {

@@ -78,7 +78,7 @@ namespace MelneVel
 
         public short ExternalTemperature // (°C) External temperature.
         {
-            get { return (short)DataBuffer.GetShort(8); }
+            get { return DataBuffer.GetShort(8); }
             set { DataBuffer.SetShort(value, 8); }
         }
 
@@ -1016,14 +1016,14 @@ namespace MelneVel
         {
             // The current position is capped at 499, so the left search never runs past the last
             // point.
-            return GetPeakPosition(0, (short)Math.Min((short)CurrentPosition, (short)499), 0, PeakDetectPositive, EPeakSearchMethod.PEAK_SEARCH_NEXT_LEFT, MultipleTraces[0].Trace);
+            return GetPeakPosition(0, Math.Min(CurrentPosition, (short)499), 0, PeakDetectPositive, EPeakSearchMethod.PEAK_SEARCH_NEXT_LEFT, MultipleTraces[0].Trace);
         }
 
         public virtual short GetRightPeakPosition(short CurrentPosition)
         {
             // The current position is raised to at least 0, so the right search starts inside the
             // trace.
-            return GetPeakPosition((short)Math.Max((short)CurrentPosition, (short)0), 499, 0, PeakDetectPositive, EPeakSearchMethod.PEAK_SEARCH_NEXT_RIGHT, MultipleTraces[0].Trace);
+            return GetPeakPosition(Math.Max(CurrentPosition, (short)0), 499, 0, PeakDetectPositive, EPeakSearchMethod.PEAK_SEARCH_NEXT_RIGHT, MultipleTraces[0].Trace);
         }
 
         #endregion

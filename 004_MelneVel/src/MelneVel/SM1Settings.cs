@@ -174,8 +174,8 @@ namespace MelneVel
 
                 // The two channel fields occupy 2 bytes each. Together with type (1), active (1)
                 // and the double (8), they fill the 14-byte stride exactly.
-                c.VideoChannel = ((short)(DataBuffer.GetShort(36 + i * 14)));
-                c.AudioChannel = ((short)(DataBuffer.GetShort(38 + i * 14)));
+                c.VideoChannel = DataBuffer.GetShort(36 + i * 14);
+                c.AudioChannel = DataBuffer.GetShort(38 + i * 14);
 
                 return c;
             }

@@ -690,7 +690,7 @@ namespace MelneVel
           m_Channels[this.NumberOfChannels] = new SMnXRecordsElement();
 
           // fill the Array.
-          this[NumberOfChannels].label = DalraNixUtil.GetNodeAttributeString(n, "ID", ((int)(this.NumberOfChannels + 2)).ToString()); // generate a number if none supplied
+          this[NumberOfChannels].label = DalraNixUtil.GetNodeAttributeString(n, "ID", (this.NumberOfChannels + 2).ToString()); // generate a number if none supplied
           this[NumberOfChannels].slot = (byte)(this.NumberOfChannels + 1);
           this[NumberOfChannels].type = 1;
           this[NumberOfChannels].active = true;

@@ -127,7 +127,7 @@ namespace MelneVel
         {
             XmlNode GlobalStatusNode = SettingsNode.GetNodeRef("GlobalStatus");
             // The frequency is stored in Hz. The CSV export divides it by 1000000 to show MHz.
-            mCenterFrequency = (double)GlobalStatusNode.GetNodePropertyDouble("CentralFrequency", 0);
+            mCenterFrequency = GlobalStatusNode.GetNodePropertyDouble("CentralFrequency", 0);
             Attenuator = (short)GlobalStatusNode.GetNodePropertyInt("Attenuator", 30);
             XmlNode StatusNode = SettingsNode.GetNodeRef("Status");
             ChannelNumber = (short)StatusNode.GetNodePropertyInt("ChannelID", 0);

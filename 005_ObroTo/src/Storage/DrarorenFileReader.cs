@@ -81,7 +81,7 @@ namespace ObroTo.Storage
 				{
 					// Header plus data part, for example a data length of 10 gives a block length
 					// of 14.
-					return ((int)this.DataLength + HeaderLength);
+					return (this.DataLength + HeaderLength);
 				}
 			}
 
@@ -102,7 +102,7 @@ namespace ObroTo.Storage
 					mFile.Position = this.mPosition + 2;
 					// On a short read the data length stays 0, so a truncated header reports a
 					// header-only block of 4 bytes.
-					if(mFile.Read(val,0,(int)fieldSize) == fieldSize)
+					if(mFile.Read(val,0,fieldSize) == fieldSize)
 					{
 						// BitConverter follows the machine byte order, so this matches the file
 						// only on little-endian hosts.
@@ -262,14 +262,14 @@ namespace ObroTo.Storage
 						{
 							int childCountFieldLen = this.ChildCountFieldLength();
 							//childCount is at the end of the block
-							int childCountFieldOffset = (int)this.Length - childCountFieldLen;
+							int childCountFieldOffset = this.Length - childCountFieldLen;
 							switch(childCountFieldLen)
 							{
 								case 2 : 
 									retVal = (uint)this.GetUInt16(childCountFieldOffset);
 									break;
 								case 4 : 
-									retVal = (uint)this.GetUInt32(childCountFieldOffset);
+									retVal = this.GetUInt32(childCountFieldOffset);
 									break;
 							}
 						}
@@ -921,7 +921,7 @@ namespace ObroTo.Storage
 			// kept.
 			mFileDef = new BinaryFileFormatDefinition();
 
-			if(retVal = (bool)mFileDef.Load(strPath))
+			if(retVal = mFileDef.Load(strPath))
 			{
 				//success
 			}
@@ -1109,7 +1109,7 @@ namespace ObroTo.Storage
 				{
 					// Non-matching blocks are consumed, so the search leaves the cursor just after
 					// the matched block or at the end of the file.
-					if(Array.IndexOf(blockTypes, blk.Type,0,(int)blockTypes.Length)>=0)
+					if(Array.IndexOf(blockTypes, blk.Type,0,blockTypes.Length)>=0)
 					{
 						retVal = blk;
 						break;;

@@ -70,7 +70,7 @@ namespace ObroTo.Storage
 		public void SetByte(long position, byte value)
 		{
 			byte[] btValue = new Byte[1];
-			btValue[0] = (Byte)value; 
+			btValue[0] = value; 
 			byte[] val = btValue;
 			Write(val, position, 1);
 		}

@@ -280,7 +280,7 @@ namespace ObroTo.Xml
 		/// </summary>
 		public void WriteLookUpValue(int Value, string[] Values)
 		{
-			if((int)Value < Values.Length)
+			if(Value < Values.Length)
 				WriteValue(Values[Value]);
 			else
 				throw new ArgumentOutOfRangeException();

@@ -306,7 +306,7 @@ namespace TaldeTro.AT1800Server
 					{
 						CloseFileReceptionParser close = new CloseFileReceptionParser(Packet);
 						close.BlockSize = m_nBlockSize;
-						close.BlockPositionInFile = (uint)(m_nFileSize);
+						close.BlockPositionInFile = m_nFileSize;
 						close.NumberOfTransferredBlocks = (ushort)m_nNumberOfBlock;
 						close.LenghtOfFile = m_nFileSize;
 						close.SequenceNumber = (byte)(m_nNumberOfBlock % 256);

@@ -473,7 +473,7 @@ namespace TaldeTro.AT2000Communications
 					// 100 bytes.
 					mLastBlockSize = (UInt16)(m_nFileSize % m_nBlockSize);
 				}
-				dataBlock.BlockSize = (UInt16)(mLastBlockSize);
+				dataBlock.BlockSize = mLastBlockSize;
 				// The position is computed in int before the cast; the 20 MB load limit keeps it
 				// in range.
 				dataBlock.BlockPositionInFile = (UInt32)(m_nCurrentBlock * m_nBlockSize);

@@ -77,7 +77,7 @@ namespace TaldeTro.AT2000Communications
             {
                 return 0;
             }
-            return (uint)m_nAckTimeout;
+            return m_nAckTimeout;
         }
 
         public override void OnCompleted()

@@ -47,7 +47,7 @@ namespace TaldeTro.RenvaVex {
             {
                 // Keeps the packet header's sub type in step with byte 0 of the data each time it
                 // is read.
-                if (GetByte(0) != (byte)m_Packet.SubType)
+                if (GetByte(0) != m_Packet.SubType)
                 {
                     m_Packet.SubType = GetByte(0);
                 }

@@ -28,7 +28,7 @@ namespace TaldeTro.RenvaVex
 			} 
 			else 
 			{
-				if((QAMSubModes)GetSubMode() != QAMSubModes.eAll && this.SubMode != this.GetSubMode()) 
+				if(GetSubMode() != QAMSubModes.eAll && this.SubMode != this.GetSubMode()) 
 				{
 					string buf = string.Format("Packet can't be decoded: {0} packet in {1} parser", this.SubMode.ToString(), this.GetSubMode().ToString()) ;
 					throw new Exception(buf) ;

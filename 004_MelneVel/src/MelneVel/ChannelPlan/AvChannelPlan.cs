@@ -138,7 +138,7 @@ namespace MelneVel.ChannelPlan
 		/// </summary>
 		public virtual void SaveToBlockStream(BlockStream bs)
 		{
-			Block b = bs.AppendNewBlock(GetBlockType(), (UInt16)mBlock.DataLength);
+			Block b = bs.AppendNewBlock(GetBlockType(), mBlock.DataLength);
 			mBlock.CopyTo(b);
 			UInt16 saved = 0;
 			for (int i = 0; i < NumberOfChannels; i++)
