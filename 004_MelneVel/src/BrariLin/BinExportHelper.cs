@@ -41,8 +41,7 @@ namespace BrariLin
             {
                 // Pads up to TargetPosition; with the default 199 and 50 bytes written (position
                 // 49) this writes 150 zero bytes.
-                byte[] array = new byte[TargetPosition - CurrentPosition];
-                WriteBytes(array);
+                WriteBytes(new byte[TargetPosition - CurrentPosition]);
             }
         }
 

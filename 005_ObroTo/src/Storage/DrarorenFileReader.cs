@@ -765,9 +765,7 @@ namespace ObroTo.Storage
 			{
 				get
 				{
-					DrarorenFileReaderBlock retVal = null;
-
-					return retVal;
+					return null;
 				}
 			}
 

@@ -71,8 +71,7 @@ namespace ObroTo.Storage
 		{
 			byte[] btValue = new Byte[1];
 			btValue[0] = value; 
-			byte[] val = btValue;
-			Write(val, position, 1);
+			Write(btValue, position, 1);
 		}
 
         public bool GetBool(long position)
@@ -266,9 +265,7 @@ namespace ObroTo.Storage
 		private bool IsAccessible(long position, long length)
 			//on peut eventuellement prendre en compte la taille du bloc en cours
 		{
-			bool result = true;
-
-            return result;
+			return true;
 		}
 
 		public byte[] Read(long position, long length)

@@ -162,8 +162,7 @@ namespace TaldeTro.AT1800Server
         #region Convert Station Path To File Path
         protected string ConvertFileName(string FileName)
         {
-            string NewFileName = FileName;
-            return NewFileName;
+            return FileName;
         }
 
         #endregion

@@ -106,9 +106,7 @@ namespace TaldeTro.AT1800Server
 
 		protected string ConvertFileName(string FileName)
 		{
-			string LocalPath = FileName;
-
-			return LocalPath;
+			return FileName;
 		}
 
 		/// <summary>
