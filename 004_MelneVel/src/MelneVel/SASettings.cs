@@ -631,11 +631,11 @@ namespace MelneVel
                 h.File = fs;
                 h.WriteShort(0);
                 h.WriteShort(4030); // Block 1
-                h.WriteShort(4);
+                h.WriteShort(MultipleTraceCount);
 
                 // Each trace writes three bools, the average type, the detector, and then 1000
                 // bytes, which are the 500 shorts copied raw in machine byte order.
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < MultipleTraceCount; i++)
                 {
                     h.WriteBool(MultipleTraces[i].Present);
                     h.WriteBool(MultipleTraces[i].Enabled);
@@ -914,7 +914,7 @@ namespace MelneVel
             writer.OpenTag("TracesConfiguration");
             writer.WriteNode("BufferSize", 500);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < MultipleTraceCount; i++)
             {
                 writer.OpenTag("Config", true, new DalraNixAttribute("HardwareTraceNumber", i + 1));
 
@@ -969,7 +969,7 @@ namespace MelneVel
         /// </summary>
         protected void WriteMultipleTraceXML(DalraNixWriter writer)
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < MultipleTraceCount; i++)
             {
                 if (MultipleTraces[i].Present)
                 {

@@ -99,7 +99,7 @@ namespace TaldeTro.RenvaVex
 		/// </summary>
 		public void CreateChannels(ushort NumberOfChannels)
 		{
-			int position = 16;
+			int position = MinDataLen;
 			mChannels = new SMnChannel[NumberOfChannels];
 			for ( int i = 0; i < NumberOfChannels ; ++i ) {
 				// create channel

@@ -162,7 +162,7 @@ namespace MelneVel.ChannelPlan
                     {
                         case (Int32)eChannelTypes.Other:
                             mChannelDesc = new SChannelOther();
-                            mChannelDesc.LoadFromBlock(new BlockStream((ushort)0x2169, (ushort)HEADER_TYPE_CHANNEL, 0).AppendNewBlock((ushort)HEADER_TYPE_CHANNEL_OTHER, 23));
+                            mChannelDesc.LoadFromBlock(new BlockStream((ushort)FileTypes.ChannelPlanFile, (ushort)HEADER_TYPE_CHANNEL, 0).AppendNewBlock((ushort)HEADER_TYPE_CHANNEL_OTHER, 23));
                             break;
                         case (Int32)eChannelTypes.Digital:
                             // The old description is discarded and a digital one with default
@@ -302,7 +302,7 @@ namespace MelneVel.ChannelPlan
             AvChannel ch = new AvChannel();
             // A throw-away stream used only as a container for this copy. The same constructor
             // arguments are used in ToDigital and ToAnalog.
-            BlockStream bs = new BlockStream((ushort)0x2169, (ushort)HEADER_TYPE_CHANNEL, 0);
+            BlockStream bs = new BlockStream((ushort)FileTypes.ChannelPlanFile, (ushort)HEADER_TYPE_CHANNEL, 0);
             ch.LoadFromBlock(channelSource.SaveToBlockStream(bs));
             return ch;
         }
@@ -320,7 +320,7 @@ namespace MelneVel.ChannelPlan
             // Builds a fresh digital description on its own block. Nothing from the old
             // description is carried over.
             AvChannel.SChannelDigital channel = new AvChannel.SChannelDigital();
-            BlockStream bs = new BlockStream((ushort)0x2169, (ushort)HEADER_TYPE_CHANNEL, 0);
+            BlockStream bs = new BlockStream((ushort)FileTypes.ChannelPlanFile, (ushort)HEADER_TYPE_CHANNEL, 0);
             // The new block holds the 16 data bytes of the digital layout, which ends at byte 20
             // with its header, and is typed as the digital child, so it can be saved like a
             // loaded one.
@@ -346,7 +346,7 @@ namespace MelneVel.ChannelPlan
             // Builds a fresh analog description. Every measurement gets the same defaults: line 7,
             // field 1, offsets and frequencies zero, and all CSO tags off.
             AvChannel.SChannelAnalog channel = new AvChannel.SChannelAnalog();
-            BlockStream bs = new BlockStream((ushort)0x2169, (ushort)HEADER_TYPE_CHANNEL, 0);
+            BlockStream bs = new BlockStream((ushort)FileTypes.ChannelPlanFile, (ushort)HEADER_TYPE_CHANNEL, 0);
             Block b = bs.AppendNewBlock((ushort)HEADER_TYPE_CHANNEL_ANALOG, 121);
             // LoadFromBlock must run before the assignments below, because it binds every
             // sub-measurement to its offset in the new block.

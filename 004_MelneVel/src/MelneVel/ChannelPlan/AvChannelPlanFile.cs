@@ -124,7 +124,7 @@ namespace MelneVel.ChannelPlan
 
 		public void Save(string FileName)// throws Exception 
 		{
-			BlockStream bs = new BlockStream((UInt16)8553, (UInt16)3, (UInt16)0);
+			BlockStream bs = new BlockStream((UInt16)FileTypes.ChannelPlanFile, (UInt16)3, (UInt16)0);
 			// Data length 2 + 21 covers the count plus the current name field.
 			Block b = bs.AppendNewBlock((UInt16)1, (UInt16)(2 + 21));
 			b.SetUInt16(4, (UInt16)ChannelPlans.Length);
@@ -145,7 +145,7 @@ namespace MelneVel.ChannelPlan
         public static AvChannelPlanFile CreateChannelPlanFile(AvChannelPlan[] arrChannelPlan, string CurrentChannelPlanName)
         {
             BlockStream bs;
-            bs = new BlockStream((UInt16)8553, (UInt16)3, (UInt16)0);
+            bs = new BlockStream((UInt16)FileTypes.ChannelPlanFile, (UInt16)3, (UInt16)0);
             Block b = bs.AppendNewBlock((UInt16)1, (UInt16)(2 + 21));
             b.SetUInt16(4, (UInt16)arrChannelPlan.Length);
             b.SetString(6, CurrentChannelPlanName, 21);

@@ -59,7 +59,7 @@ namespace TaldeTro.RenvaVex.GeneralCommandParsers
 					int nDataLen = (byData == null) ? 0 : byData.Length;
 					int nItemsRead = 0;
 					Return = new NodeNameItem[nCount];
-					int ix = 9;
+					int ix = MinDataLen;
 					for (ushort i = 0; i < nCount; i++)
 					{
 						if (ix + 2 > nDataLen)
