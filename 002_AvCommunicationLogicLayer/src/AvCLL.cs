@@ -1401,10 +1401,10 @@ namespace AvCommunicationLogicLayer
         {
             try
             {
-                bool hr = true;
-                // hr records whether the slot was claimed, and it is cleared again when the reboot
+                bool rebootStarted = true;
+                // rebootStarted records whether the slot was claimed, and it is cleared again when the reboot
                 // type cannot be mapped.
-                if (hr = CreateAsyncState(AvCLLAsyncState.Operations.RebootAT25000, null, UserParam))
+                if (rebootStarted = CreateAsyncState(AvCLLAsyncState.Operations.RebootAT25000, null, UserParam))
                 {
                     bool mappingSucceeded = true;
                     RebootTypes rebootType = RebootTypes.Application;
@@ -1420,7 +1420,7 @@ namespace AvCommunicationLogicLayer
                             rebootType = RebootTypes.System;
                             break;
                         default:
-                            hr = mappingSucceeded = false;
+                            rebootStarted = mappingSucceeded = false;
                             m_AsyncState = null;
                             break;
                     }
@@ -1438,12 +1438,12 @@ namespace AvCommunicationLogicLayer
                             if (ar == null)
                             {
                                 m_AsyncState = null;
-                                hr = false;
+                                rebootStarted = false;
                             }
                         }
                     }
                 }
-                return hr;
+                return rebootStarted;
 
             }
             catch (Exception e)

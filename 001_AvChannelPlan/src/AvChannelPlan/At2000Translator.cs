@@ -259,14 +259,14 @@ namespace AvChannelPlan
 			cpf.Write(AT2000CP_FILESAVEREVISION);
 		}
 
-		private void At2000_WriteCPlans(BinaryWriter cpf, XmlDocument nodeCPlans, string[] CPlanNames, XmlNamespaceManager m_nsmgrCPlans)
+		private void At2000_WriteCPlans(BinaryWriter cpf, XmlDocument nodeCPlans, string[] CPlanNames, XmlNamespaceManager nsmgrCPlans)
 		{
 			// write all channel plans
 			cpf.Write(AT2000CP_HEADER_CPLANS);
 			// The plans block size is fixed: 2-byte plan count plus the 21-byte active plan name.
 			cpf.Write((ushort) (23));	// constant all the way through
 
-			XmlNodeList CPlans = nodeCPlans.DocumentElement.SelectNodes("channelplan", m_nsmgrCPlans);
+			XmlNodeList CPlans = nodeCPlans.DocumentElement.SelectNodes("channelplan", nsmgrCPlans);
 			ArrayList filteredCPlanList = new ArrayList();
 			ushort cpCount;
 			// A null or empty name list exports every plan in the document.
@@ -278,7 +278,7 @@ namespace AvChannelPlan
 			{
 				foreach(XmlNode cpNode in CPlans)
 				{
-					string CPlanName = GetPlanName(cpNode, m_nsmgrCPlans);
+					string CPlanName = GetPlanName(cpNode, nsmgrCPlans);
 					CPlanName = CPlanName.ToLower();
 					// Names are matched without regard to case; a plan whose name appears twice in
 					// the list is still written once.
@@ -311,26 +311,26 @@ namespace AvChannelPlan
 			{
 				foreach(XmlNode cpNode in CPlans)
 				{
-					At2000_WriteCPlan(cpf, cpNode, m_nsmgrCPlans);
+					At2000_WriteCPlan(cpf, cpNode, nsmgrCPlans);
 				}
 			}
 			else
 			{
 				foreach(XmlNode cpNode in filteredCPlanList)
 				{
-					At2000_WriteCPlan(cpf, cpNode, m_nsmgrCPlans);
+					At2000_WriteCPlan(cpf, cpNode, nsmgrCPlans);
 				}
 			}
 		}
 
-		private void BasicCSV_WriteCPlan(StreamWriter CpWriter, XmlDocument nodeCPlans, string CPlanName, XmlNamespaceManager m_nsmgrCPlans)
+		private void BasicCSV_WriteCPlan(StreamWriter CpWriter, XmlDocument nodeCPlans, string CPlanName, XmlNamespaceManager nsmgrCPlans)
 		{
 			CpWriter.WriteLine("AT2000 Channel Plan Export");
 			CpWriter.WriteLine("Name, Frequency");
 
 			XmlNode CPlan = GetChannelPlanNode(nodeCPlans, CPlanName);
 			if (CPlan != null)
-				BasicCSV_WriteCPlanData(CpWriter, CPlan, m_nsmgrCPlans);
+				BasicCSV_WriteCPlanData(CpWriter, CPlan, nsmgrCPlans);
 		}
 
 		private XmlNode GetChannelPlanNode(XmlDocument nodeCPlans, string CPlanName)
@@ -349,38 +349,38 @@ namespace AvChannelPlan
 			return CPlan;
 		}
 		
-		private void BasicCSV_WriteCPlanData(StreamWriter cpf, XmlNode nodeCP, XmlNamespaceManager m_nsmgrCPlans)
+		private void BasicCSV_WriteCPlanData(StreamWriter cpf, XmlNode nodeCP, XmlNamespaceManager nsmgrCPlans)
 		{
-			XmlNode		nSel = nodeCP.SelectSingleNode("cpheader", m_nsmgrCPlans);		// globals stored here
+			XmlNode		nSel = nodeCP.SelectSingleNode("cpheader", nsmgrCPlans);		// globals stored here
 
-			XmlNodeList channels = nodeCP.SelectNodes("channel", m_nsmgrCPlans);
+			XmlNodeList channels = nodeCP.SelectNodes("channel", nsmgrCPlans);
 			ArrayList sortedChannelList = new ArrayList(channels.Count);
 			foreach(XmlNode channel in channels)
 			{
 				sortedChannelList.Add(channel);
 			}
 
-			sortedChannelList.Sort(new At2000Translator.channelSorter(m_nsmgrCPlans));
+			sortedChannelList.Sort(new At2000Translator.channelSorter(nsmgrCPlans));
 			foreach(XmlNode channel in sortedChannelList)
 			{
-				BasicCSV_WriteChannel(cpf, channel, m_nsmgrCPlans);
+				BasicCSV_WriteChannel(cpf, channel, nsmgrCPlans);
 			}
 		}
 
-		private void BasicCSV_WriteChannel(StreamWriter cpf, XmlNode nodeChannel, XmlNamespaceManager m_nsmgrCPlans)
+		private void BasicCSV_WriteChannel(StreamWriter cpf, XmlNode nodeChannel, XmlNamespaceManager nsmgrCPlans)
 		{
 			XmlNode sel;
-			XmlNode nodeChannelHeader = nodeChannel.SelectSingleNode("channelheader", m_nsmgrCPlans);
+			XmlNode nodeChannelHeader = nodeChannel.SelectSingleNode("channelheader", nsmgrCPlans);
 
-			sel = nodeChannelHeader.SelectSingleNode("number", m_nsmgrCPlans);
+			sel = nodeChannelHeader.SelectSingleNode("number", nsmgrCPlans);
 			String channel_number = sel.InnerText;
 
-			ChannelPlanDefs.ENUM_CHANNEL_TYPE channelType = ChannelPlanDefs.GetChannelType(nodeChannel, m_nsmgrCPlans);
+			ChannelPlanDefs.ENUM_CHANNEL_TYPE channelType = ChannelPlanDefs.GetChannelType(nodeChannel, nsmgrCPlans);
 			// Only analog channels have a video frequency, so other types are left out of the CSV.
 			if (channelType == ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog)
 			{
-				XmlNode analogNode = nodeChannel.SelectSingleNode("analog", m_nsmgrCPlans);
-				sel = analogNode.SelectSingleNode("videofreq", m_nsmgrCPlans);
+				XmlNode analogNode = nodeChannel.SelectSingleNode("analog", nsmgrCPlans);
+				sel = analogNode.SelectSingleNode("videofreq", nsmgrCPlans);
 				if(sel == null)
 					throw new Exception(mResMgr.GetString("MissingXmlItem"));
 				int videofreq = Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture);
@@ -389,16 +389,16 @@ namespace AvChannelPlan
 			}
 		}
 
-		private string GetPlanName(XmlNode nodeCP, XmlNamespaceManager m_nsmgrCPlans)
+		private string GetPlanName(XmlNode nodeCP, XmlNamespaceManager nsmgrCPlans)
 		{
-			XmlNode	nSel, nHeader = nodeCP.SelectSingleNode("cpheader", m_nsmgrCPlans);		// globals stored here
-			nSel = nHeader.SelectSingleNode("name", m_nsmgrCPlans);
+			XmlNode	nSel, nHeader = nodeCP.SelectSingleNode("cpheader", nsmgrCPlans);		// globals stored here
+			nSel = nHeader.SelectSingleNode("name", nsmgrCPlans);
 			return nSel.InnerText;										// channel plan name
 		}
 
-		private void At2000_WriteCPlan(BinaryWriter cpf, XmlNode nodeCP, XmlNamespaceManager m_nsmgrCPlans)
+		private void At2000_WriteCPlan(BinaryWriter cpf, XmlNode nodeCP, XmlNamespaceManager nsmgrCPlans)
 		{
-			XmlNode		nSel, nHeader = nodeCP.SelectSingleNode("cpheader", m_nsmgrCPlans);		// globals stored here
+			XmlNode		nSel, nHeader = nodeCP.SelectSingleNode("cpheader", nsmgrCPlans);		// globals stored here
 
 			// Can't just write out the whole header because some info has to be converted from string to int.
 			// As a result, break up the header into its components...
@@ -410,42 +410,42 @@ namespace AvChannelPlan
 			// channel count.
 			cpf.Write((ushort) (159));	// total size of following info for transfer compatibility
 
-			nSel = nHeader.SelectSingleNode("name", m_nsmgrCPlans);
+			nSel = nHeader.SelectSingleNode("name", nsmgrCPlans);
 			OutputTerminatedString(cpf, nSel.InnerText, 21);								// channel plan name
 
-			nSel = nHeader.SelectSingleNode("description", m_nsmgrCPlans);
+			nSel = nHeader.SelectSingleNode("description", nsmgrCPlans);
 			OutputTerminatedString(cpf, nSel.InnerText, 101);								// channel plan description
 
-			nSel = nHeader.SelectSingleNode("author", m_nsmgrCPlans);
+			nSel = nHeader.SelectSingleNode("author", nsmgrCPlans);
 			OutputTerminatedString(cpf, nSel.InnerText, 31);								// author name
 
-			nSel = nHeader.SelectSingleNode("countrycode", m_nsmgrCPlans);
+			nSel = nHeader.SelectSingleNode("countrycode", nsmgrCPlans);
 			OutputFixedString(cpf, nSel.InnerText, 4);										// country code
 
-			XmlNodeList CPsels = nodeCP.SelectNodes("channel", m_nsmgrCPlans);
+			XmlNodeList channelNodes = nodeCP.SelectNodes("channel", nsmgrCPlans);
 			// The binary format holds at most AT2000CP_MAXCHANNELS channels per plan; more is
 			// rejected before any channel bytes are written, though the plan header is already
 			// out.
-			if (CPsels.Count > AT2000CP_MAXCHANNELS)
-				throw new Exception(String.Format(mResMgr.GetString("TooManyChannels"), AT2000CP_MAXCHANNELS.ToString(), CPsels.Count.ToString()));
+			if (channelNodes.Count > AT2000CP_MAXCHANNELS)
+				throw new Exception(String.Format(mResMgr.GetString("TooManyChannels"), AT2000CP_MAXCHANNELS.ToString(), channelNodes.Count.ToString()));
 
 			// The count is written as a ushort; the limit check above keeps it in range.
-			cpf.Write((ushort) CPsels.Count);										// number of channels
+			cpf.Write((ushort) channelNodes.Count);										// number of channels
 
-			ArrayList sortedChannelList = new ArrayList(CPsels.Count);
-			foreach(XmlNode channel in CPsels)
+			ArrayList sortedChannelList = new ArrayList(channelNodes.Count);
+			foreach(XmlNode channel in channelNodes)
 			{
 				sortedChannelList.Add(channel);
 			}
 			// Channels are written in channel-number order, not document order.
-			sortedChannelList.Sort(new At2000Translator.channelSorter(m_nsmgrCPlans));
+			sortedChannelList.Sort(new At2000Translator.channelSorter(nsmgrCPlans));
 			foreach(XmlNode channel in sortedChannelList)
 			{
-				At2000_WriteChannel(cpf, channel, m_nsmgrCPlans);
+				At2000_WriteChannel(cpf, channel, nsmgrCPlans);
 			}
 		}
 
-		private void At2000_WriteChannel(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager m_nsmgrCPlans)
+		private void At2000_WriteChannel(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager nsmgrCPlans)
 		{
 			cpf.Write(AT2000CP_HEADER_CPLAN_ENTRY);
 			// 29 = 5 + 21 string bytes plus the type, test and direction bytes; the type-specific
@@ -453,16 +453,16 @@ namespace AvChannelPlan
 			cpf.Write((ushort) (29));	// total size of following info for transfer compatibility
 
 			XmlNode sel;
-			XmlNode nodeChannelHeader = nodeChannel.SelectSingleNode("channelheader", m_nsmgrCPlans);
+			XmlNode nodeChannelHeader = nodeChannel.SelectSingleNode("channelheader", nsmgrCPlans);
 
 			/* cplanEntries info: */
-			sel = nodeChannelHeader.SelectSingleNode("number", m_nsmgrCPlans);
+			sel = nodeChannelHeader.SelectSingleNode("number", nsmgrCPlans);
 			OutputTerminatedString(cpf, sel.InnerText, 5);
 
-			sel = nodeChannelHeader.SelectSingleNode("name", m_nsmgrCPlans);
+			sel = nodeChannelHeader.SelectSingleNode("name", nsmgrCPlans);
 			OutputTerminatedString(cpf, sel.InnerText, 21);
 
-			ChannelPlanDefs.ENUM_CHANNEL_TYPE channelType = ChannelPlanDefs.GetChannelType(nodeChannel, m_nsmgrCPlans);
+			ChannelPlanDefs.ENUM_CHANNEL_TYPE channelType = ChannelPlanDefs.GetChannelType(nodeChannel, nsmgrCPlans);
 			// The type byte goes here, but the type-specific data is written only after the test
 			// and direction bytes, so the type is switched on twice.
 			switch (channelType)
@@ -480,10 +480,10 @@ namespace AvChannelPlan
 					throw new Exception(mResMgr.GetString("InvalidChType"));
 			}
 
-			sel = nodeChannelHeader.SelectSingleNode("test", m_nsmgrCPlans);
+			sel = nodeChannelHeader.SelectSingleNode("test", nsmgrCPlans);
 			cpf.Write((byte)(ChannelPlanDefs.IsTrueString(sel.InnerText) ? 1 : 0));
 
-			sel = nodeChannelHeader.SelectSingleNode("fwdrev", m_nsmgrCPlans);
+			sel = nodeChannelHeader.SelectSingleNode("fwdrev", nsmgrCPlans);
 			string fwdrev = sel.InnerText.Trim().ToLower();
 			bool IsReverse = (fwdrev == "rev" || fwdrev == "reverse");
 			// Direction is 2 only for "rev" or "reverse"; any other text, including an empty one,
@@ -493,20 +493,20 @@ namespace AvChannelPlan
 			switch (channelType)
 			{
 				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.analog:
-					OutputChannelDataAnalog(cpf, nodeChannel, m_nsmgrCPlans);
+					OutputChannelDataAnalog(cpf, nodeChannel, nsmgrCPlans);
 					return;
 				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.digital:
-					OutputChannelDataDigital(cpf, nodeChannel, m_nsmgrCPlans);
+					OutputChannelDataDigital(cpf, nodeChannel, nsmgrCPlans);
 					return;
 				case ChannelPlanDefs.ENUM_CHANNEL_TYPE.other:
-					OutputChannelDataOther(cpf, nodeChannel, m_nsmgrCPlans);
+					OutputChannelDataOther(cpf, nodeChannel, nsmgrCPlans);
 					return;
 				default:
 					throw new Exception(mResMgr.GetString("InvalidChType"));
 			}
 		}
 
-		private void OutputChannelDataAnalog(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager m_nsmgrCPlans)
+		private void OutputChannelDataAnalog(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager nsmgrCPlans)
 		{
 			cpf.Write(AT2000CP_HEADER_C_ANALOG);
 			// The declared size must match the bytes written below; adding or removing a field
@@ -514,21 +514,21 @@ namespace AvChannelPlan
 			cpf.Write((ushort) (121));	// total size of following info for transfer compatibility
 
 			XmlNode sel;
-			XmlNode nodeAnalog = nodeChannel.SelectSingleNode("analog", m_nsmgrCPlans);
-			sel = nodeAnalog.SelectSingleNode("videofreq", m_nsmgrCPlans);
+			XmlNode nodeAnalog = nodeChannel.SelectSingleNode("analog", nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videofreq", nsmgrCPlans);
 			if(sel == null)
 				throw new Exception(mResMgr.GetString("MissingXmlItem"));
 			// All numeric fields are parsed with the shared XML culture so decimal and group
 			// separators do not follow the user's locale.
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("audiofreqoff", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("audiofreqoff", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("audio2freqoff", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("audio2freqoff", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("audio2bw", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("audio2bw", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeAnalog.SelectSingleNode("audio2type", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("audio2type", nsmgrCPlans);
 			switch(sel.InnerText.Trim().ToLower())
 			{
 				case "none":
@@ -544,12 +544,12 @@ namespace AvChannelPlan
 					throw new Exception(mResMgr.GetString("InvalidAudio2Type"));
 			}
 
-			sel = nodeAnalog.SelectSingleNode("channelwidth/lower", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("channelwidth/lower", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("channelwidth/upper", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("channelwidth/upper", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeAnalog.SelectSingleNode("modulation", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("modulation", nsmgrCPlans);
 			string mod = sel.InnerText.Trim().ToLower();
 			if (mod == "ntsc-m")
 			{
@@ -592,7 +592,7 @@ namespace AvChannelPlan
 				throw new Exception(mResMgr.GetString("InvalidModType"));
 			}
 
-			sel = nodeAnalog.SelectSingleNode("scrambling", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("scrambling", nsmgrCPlans);
 			switch(sel.InnerText.Trim().ToLower())
 			{
 				case "none":
@@ -608,7 +608,7 @@ namespace AvChannelPlan
 					throw new Exception(mResMgr.GetString("InvalidScramblingType"));
 			}
 
-			sel = nodeAnalog.SelectSingleNode("hum", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("hum", nsmgrCPlans);
 			switch(sel.InnerText.Trim().ToLower())
 			{
 				case "video":
@@ -621,84 +621,84 @@ namespace AvChannelPlan
 					throw new Exception(mResMgr.GetString("InvalidHUMType"));
 			}
 
-			sel = nodeAnalog.SelectSingleNode("humfreq", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("humfreq", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeAnalog.SelectSingleNode("ccngated/line", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("ccngated/line", nsmgrCPlans);
 			cpf.Write(UInt16.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("ccngated/field", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("ccngated/field", nsmgrCPlans);
 			OutputFieldType(cpf, sel.InnerText, true);		// accepts both
 
-			sel = nodeAnalog.SelectSingleNode("ccnfreqoffset/lower", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("ccnfreqoffset/lower", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("ccnfreqoffset/upper", m_nsmgrCPlans);
-			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-
-			sel = nodeAnalog.SelectSingleNode("videonoisebw", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("ccnfreqoffset/upper", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeAnalog.SelectSingleNode("ctbgated/line", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videonoisebw", nsmgrCPlans);
+			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
+
+			sel = nodeAnalog.SelectSingleNode("ctbgated/line", nsmgrCPlans);
 			cpf.Write(UInt16.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("ctbgated/field", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("ctbgated/field", nsmgrCPlans);
 			OutputFieldType(cpf, sel.InnerText, true);		// accepts both
 
-			sel = nodeAnalog.SelectSingleNode("ctbfreqoffset", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("ctbfreqoffset", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeAnalog.SelectSingleNode("csogated/line", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("csogated/line", nsmgrCPlans);
 			cpf.Write(UInt16.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("csogated/field", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("csogated/field", nsmgrCPlans);
 			OutputFieldType(cpf, sel.InnerText, true);		// accepts both
 
-			WriteTaggedValue(cpf, nodeAnalog, "csofreqoffset/lower1", "tag", m_nsmgrCPlans);
-			WriteTaggedValue(cpf, nodeAnalog, "csofreqoffset/lower2", "tag", m_nsmgrCPlans);
-			WriteTaggedValue(cpf, nodeAnalog, "csofreqoffset/upper1", "tag", m_nsmgrCPlans);
-			WriteTaggedValue(cpf, nodeAnalog, "csofreqoffset/upper2", "tag", m_nsmgrCPlans);
+			WriteTaggedValue(cpf, nodeAnalog, "csofreqoffset/lower1", "tag", nsmgrCPlans);
+			WriteTaggedValue(cpf, nodeAnalog, "csofreqoffset/lower2", "tag", nsmgrCPlans);
+			WriteTaggedValue(cpf, nodeAnalog, "csofreqoffset/upper1", "tag", nsmgrCPlans);
+			WriteTaggedValue(cpf, nodeAnalog, "csofreqoffset/upper2", "tag", nsmgrCPlans);
 
-			sel = nodeAnalog.SelectSingleNode("icr/line", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("icr/line", nsmgrCPlans);
 			cpf.Write(UInt16.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("icr/field", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("icr/field", nsmgrCPlans);
 			OutputFieldType(cpf, sel.InnerText, false);		// accepts only individual fields
-			sel = nodeAnalog.SelectSingleNode("icr/signaltype", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("icr/signaltype", nsmgrCPlans);
 			OutputSignalType(cpf, sel.InnerText);
 
-			sel = nodeAnalog.SelectSingleNode("icrfreq/freq1", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("icrfreq/freq1", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("icrfreq/freq2", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("icrfreq/freq2", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("icrfreq/freq3", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("icrfreq/freq3", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("icrfreq/freq4", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("icrfreq/freq4", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("icrfreq/freq5", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("icrfreq/freq5", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeAnalog.SelectSingleNode("dom/line", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("dom/line", nsmgrCPlans);
 			cpf.Write(UInt16.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("dom/field", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("dom/field", nsmgrCPlans);
 			OutputFieldType(cpf, sel.InnerText, false);		// accepts only individual fields
-			sel = nodeAnalog.SelectSingleNode("dom/signaltype", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("dom/signaltype", nsmgrCPlans);
 			OutputSignalType1(cpf, sel.InnerText);
 
-			sel = nodeAnalog.SelectSingleNode("videodiffgainphase/line", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videodiffgainphase/line", nsmgrCPlans);
 			cpf.Write(UInt16.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("videodiffgainphase/field", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videodiffgainphase/field", nsmgrCPlans);
 			OutputFieldType(cpf, sel.InnerText, false);		// accepts only individual fields
-			sel = nodeAnalog.SelectSingleNode("videodiffgainphase/signaltype", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videodiffgainphase/signaltype", nsmgrCPlans);
 			OutputSignalType2(cpf, sel.InnerText);
 
-			sel = nodeAnalog.SelectSingleNode("videoyc/line", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videoyc/line", nsmgrCPlans);
 			cpf.Write(UInt16.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("videoyc/field", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videoyc/field", nsmgrCPlans);
 			OutputFieldType(cpf, sel.InnerText, false);		// accepts only individual fields
-			sel = nodeAnalog.SelectSingleNode("videoyc/signaltype", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videoyc/signaltype", nsmgrCPlans);
 			OutputSignalType2(cpf, sel.InnerText);
 
-			sel = nodeAnalog.SelectSingleNode("videosn/line", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videosn/line", nsmgrCPlans);
 			cpf.Write(UInt16.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
-			sel = nodeAnalog.SelectSingleNode("videosn/field", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videosn/field", nsmgrCPlans);
 			OutputFieldType(cpf, sel.InnerText, false);		// accepts only individual fields
-			sel = nodeAnalog.SelectSingleNode("videosn/signaltype", m_nsmgrCPlans);
+			sel = nodeAnalog.SelectSingleNode("videosn/signaltype", nsmgrCPlans);
 			OutputSignalType2(cpf, sel.InnerText);
 
 			// Missing flags default to false so older plan files without them still export.
@@ -774,10 +774,10 @@ namespace AvChannelPlan
 			}
 		}
 
-		void WriteTaggedValue(BinaryWriter cpf, XmlNode baseNode, string baseKey, string tagKey, XmlNamespaceManager m_nsmgrCPlans)
+		void WriteTaggedValue(BinaryWriter cpf, XmlNode baseNode, string baseKey, string tagKey, XmlNamespaceManager nsmgrCPlans)
 		{
 			byte val;
-			XmlNode baseItem = baseNode.SelectSingleNode(baseKey, m_nsmgrCPlans);
+			XmlNode baseItem = baseNode.SelectSingleNode(baseKey, nsmgrCPlans);
 			// The tag attribute must exist on the node, otherwise its lookup yields null and the
 			// access fails.
 			val = ChannelPlanDefs.IsTrueString(baseItem.Attributes[tagKey].InnerText) ? (byte)1 : (byte)0;
@@ -785,9 +785,9 @@ namespace AvChannelPlan
 			cpf.Write(Int32.Parse(baseItem.InnerText, ElneZo.GlobalXmlCulture));
 		}
 
-		private void OutputChannelDataDigital(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager m_nsmgrCPlans)
+		private void OutputChannelDataDigital(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager nsmgrCPlans)
 		{
-			XmlNode nodeDigital = nodeChannel.SelectSingleNode("digital", m_nsmgrCPlans);
+			XmlNode nodeDigital = nodeChannel.SelectSingleNode("digital", nsmgrCPlans);
 
 			cpf.Write(AT2000CP_HEADER_C_DIGITAL);
 			// 16 = centerfreq, channelwidth and symbolrate as 4-byte ints, the 2-byte modulation
@@ -796,13 +796,13 @@ namespace AvChannelPlan
 
 			XmlNode sel;
 			/* expand Digital info: */
-			sel = nodeDigital.SelectSingleNode("centerfreq", m_nsmgrCPlans);
+			sel = nodeDigital.SelectSingleNode("centerfreq", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeDigital.SelectSingleNode("channelwidth", m_nsmgrCPlans);
+			sel = nodeDigital.SelectSingleNode("channelwidth", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeDigital.SelectSingleNode("modulation", m_nsmgrCPlans);
+			sel = nodeDigital.SelectSingleNode("modulation", nsmgrCPlans);
 			string mod = sel.InnerText.ToLower().Trim();
 			if (mod == "qam16")
 			{
@@ -829,10 +829,10 @@ namespace AvChannelPlan
 				throw new Exception(mResMgr.GetString("InvalidModType"));
 			}
 
-			sel = nodeDigital.SelectSingleNode("symbolrate", m_nsmgrCPlans);
+			sel = nodeDigital.SelectSingleNode("symbolrate", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeDigital.SelectSingleNode("polaritytype", m_nsmgrCPlans);
+			sel = nodeDigital.SelectSingleNode("polaritytype", nsmgrCPlans);
 			switch(sel.InnerText.ToLower().Trim())
 			{
 				case "normal":
@@ -848,7 +848,7 @@ namespace AvChannelPlan
 					throw new Exception(mResMgr.GetString("InvalidPolType"));
 			}
 
-			sel = nodeDigital.SelectSingleNode("j83annex", m_nsmgrCPlans);
+			sel = nodeDigital.SelectSingleNode("j83annex", nsmgrCPlans);
 			switch(sel.InnerText.ToLower().Trim())
 			{
 				case "none":
@@ -868,24 +868,24 @@ namespace AvChannelPlan
 			}
 		}
 
-		private void OutputChannelDataOther(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager m_nsmgrCPlans)
+		private void OutputChannelDataOther(BinaryWriter cpf, XmlNode nodeChannel, XmlNamespaceManager nsmgrCPlans)
 		{
 			cpf.Write(AT2000CP_HEADER_C_OTHER);
 			// 23 = four 4-byte ints for the frequencies, two more for TDMA length and repeat rate
 			// is 24 bytes of ints less one; keep it in step with the writes below.
 			cpf.Write((ushort) (23));	// total size of following info for transfer compatibility
 
-			XmlNode nodeOther = nodeChannel.SelectSingleNode("other", m_nsmgrCPlans);
+			XmlNode nodeOther = nodeChannel.SelectSingleNode("other", nsmgrCPlans);
 
 			/* expand Other info: */
 			XmlNode sel;
-			sel = nodeOther.SelectSingleNode("centerfreq", m_nsmgrCPlans);
+			sel = nodeOther.SelectSingleNode("centerfreq", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeOther.SelectSingleNode("channelwidth", m_nsmgrCPlans);
+			sel = nodeOther.SelectSingleNode("channelwidth", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeOther.SelectSingleNode("modulation", m_nsmgrCPlans);
+			sel = nodeOther.SelectSingleNode("modulation", nsmgrCPlans);
 			string mod = sel.InnerText.Trim().ToLower();
 			if (mod == "qpsk")
 			{
@@ -928,10 +928,10 @@ namespace AvChannelPlan
 				throw new Exception(mResMgr.GetString("InvalidModType"));
 			}
 
-			sel = nodeOther.SelectSingleNode("symbolrate", m_nsmgrCPlans);
+			sel = nodeOther.SelectSingleNode("symbolrate", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeOther.SelectSingleNode("burst", m_nsmgrCPlans);
+			sel = nodeOther.SelectSingleNode("burst", nsmgrCPlans);
 			string burst = sel.InnerText.Trim().ToLower();
 			if (burst == "burst")
 			{
@@ -946,10 +946,10 @@ namespace AvChannelPlan
 				throw new Exception(mResMgr.GetString("InvalidBurstType"));
 			}
 
-			sel = nodeOther.SelectSingleNode("tdma/length", m_nsmgrCPlans);
+			sel = nodeOther.SelectSingleNode("tdma/length", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 
-			sel = nodeOther.SelectSingleNode("tdma/repeatrate", m_nsmgrCPlans);
+			sel = nodeOther.SelectSingleNode("tdma/repeatrate", nsmgrCPlans);
 			cpf.Write(Int32.Parse(sel.InnerText, ElneZo.GlobalXmlCulture));
 		}
 

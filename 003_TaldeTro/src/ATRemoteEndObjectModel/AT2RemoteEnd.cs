@@ -667,11 +667,11 @@ namespace ATRemoteEndObjectModel {
             // The state is copied under the lock and acted on outside it, so the Begin methods,
             // which set State inside the same lock, cannot have a state half-written when this
             // reads it.
-            ATConnectionState.States TempCOS;
+            ATConnectionState.States previousState;
             lock (State) {
-                TempCOS = State.State;
+                previousState = State.State;
             }
-            switch (TempCOS) {
+            switch (previousState) {
                 case ATConnectionState.States.Disconnecting:
                     // A disconnect always ends as NotConnected; Succeeded only decides whether the
                     // caller sees an error.
@@ -890,15 +890,15 @@ namespace ATRemoteEndObjectModel {
 
             // The previous state is captured before State is forced to NotConnected, so the switch
             // still knows what was in progress when the channel closed.
-            ATConnectionState.States TempCOS;
+            ATConnectionState.States previousState;
             lock (State) {
-                TempCOS = State.State;
+                previousState = State.State;
             }
             // NotConnected is the default outcome of any close; the cases below only override it
             // where an operation expects the close.
             State.State = ATConnectionState.States.NotConnected;
 
-            switch (TempCOS) {
+            switch (previousState) {
                 case ATConnectionState.States.Disconnecting:
                     State.State = ATConnectionState.States.NotConnected;
 

@@ -49,11 +49,11 @@ namespace BrariLin
         {
             const double Range = 70;
             double offset = ReferenceLevel - Range;
-            double Xsf = Range / 1024;
+            double dBPerStep = Range / 1024;
             double[] TraceValues = new double[500];
             for (int i = 0; i < 500; i++)
             {
-                TraceValues[i] = Points[i] * Xsf + offset;
+                TraceValues[i] = Points[i] * dBPerStep + offset;
             }
 
             return TraceValues;

@@ -159,20 +159,20 @@ namespace MelneVel
 		/// <param name="fs">Stream where to write the settings</param>
 		public override void WriteAT2000StatusUnion (FileStream fs)
 		{
-			BinExportHelper m_Helper = new BinExportHelper();
+			BinExportHelper helper = new BinExportHelper();
 
-			m_Helper.File		= fs;
-			m_Helper.WriteShort	(VideoChannel);
-			m_Helper.WriteShort	(AudioChannel);
-			m_Helper.WriteShort	(VerticalScale);
-			m_Helper.WriteShort	((short)Average);
-			m_Helper.WriteDouble(Bandwidth);
+			helper.File		= fs;
+			helper.WriteShort	(VideoChannel);
+			helper.WriteShort	(AudioChannel);
+			helper.WriteShort	(VerticalScale);
+			helper.WriteShort	((short)Average);
+			helper.WriteDouble(Bandwidth);
 			// Gathered results
-			m_Helper.WriteDouble(DigitalChannelPower);
-			m_Helper.WriteShort	(MeasurementDone ? (short) 1 : (short) 0);
+			helper.WriteDouble(DigitalChannelPower);
+			helper.WriteShort	(MeasurementDone ? (short) 1 : (short) 0);
 			// Fixed value written for the computation flags.
-			m_Helper.WriteByte	(15);	// Computation flags
-			m_Helper.FillBalance();
+			helper.WriteByte	(15);	// Computation flags
+			helper.FillBalance();
 		}
 
 		/// <summary>

@@ -447,67 +447,67 @@ namespace MelneVel
 
         public override void WriteAT2000StatusUnion(FileStream fs)
         {
-			BinExportHelper m_Helper = new BinExportHelper();
+			BinExportHelper helper = new BinExportHelper();
 
-			m_Helper.File = fs;
+			helper.File = fs;
 			// The union starts with a 0x68 tag, then 20 reserved bytes, then the fields in fixed
 			// order. FillBalance pads the rest, so changing the order or the widths moves every
 			// later field.
-			m_Helper.WriteShort((short) 0x68 );
-			m_Helper.SkipSpace(20);
+			helper.WriteShort((short) 0x68 );
+			helper.SkipSpace(20);
 
-			m_Helper.WriteShort(this.VideoChannel);
-			m_Helper.WriteShort(this.AudioChannel);
-			m_Helper.WriteShort((short)this.Average);
-			m_Helper.WriteShort((short)this.SubMode);
+			helper.WriteShort(this.VideoChannel);
+			helper.WriteShort(this.AudioChannel);
+			helper.WriteShort((short)this.Average);
+			helper.WriteShort((short)this.SubMode);
 			// The flags are written as 16-bit bools here, while the CSO measure flags below use
 			// the single-byte WriteBool, so the widths differ in the layout.
 			if(this.StartMeasure)
 			{
-				m_Helper.WriteBool16(true);
+				helper.WriteBool16(true);
 			}
 			else
 			{
-				m_Helper.WriteBool16(false);
+				helper.WriteBool16(false);
 			}
 			if(this.UsePSFilters)
 			{
-				m_Helper.WriteBool16(true);
+				helper.WriteBool16(true);
 			}
 			else
 			{
-				m_Helper.WriteBool16(false);
+				helper.WriteBool16(false);
 			}
-			m_Helper.WriteDouble(this.CarrierLevel);
-			m_Helper.WriteInt32(this.CTNInChannelFreqOffset);
-			m_Helper.WriteInt32(this.CTNBandwidthCorrection);
-			m_Helper.WriteDouble(this.CTNRatio);
-			m_Helper.WriteDouble(this.CTNNoiseCorrection);
+			helper.WriteDouble(this.CarrierLevel);
+			helper.WriteInt32(this.CTNInChannelFreqOffset);
+			helper.WriteInt32(this.CTNBandwidthCorrection);
+			helper.WriteDouble(this.CTNRatio);
+			helper.WriteDouble(this.CTNNoiseCorrection);
 			// The status block carries marker indexes biased by +43, so an in-memory CTNMarker of
 			// 7 is written as 50. The same bias applies to CSOMarker and CTBMarker below.
-			m_Helper.WriteShort((short)(this.CTNMarker+43));
-			m_Helper.WriteInt32(this.CSOInChGatedFreqOffsetResult);
-			m_Helper.WriteInt32(this.CSOLowFreqOffset1);
-			m_Helper.WriteBool(this.CSOLowFreqOffset1Measure);
-			m_Helper.WriteInt32(this.CSOLowFreqOffset2);
-			m_Helper.WriteBool(this.CSOLowFreqOffset2Measure);
-			m_Helper.WriteInt32(this.CSOUpperFreqOffset1);
-			m_Helper.WriteBool(this.CSOUpperFreqOffset1Measure);
-			m_Helper.WriteInt32(this.CSOUpperFreqOffset2);
-			m_Helper.WriteBool(this.CSOUpperFreqOffset2Measure);
-			m_Helper.WriteDouble(this.CSORatio);
-			m_Helper.WriteDouble(this.CSONoiseCorrection);
-			m_Helper.WriteShort((short)(this.CSOMarker+43));
-			m_Helper.WriteInt32(this.CTBInChannelFreqOffset);
-			m_Helper.WriteInt32(this.CTBInChGatedFreqOffsetResult);
-			m_Helper.WriteDouble(this.CTBRatio);
-			m_Helper.WriteDouble(this.CTBNoiseCorrection);
-			m_Helper.WriteShort((short)(this.CTBMarker+43));
-			m_Helper.WriteShort((short)this.FieldNumber);
-			m_Helper.WriteUShort(this.LineNumber);
-			m_Helper.WriteShort((short)0);
-			m_Helper.WriteByte((byte)0x0f);
-			m_Helper.FillBalance();
+			helper.WriteShort((short)(this.CTNMarker+43));
+			helper.WriteInt32(this.CSOInChGatedFreqOffsetResult);
+			helper.WriteInt32(this.CSOLowFreqOffset1);
+			helper.WriteBool(this.CSOLowFreqOffset1Measure);
+			helper.WriteInt32(this.CSOLowFreqOffset2);
+			helper.WriteBool(this.CSOLowFreqOffset2Measure);
+			helper.WriteInt32(this.CSOUpperFreqOffset1);
+			helper.WriteBool(this.CSOUpperFreqOffset1Measure);
+			helper.WriteInt32(this.CSOUpperFreqOffset2);
+			helper.WriteBool(this.CSOUpperFreqOffset2Measure);
+			helper.WriteDouble(this.CSORatio);
+			helper.WriteDouble(this.CSONoiseCorrection);
+			helper.WriteShort((short)(this.CSOMarker+43));
+			helper.WriteInt32(this.CTBInChannelFreqOffset);
+			helper.WriteInt32(this.CTBInChGatedFreqOffsetResult);
+			helper.WriteDouble(this.CTBRatio);
+			helper.WriteDouble(this.CTBNoiseCorrection);
+			helper.WriteShort((short)(this.CTBMarker+43));
+			helper.WriteShort((short)this.FieldNumber);
+			helper.WriteUShort(this.LineNumber);
+			helper.WriteShort((short)0);
+			helper.WriteByte((byte)0x0f);
+			helper.FillBalance();
         }
         public override void SetVideoChannelNumber(byte VideoChannelNumber)
         {
@@ -516,21 +516,21 @@ namespace MelneVel
 
 		public override void ExporttoXBinFile(FileStream fs)
 		{
-			BinExportHelper m_Helper = new BinExportHelper();
+			BinExportHelper helper = new BinExportHelper();
 
-			m_Helper.File = fs;
+			helper.File = fs;
 			// Writing begins at byte 1008 of the file. The layout is Mode, the word count 501, the
 			// 1002 XNI bytes (501 × 2), then a zero short.
-			m_Helper.TargetPosition = 1008;
-			m_Helper.WriteShort(Mode);
+			helper.TargetPosition = 1008;
+			helper.WriteShort(Mode);
 
-            m_Helper.WriteShort((short)501);
+            helper.WriteShort((short)501);
 
 			byte[] XNIByteData = new byte[1002];
 			Buffer.BlockCopy(this.XNIData,0,XNIByteData,0,1002);
-			m_Helper.WriteBytes(XNIByteData);
+			helper.WriteBytes(XNIByteData);
 
-			m_Helper.WriteShort((short)0);
+			helper.WriteShort((short)0);
 		}
 		public void WriteToTSD(TSDWriterClass wc,byte PassNumber)
 		{

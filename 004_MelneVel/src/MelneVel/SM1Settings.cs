@@ -287,16 +287,15 @@ namespace MelneVel
 
         public override void WriteAT2000StatusUnion(FileStream fs)
         {
-            // This local shadows the m_Helper field, so each export writes through a fresh helper
-            // bound to fs.
-            BinExportHelper m_Helper = new BinExportHelper();
+            // Each export writes through a fresh helper bound to fs, not the m_Helper field.
+            BinExportHelper helper = new BinExportHelper();
 
-            m_Helper.File = fs;
+            helper.File = fs;
 
-            m_Helper.WriteShort((short)0); //CTTS Attenuation
-            m_Helper.WriteShort((short)0); //CTTS Absolute Level
+            helper.WriteShort((short)0); //CTTS Attenuation
+            helper.WriteShort((short)0); //CTTS Absolute Level
 
-            m_Helper.WriteShort(VerticalScale);
+            helper.WriteShort(VerticalScale);
 
             // Written before the loop so that the carrier count in the buffer matches the number
             // of records exported.
@@ -306,28 +305,28 @@ namespace MelneVel
             {
                 Carrier_T car = this[i];
 
-                m_Helper.WriteShort((car.Active) ? (short)1 : (short)0);
+                helper.WriteShort((car.Active) ? (short)1 : (short)0);
 
                 // The fractional part of the frequency is dropped. A value outside the uint range
                 // produces an undefined cast result.
-                m_Helper.WriteUInt32((uint)car.CenterFrequency);
+                helper.WriteUInt32((uint)car.CenterFrequency);
 
-                m_Helper.WriteShort(car.VideoChannel);
+                helper.WriteShort(car.VideoChannel);
 
-                m_Helper.WriteShort(car.AudioChannel);
+                helper.WriteShort(car.AudioChannel);
 
                 // Every mChannelMeasurements entry must be non-null here, or the export throws
                 // partway through the file.
-                m_Helper.WriteUInt32(mChannelMeasurements[i].Frequency);
+                helper.WriteUInt32(mChannelMeasurements[i].Frequency);
 
-                m_Helper.WriteShort(mChannelMeasurements[i].LevelIncDmV);
+                helper.WriteShort(mChannelMeasurements[i].LevelIncDmV);
             }
 
-            m_Helper.WriteByte(0x0f); //Exp10 Exp1
+            helper.WriteByte(0x0f); //Exp10 Exp1
 
             // Pads the output to the helper's fixed union size, so the record length does not
             // depend on the carrier count.
-            m_Helper.FillBalance();
+            helper.FillBalance();
         }
 
         public override double CenterFrequency

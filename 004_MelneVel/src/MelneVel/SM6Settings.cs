@@ -132,24 +132,24 @@ namespace MelneVel
 
         public override void WriteAT2000StatusUnion(FileStream fs)
         {
-            BinExportHelper m_Helper = new BinExportHelper();
+            BinExportHelper helper = new BinExportHelper();
 
-            m_Helper.File = fs;
+            helper.File = fs;
 
             // Unlike the base layout, this one starts with an 8-byte center frequency taken from
             // carrier 0.
-            m_Helper.WriteDouble(this.CenterFrequency);
+            helper.WriteDouble(this.CenterFrequency);
 
-            m_Helper.WriteShort((short)0x0000);			// CTTS Attenuation
-            m_Helper.WriteShort((short)0x0000); 			// CTTS Absolute Level
+            helper.WriteShort((short)0x0000);			// CTTS Attenuation
+            helper.WriteShort((short)0x0000); 			// CTTS Absolute Level
 
-            m_Helper.WriteShort(this.VerticalScale);				//in Amp
+            helper.WriteShort(this.VerticalScale);				//in Amp
 
             // The byte is widened to a short so that every header field takes 2 bytes.
-            m_Helper.WriteShort((short)this.CurrentCarrier);				//Curr. Carrier (in stroy.BEGIN= 0)
-            m_Helper.WriteShort((short)0x0000);				// Offset from left low end and marker No.1 (in storybook 0x64)
-            m_Helper.WriteShort((short)0x0001);				// Offset between read out of calibration table and displayed spectrum
-            m_Helper.WriteShort((short)0x0000);				// bit: 0-1 tilt marker; 2-3 id mark; 4-5 id del
+            helper.WriteShort((short)this.CurrentCarrier);				//Curr. Carrier (in stroy.BEGIN= 0)
+            helper.WriteShort((short)0x0000);				// Offset from left low end and marker No.1 (in storybook 0x64)
+            helper.WriteShort((short)0x0001);				// Offset between read out of calibration table and displayed spectrum
+            helper.WriteShort((short)0x0000);				// bit: 0-1 tilt marker; 2-3 id mark; 4-5 id del
 
             NumberOfCarriers = NumberOfMeasures;
 
@@ -157,22 +157,22 @@ namespace MelneVel
             {
                 Carrier_T car = this[i];
 
-                m_Helper.WriteShort((car.Active) ? (short)1 : (short)0);
+                helper.WriteShort((car.Active) ? (short)1 : (short)0);
 
-                m_Helper.WriteUInt32((uint)car.CenterFrequency);
+                helper.WriteUInt32((uint)car.CenterFrequency);
 
-                m_Helper.WriteShort(car.VideoChannel);
+                helper.WriteShort(car.VideoChannel);
 
-                m_Helper.WriteShort(car.AudioChannel);
+                helper.WriteShort(car.AudioChannel);
 
-                m_Helper.WriteUInt32(mChannelMeasurements[i].Frequency);
+                helper.WriteUInt32(mChannelMeasurements[i].Frequency);
 
-                m_Helper.WriteShort(mChannelMeasurements[i].LevelIncDmV);
+                helper.WriteShort(mChannelMeasurements[i].LevelIncDmV);
             }
 
-            m_Helper.WriteByte(0x0f); //Exp10 Exp1
+            helper.WriteByte(0x0f); //Exp10 Exp1
 
-            m_Helper.FillBalance();
+            helper.FillBalance();
         }
 
         #endregion

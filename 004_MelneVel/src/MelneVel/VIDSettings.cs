@@ -636,9 +636,9 @@ namespace MelneVel
         /// </summary>
         public double GetIREFromAmplitude(ushort Amplitude)
         {
-            double StepMetting = (double)(120 + ReferencePosition); //niveau le plus blanc ou on peut aller 
+            double TopLevelIRE = (double)(120 + ReferencePosition); //niveau le plus blanc ou on peut aller 
             double ReferenceIRE = 180.0; //niveau le plus noir
-            double IreShift = StepMetting - ReferenceIRE; //ecart entre les deux niveaux
+            double IreShift = TopLevelIRE - ReferenceIRE; //ecart entre les deux niveaux
             double TraceRatio = Amplitude / 1024.0; //conversion en ratio de la trace
             double IREValue = TraceRatio * ReferenceIRE + IreShift;
             return IREValue;

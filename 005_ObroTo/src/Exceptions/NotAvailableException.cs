@@ -25,8 +25,8 @@ namespace ObroTo.Exceptions
             // empty-string default is kept in that case.
             try
             {
-                AvResource mResources = new AvResource(null);
-                GlobalDefaultValue = mResources.InstMgr.GetString("NotAvailableText");
+                AvResource resources = new AvResource(null);
+                GlobalDefaultValue = resources.InstMgr.GetString("NotAvailableText");
             }
             catch (Exception)
             {

@@ -135,9 +135,9 @@ namespace TaldeTro.AvPacketManager
 		/// </summary>
 		public IPacketEvent SetPacketEvent(IPacketEvent Event)
 		{
-			IPacketEvent IPacketEventTmp = m_IPacketEvent;
+			IPacketEvent previousEvent = m_IPacketEvent;
 			this.m_IPacketEvent =Event;
-			return IPacketEventTmp ;
+			return previousEvent ;
 
 		}
 

@@ -36,17 +36,17 @@ namespace MelneVel.Av2500TSDExporter
         public bool ExportToTSD(string[] FileNames, string ExportDirectory)
         {
             //count the number of files that can beexported
-            int num = 0;
+            int exportableCount = 0;
             foreach (string FileName in FileNames)
             {
                 // The first pass only counts, so the writer array can be sized exactly before any
                 // file is parsed.
                 if (FileNameCanExportToTSD(FileName))
-                    num++;
+                    exportableCount++;
             }
-            if (num > 0)
+            if (exportableCount > 0)
             {
-                ITSDWriter[] TSDSettings = new ITSDWriter[num];
+                ITSDWriter[] TSDSettings = new ITSDWriter[exportableCount];
                 int Index = 0;
                 foreach (string FileName in FileNames)
                 {
