@@ -144,6 +144,11 @@ namespace WinCom2BLL
                         {
                             this.OnStatusChanged("About to send the new TCP/IP config");
                             m_AsyncState.ar = m_AT2500RemoteEnd.FileManagement.BeginSend(((TargetType)type).m_strPath, LocalFileName, m_AsyncState);
+                            if (m_AsyncState != null && m_AsyncState.ar == null)
+                            {
+                                m_AsyncState = null;
+                                return false;
+                            }
                             return true;
                         }
                         return false;
@@ -252,6 +257,11 @@ namespace WinCom2BLL
                 // The returned object is still empty here; it is filled in DispatchEvent when the
                 // get completes, and Loaded turns true at that point.
                 m_AsyncState.ar = m_AT2500RemoteEnd.FileManagement.BeginGet("file.type.xml", m_AsyncState);
+                if (m_AsyncState != null && m_AsyncState.ar == null)
+                {
+                    m_AsyncState = null;
+                    return null;
+                }
                 // The cache is replaced as soon as the request starts, so the configuration
                 // methods may see a list that is not loaded yet.
                 m_LastTargetTypes = Result;
@@ -271,6 +281,11 @@ namespace WinCom2BLL
                 // Uses a different file name from GetTargetTypes but the same parsing and the same
                 // cache.
                 m_AsyncState.ar = m_AT2500RemoteEnd.FileManagement.BeginGet("fPiPlPe.tPyPpPe.xml", m_AsyncState);
+                if (m_AsyncState != null && m_AsyncState.ar == null)
+                {
+                    m_AsyncState = null;
+                    return null;
+                }
                 m_LastTargetTypes = Result;
                 return Result;
             }
@@ -289,6 +304,11 @@ namespace WinCom2BLL
                 // The device lists a folder when its enumerator file is fetched inside that
                 // folder, e.g. "/data" with enumerator "dir.xml" fetches "/data/dir.xml".
                 m_AsyncState.ar = m_AT2500RemoteEnd.FileManagement.BeginGet(SpecificDescriptor.GetEnumeratorFullPath(), m_AsyncState);
+                if (m_AsyncState != null && m_AsyncState.ar == null)
+                {
+                    m_AsyncState = null;
+                    return false;
+                }
             }
             else
                 return false;
