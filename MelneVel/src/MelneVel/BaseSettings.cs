@@ -775,6 +775,13 @@ namespace MelneVel
         }
 
 
+        protected static byte ChannelNumberOf (string Number)
+        {
+            // A channel number that is not a plain byte value, e.g. "S21" or "300", gives 0.
+            byte number;
+            return byte.TryParse(Number, out number) ? number : (byte)0;
+        }
+
         /// <summary>
         /// Maps a 10-bit sample 0..1023 linearly onto Bottom..Bottom+VSpan. Example: sample 1023
         /// with span 7000 and bottom 3000 gives 10000; integer division truncates.

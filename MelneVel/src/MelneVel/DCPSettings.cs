@@ -421,8 +421,7 @@ namespace MelneVel
 				{
 					TraceInfo.Channel = channel.Number;
 				}
-				byte number;
-				this.ChannelNumber = byte.TryParse(channel.Number, out number) ? number : (short)0;
+				this.ChannelNumber = ChannelNumberOf(channel.Number);
 			}
 			catch
 			{

@@ -409,8 +409,7 @@ namespace MelneVel
                 {
                     TraceInfo.Channel = channel.Number;
                 }
-				byte number;
-				ChannelNumber	= byte.TryParse(channel.Number, out number) ? number : (short)0;
+				ChannelNumber	= ChannelNumberOf(channel.Number);
 			}
 			catch 
 			{

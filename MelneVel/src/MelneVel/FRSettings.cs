@@ -669,8 +669,7 @@ namespace MelneVel
                     TraceInfo.Channel = channel.Number;
                 }
 				// A channel number that is not a byte resets ChannelNumber to zero.
-				byte number;
-				ChannelNumber	= byte.TryParse(channel.Number, out number) ? number : (short)0;
+				ChannelNumber	= ChannelNumberOf(channel.Number);
 			}
 			catch 
 			{

@@ -317,8 +317,7 @@ namespace MelneVel
 				}
 				// Channel numbers that are not a plain byte value, e.g. "S21" or "300", reset the
 				// channel number to zero; the trace channel name is already set by then.
-				byte number;
-				this.ChannelNumber = byte.TryParse(channel.Number, out number) ? number : (short)0;
+				this.ChannelNumber = ChannelNumberOf(channel.Number);
 			}
 			catch
 			{

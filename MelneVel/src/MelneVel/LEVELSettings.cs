@@ -139,8 +139,7 @@ namespace MelneVel
             {
                 if (TraceInfo != null)
                     TraceInfo.Channel = channel.Number;
-                byte number;
-                ChannelNumber = byte.TryParse(channel.Number, out number) ? number : (short)0;
+                ChannelNumber = ChannelNumberOf(channel.Number);
             }
             catch { }
 

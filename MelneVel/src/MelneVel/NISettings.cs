@@ -1135,8 +1135,7 @@ namespace MelneVel
 				if (TraceInfo != null) TraceInfo.Channel = channel.Number;
 				// Any value outside 0 to 255 or with non-digit text resets ChannelNumber to zero.
 				// TraceInfo.Channel is set first and still takes the raw text.
-				byte number;
-				this.ChannelNumber = byte.TryParse(channel.Number.Trim(), out number) ? number : (short)0;
+				this.ChannelNumber = ChannelNumberOf(channel.Number.Trim());
 			}
 			catch (Exception error)
 			{

@@ -2043,8 +2043,7 @@ namespace MelneVel
                 // 255, resets ChannelNumber to zero but has still reached TraceInfo.
                 if (TraceInfo != null)
                     TraceInfo.Channel = channel.Number;
-                byte number;
-                ChannelNumber = byte.TryParse(channel.Number, out number) ? number : (byte)0;
+                ChannelNumber = ChannelNumberOf(channel.Number);
             }
             catch
             {

@@ -558,8 +558,7 @@ namespace MelneVel
                 TraceInfo.Channel = channel.Number;
                 // Non-numeric values or values above 255 reset the video channel to zero, and the
                 // trace channel is already set by then.
-                byte number;
-                car.VideoChannel = byte.TryParse(channel.Number, out number) ? number : (short)0;
+                car.VideoChannel = ChannelNumberOf(channel.Number);
                 this[0] = car;
 
             }

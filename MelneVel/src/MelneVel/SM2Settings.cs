@@ -65,8 +65,7 @@ namespace MelneVel
                 }
                 // ChannelNumber writes carrier 0's video channel at offset 36, clear of Frequency
                 // at 28.
-                byte number;
-                ChannelNumber = byte.TryParse(channel.Number, out number) ? number : (short)0;
+                ChannelNumber = ChannelNumberOf(channel.Number);
             }
             catch
             {
@@ -81,8 +80,7 @@ namespace MelneVel
                     // Carrier 1 is set only for analog channels. For other channel types it keeps
                     // its earlier contents.
                     car.CenterFrequency = analog.VA1Separation + analog.VideoFrequency;
-                    byte number;
-                    car.AudioChannel = byte.TryParse(channel.Number, out number) ? number : (short)0;
+                    car.AudioChannel = ChannelNumberOf(channel.Number);
                     this[1] = car;
                 }
             }
