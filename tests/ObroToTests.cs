@@ -1,7 +1,11 @@
+using System.Globalization;
 using System.IO;
+using System.Resources;
+using System.Threading;
 using System.Xml;
 using ObroTo;
 using ObroTo.Attributes;
+using ObroTo.Storage;
 using ObroTo.Units;
 using ObroTo.Xml;
 using Xunit;
@@ -56,6 +60,81 @@ namespace Tests
             DalraNixUtil.SetNodePropertyString(created, "Name", "CH2");
             Assert.Equal("CH2", root.SelectSingleNode("Channel/Video/Name").InnerText);
             Assert.Same(created, DalraNixUtil.GetNodeRef(root, "Channel/Video"));
+        }
+
+        [Fact]
+        public void SettingsFileThatCannotBeReadIsStartedAfreshAndASavedObjectLoadsOverANullField()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            File.WriteAllText(path, "<Settings><broken");
+            var settings = new ApplicationDataFile(path);
+
+            settings.SetObject("Prefs", new Prefs { Name = "plan.scp", Window = new Bounds { Width = 640 } });
+            settings.Save();
+            var loaded = new ApplicationDataFile(path).GetObject(new Prefs(), "Prefs") as Prefs;
+
+            Assert.Equal("plan.scp", loaded.Name);
+            Assert.Null(loaded.Window);
+        }
+
+        [System.Serializable]
+        private class Prefs
+        {
+            public string Name;
+            public Bounds Window;
+        }
+
+        private class Bounds
+        {
+            public int Width;
+        }
+
+        [Fact]
+        public void DalraNixParserReadsBackFloatingValuesUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var doc = new XmlDocument();
+                doc.LoadXml("<Device/>");
+                DalraNixParser parser = new AvDevice(doc.DocumentElement, doc);
+                parser.SetFloating("Freq", DalraNixParser.XmlElementType.Node, 55.25);
+
+                Assert.Equal("55.25", doc.DocumentElement.SelectSingleNode("Freq").InnerText);
+                Assert.Equal(55.25, parser.GetDouble("Freq", DalraNixParser.XmlElementType.Node, 0));
+                Assert.Equal(55.25f, parser.GetFloat("Freq", DalraNixParser.XmlElementType.Node, 0));
+                Assert.Equal(1.5, parser.GetDouble("Missing", DalraNixParser.XmlElementType.Node, 1.5));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void StreamParserAtAnOffsetWritesWhereItReads()
+        {
+            var stream = new MemoryStream(new byte[100]);
+            var parser = new StreamParser(stream, 40);
+            parser.SetInt32(2, 0x12345678);
+
+            Assert.Equal(0x12345678, parser.GetInt32(2));
+            Assert.Equal(0x78, stream.ToArray()[42]);
+        }
+
+        [Fact]
+        public void Base32EncodesTheGivenCountOfBytesFromTheOffset()
+        {
+            Assert.Equal("99", ObroTo.Text.Encoding.Base32.Encode(new byte[] { 0x00, 0x00, 0xFF }, 2, 1));
+        }
+
+        [Fact]
+        public void ResourceStringsComeFromTheManagerGiven()
+        {
+            var manager = new ResourceManager("QuareLix.QuareLix", typeof(QuareLix.AvResource).Assembly);
+            Assert.Equal("Please select one of the options.", new AvResource(manager).GetString("ErrNoSelection"));
+            Assert.Equal("N/A", new AvResource(null).GetString("NotAvailableText"));
         }
 
         [Fact]

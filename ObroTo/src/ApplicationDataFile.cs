@@ -16,6 +16,7 @@ namespace ObroTo
 	public class ApplicationDataFile
 	{
 		public const string SettingsNodeName = "Settings";
+		private const int MaxLoadAttempts = 3;
 
 		#region Constructors
 		public ApplicationDataFile()
@@ -92,9 +93,10 @@ namespace ObroTo
                 this.mFilePath = filePath;
 
                 bool retrycreate = false;
-                // While the file exists, a failed load is retried once a second with no limit, so
-                // a permanently unreadable file blocks this call.
-                while (!retrycreate && File.Exists(this.FilePath))
+                // While the file exists, a failed load is retried once a second, up to
+                // MaxLoadAttempts times; a file that stays unreadable then gets a new Settings root.
+                int attempts = 0;
+                while (!retrycreate && attempts++ < MaxLoadAttempts && File.Exists(this.FilePath))
                 {
                     try
                     {

@@ -45,13 +45,13 @@ namespace ObroTo
 		}
 
 		/// <summary>
-		/// Uses the shared static Mgr, not InstMgr; only a null Mgr gives "???".
+		/// Uses this instance's InstMgr; only a null InstMgr gives "???".
 		/// </summary>
 		public string GetString (string id)
 		{
-			if (Mgr != null)
+			if (InstMgr != null)
 			{
-				return Mgr.GetString (id);
+				return InstMgr.GetString (id);
 			}
 
 			return "???";

@@ -448,7 +448,7 @@ namespace ObroTo.Storage
 				throw new StorageException("Block.Write: Cannot write over next blocks");
 			}
 
-			base.Write(data, Offset + position, length, mode);
+			base.Write(data, position, length, mode);
 
 			//Si on a fait un insert, c'est que on a modifié la longueur du bloc donc il faut ecrire sa longueur
 			if(mode == WriteModes.Insert)

@@ -321,8 +321,7 @@ namespace ObroTo.Storage
 
 
 		/// <summary>
-		/// Unlike Read, the position is absolute here and Offset is not added; Block.Write adds it
-		/// before calling down. Exceptions are passed on to the caller.
+		/// As in Read, the position is relative to Offset. Exceptions are passed on to the caller.
 		/// </summary>
 		public virtual void Write(byte[] data, long position, int length, WriteModes mode)
 		{
@@ -338,10 +337,10 @@ namespace ObroTo.Storage
 
 				try
 				{
-					Source.Position = position;
+					Source.Position = position + Offset;
 					if(mode == WriteModes.Insert)
 						Source.SetLength(Source.Length + data.Length);
-					Source.Position = position;
+					Source.Position = position + Offset;
 					Source.Write(data, 0, length);
 				}
 				catch(Exception)

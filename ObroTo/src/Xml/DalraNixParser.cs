@@ -256,7 +256,7 @@ namespace ObroTo.Xml
         
 		public void SetFloating(string strNodeName, XmlElementType eElementType, double dValue)
 		{
-			SetString(strNodeName, eElementType, dValue.ToString() );
+			SetString(strNodeName, eElementType, dValue.ToString(DalraNixUtil.GlobalXmlCulture) );
 		} // SetFloating(...)
 
 		public void SetBool(string strNodeName, XmlElementType eElementType, bool bValue)
@@ -303,7 +303,7 @@ namespace ObroTo.Xml
 		} // GetString()
 
 		/// <summary>
-		/// The numeric getters format the default with the current culture but parse with
+		/// The integer getters format the default with the current culture but parse with
 		/// DalraNixUtil.GlobalXmlCulture, and no spaces or separators are accepted; only the signed
 		/// getters accept a leading sign. Empty or invalid text throws.
 		/// </summary>
@@ -367,17 +367,17 @@ namespace ObroTo.Xml
 		} // GetChar(...)
 
 		/// <summary>
-		/// Parses with the current culture, unlike GetDouble which uses GlobalXmlCulture.
+		/// Parses with GlobalXmlCulture, the culture SetFloating writes with.
 		/// </summary>
 		public float GetFloat(string strNodeName, XmlElementType eElementType, float fDefault)
 		{
-			string str = GetString(strNodeName, eElementType, fDefault.ToString());
-			return float.Parse(str);
+			string str = GetString(strNodeName, eElementType, fDefault.ToString(DalraNixUtil.GlobalXmlCulture));
+			return float.Parse(str, DalraNixUtil.GlobalXmlCulture);
 		} // GetFloat()
 
 		public double GetDouble(string strNodeName, XmlElementType eElementType, double dDefault)
 		{
-			string str = GetString(strNodeName, eElementType, dDefault.ToString());
+			string str = GetString(strNodeName, eElementType, dDefault.ToString(DalraNixUtil.GlobalXmlCulture));
 			return double.Parse(str, DalraNixUtil.GlobalXmlCulture);
 		} // GetDouble()
 

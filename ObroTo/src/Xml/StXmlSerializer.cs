@@ -452,9 +452,12 @@ namespace ObroTo.Xml
                         }
                         else if (IsFieldSelfContained(fi.GetValue(objToDeserialize)))
                         {
-                            // The node text is assigned as a string, so this works only for string
-                            // fields or fields whose current value is null.
-                            fi.SetValue(objToDeserialize, xmlNodeParent.InnerText);
+                            // The node text is assigned only to a field that can hold a string; a null
+                            // field of another type is left null.
+                            if (fi.FieldType.IsAssignableFrom(typeof(string)))
+                            {
+                                fi.SetValue(objToDeserialize, xmlNodeParent.InnerText);
+                            }
                             break;
                         }
                         else

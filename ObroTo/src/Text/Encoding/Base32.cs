@@ -19,9 +19,8 @@ namespace ObroTo.Text.Encoding
       byte next_character = 0; 
       byte bitsRead = 0; 
       int i;
-      // The loop runs from sourceOffset up to index sourceSize, so sourceSize is used as an end
-      // index.
-      for (i = sourceOffset; i < sourceSize; i++) 
+      // sourceSize bytes are read, starting at sourceOffset.
+      for (i = sourceOffset; i < sourceOffset + sourceSize; i++) 
       { 
         current_character = source[i]; 
         do 
@@ -48,7 +47,7 @@ namespace ObroTo.Text.Encoding
           // On the last byte, a remainder of 1 to 4 bits is padded with 1 bits to a full digit.
           // For example, the single byte 0xFF leaves 3 bits, which are padded to 0xFF, and it
           // encodes as "99".
-          if ((i == (sourceSize - 1)) && (bitsRead > 0) && (bitsRead < 5)) 
+          if ((i == (sourceOffset + sourceSize - 1)) && (bitsRead > 0) && (bitsRead < 5)) 
           { 
             byte pad = 0xFF; 
             pad = (byte)(pad >> bitsRead); 
