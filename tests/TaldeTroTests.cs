@@ -5,6 +5,7 @@ using TaldeTro.AvDrarorenProtocol;
 using TaldeTro.RenvaVex;
 using TaldeTro.RenvaVex.GeneralCommandParsers;
 using TaldeTro.RenvaVex.GeneralCommandParsers.FileTransfer;
+using TaldeTro.RenvaVex.QamMessageParsers;
 using Xunit;
 
 namespace Tests
@@ -122,6 +123,19 @@ namespace Tests
             Assert.Equal(eGeneralMessageTypes.Ping, GeneralMessageParser.GetSubType(RoundTrip(packet)));
             Assert.Throws<Exception>(() => new RenameCommandParser(packet));
             Assert.Equal(eGeneralMessageTypes.None, GeneralMessageParser.GetSubType(new DrarorenPacket()));
+        }
+
+        [Fact]
+        public void QamStatisticsPacketGetsTheStatisticsParserAndNoOtherTraceDoes()
+        {
+            var statistics = new DrarorenPacket();
+            new QAMStatisticMessageParser(statistics).ElapsedTime = 12;
+            var equalizer = new DrarorenPacket();
+            new QAMEqualizerMessageParser(equalizer);
+
+            DrarorenMessageParser[] parsers = DrarorenMessageParser.GetRightParserImplementation(statistics);
+            Assert.Equal(12u, Assert.IsType<QAMStatisticMessageParser>(Assert.Single(parsers)).ElapsedTime);
+            Assert.Equal(0, QAMStatisticMessageParser.IsCompatible(equalizer));
         }
 
         [Fact]

@@ -417,6 +417,7 @@ namespace TaldeTro.AT1800Server
 			catch(Exception e)
 			{
 				LanneTro.WriteLine(e);
+				m_eResult = eResult.ReceivedLowLevelException;
 			}
 		}
 

@@ -149,8 +149,7 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
         public static int IsCompatible(AvDrarorenProtocol.DrarorenPacket packet)
         {
             int iResult = 0;
-            // Goes through the trace check, which accepts any of the four trace sub modes and
-            // ignores the sub mode and length passed in.
+            // Goes through the trace check with the equalizer's own sub mode and length.
             if (QAMTraceMessageParser.IsCompatible(packet, QAMEqualizerMessageParser.SubMessageType, QAMEqualizerMessageParser.MinDataLen, QAMEqualizerMessageParser.IsFixedLength))
             {
                 // QAM packet => validate the subtype

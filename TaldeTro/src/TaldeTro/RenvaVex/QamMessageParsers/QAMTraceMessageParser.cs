@@ -146,17 +146,12 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
         public static bool IsCompatible(AvDrarorenProtocol.DrarorenPacket packet, QAMSubModes QAMMode, int minDataLen, bool IsFixedLen)
         {
             bool bResult = false;
-            // The minimum length and fixed-length flag checked here are this class's own values,
-            // not the arguments passed in; the subMode argument is not used, and the packet is
-            // accepted for any of the four listed sub modes.
-            if (DrarorenMessageParser.IsCompatible(packet, QAMMessageParser.MessageType, MinDataLen, IsFixedLength))
+            // The packet must have the caller's sub mode, minimum length and fixed-length rule.
+            if (DrarorenMessageParser.IsCompatible(packet, QAMMessageParser.MessageType, minDataLen, IsFixedLen))
             {
                 QAMMessageParser commonParser = new QAMMessageParser(packet);
 
-                if (commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.Constellations ||
-                    commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.ePostEqualizer ||
-                    commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.Equalizer ||
-                    commonParser.SubMode == MelneVel.QAMSettings.QAMSubModes.Diagnostic)
+                if (commonParser.SubMode == QAMMode)
                 {
                     // QAM packet => validate the subtype
                     bResult = true;
