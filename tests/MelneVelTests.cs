@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Xml;
 using System.Windows.Forms;
 using BrariLin;
@@ -55,7 +57,17 @@ namespace Tests
             string dir = Samples();
             string[] files = { Path.Combine(dir, "TP01.VID.xml"), Path.Combine(dir, "TP01.HUM.xml") };
 
-            Assert.True(new AT2500TSDExporter().ExportToTSD(files, dir));
+            // A comma-decimal culture must not change the numbers written.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True(new AT2500TSDExporter().ExportToTSD(files, dir));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             string[] lines = File.ReadAllLines(Path.Combine(dir, "TP01.tsd"));
             Assert.Equal(3, lines.Length);

@@ -185,7 +185,7 @@ namespace MelneVel
 		{
 			// Only the frequency response is reported; the "-999" values are passed in the other
 			// two data slots.
-			wc.WriteDataString(this, PassNumber, "-999", "-999", FrequencyResponse.ToString());
+			wc.WriteDataString(this, PassNumber, "-999", "-999", FrequencyResponse.ToString(System.Globalization.NumberFormatInfo.InvariantInfo));
 		}
 
 		public string Identifier

@@ -180,7 +180,7 @@ namespace MelneVel
 		public void WriteToTSD(TSDWriterClass wc, byte PassNumber)
 		{
 			// Only pass 1 has a test id; other passes still write the result string here.
-			wc.WriteDataString(this, PassNumber, Result.ToString());
+			wc.WriteDataString(this, PassNumber, Result.ToString(System.Globalization.NumberFormatInfo.InvariantInfo));
 		}
 
 		public string Identifier

@@ -540,7 +540,7 @@ namespace MelneVel
 			{
 				if(CTNMeasured)
 				{
-					wc.WriteDataString(this,PassNumber,this.CTNRatio.ToString());
+					wc.WriteDataString(this,PassNumber,this.CTNRatio.ToString(System.Globalization.NumberFormatInfo.InvariantInfo));
 				}
 			}
 			else if(GetTestId(PassNumber) == "CCD")
@@ -554,11 +554,11 @@ namespace MelneVel
                     
 					if(this.CTBMeasured)
 					{
-						CTBString = this.CTBRatio.ToString();
+						CTBString = this.CTBRatio.ToString(System.Globalization.NumberFormatInfo.InvariantInfo);
 					}
 					if(this.CSOMeasured)
 					{
-						CSOString = this.CSORatio.ToString();
+						CSOString = this.CSORatio.ToString(System.Globalization.NumberFormatInfo.InvariantInfo);
 					}
 					wc.WriteDataString(this,PassNumber,CTBString,CSOString);
 				}

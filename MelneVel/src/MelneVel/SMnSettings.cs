@@ -858,13 +858,13 @@ namespace MelneVel
         {
           double first_amplitude = TraceInfo.GetdBmVFromAmplitude((ushort)m_Channels[m_nCurrentChannelForTSDExport].first_amplitude_measured);
           double second_amplitude = TraceInfo.GetdBmVFromAmplitude((ushort)m_Channels[m_nCurrentChannelForTSDExport].second_amplitude_measured);
-          wc.WriteDataString(this, PassNumber, first_amplitude.ToString("#0.0"), second_amplitude.ToString("#0.0"), "-999", wc.GetDateString(Time), wc.GetTimeString(Time));
+          wc.WriteDataString(this, PassNumber, first_amplitude.ToString("#0.0", System.Globalization.NumberFormatInfo.InvariantInfo), second_amplitude.ToString("#0.0", System.Globalization.NumberFormatInfo.InvariantInfo), "-999", wc.GetDateString(Time), wc.GetTimeString(Time));
         }
         else if ((GetTestId(PassNumber) == "ACF") && (SubMode == 2))
         {
           double first_freq = (((double)m_Channels[m_nCurrentChannelForTSDExport].first_frequency_measured) / 1000000.0);		// Needs to be in MHz
           double second_freq = (((double)m_Channels[m_nCurrentChannelForTSDExport].second_frequency_measured) / 1000000.0);		// Needs to be in MHz
-          wc.WriteDataString(this, PassNumber, first_freq.ToString("#0.00#"), second_freq.ToString("#0.00#"), "-999");
+          wc.WriteDataString(this, PassNumber, first_freq.ToString("#0.00#", System.Globalization.NumberFormatInfo.InvariantInfo), second_freq.ToString("#0.00#", System.Globalization.NumberFormatInfo.InvariantInfo), "-999");
         }
         else if ((GetTestId(PassNumber) == "HUM") && (m_Channels[m_nCurrentChannelForTSDExport].HumValid))
         {
@@ -873,7 +873,7 @@ namespace MelneVel
           // and the full identifier is restored afterwards. This throws if the identifier is
           // shorter than four characters.
           this.Identifier = old.Substring(0,4); // hack to suppress the job ID
-          wc.WriteDataString(this, PassNumber, m_Channels[m_nCurrentChannelForTSDExport].HumMeasure.ToString());
+          wc.WriteDataString(this, PassNumber, m_Channels[m_nCurrentChannelForTSDExport].HumMeasure.ToString(System.Globalization.NumberFormatInfo.InvariantInfo));
           this.Identifier = old;
         }
         else if ((GetTestId(PassNumber) == "C/N") && (m_Channels[m_nCurrentChannelForTSDExport].NoiseAndInterferanceValid))
@@ -881,7 +881,7 @@ namespace MelneVel
           string old = this.Identifier;
           this.Identifier = old.Substring(0,4); // hack to suppress the job ID
           
-          wc.WriteDataString(this, PassNumber, m_Channels[m_nCurrentChannelForTSDExport].NoiseRatio.ToString());
+          wc.WriteDataString(this, PassNumber, m_Channels[m_nCurrentChannelForTSDExport].NoiseRatio.ToString(System.Globalization.NumberFormatInfo.InvariantInfo));
           this.Identifier = old;
         }
         m_nCurrentChannelForTSDExport++;

@@ -148,7 +148,7 @@ namespace MelneVel.AvTSDExport
 			{
 				// Frequency is shown in millions, e.g. 123450000 becomes "123.45".
 				double dFrequency = Writer.Frequency / 1e6;
-				string strData = string.Format("\"D\",\"{0}\",\"{1}\",\"{2}\",\"{3}\"", Writer.GetTestId(PassNumber), Writer.Identifier, Writer.ChannelName, dFrequency.ToString("##00.00#"));
+				string strData = string.Format("\"D\",\"{0}\",\"{1}\",\"{2}\",\"{3}\"", Writer.GetTestId(PassNumber), Writer.Identifier, Writer.ChannelName, dFrequency.ToString("##00.00#", System.Globalization.NumberFormatInfo.InvariantInfo));
 
 				if (Value1 != null)
 					strData += string.Format(",\"{0}\"", Value1);
