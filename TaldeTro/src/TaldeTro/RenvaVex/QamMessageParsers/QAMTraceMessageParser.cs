@@ -145,19 +145,9 @@ namespace TaldeTro.RenvaVex.QamMessageParsers
 
         public static bool IsCompatible(AvDrarorenProtocol.DrarorenPacket packet, QAMSubModes QAMMode, int minDataLen, bool IsFixedLen)
         {
-            bool bResult = false;
-            // The packet must have the caller's sub mode, minimum length and fixed-length rule.
-            if (DrarorenMessageParser.IsCompatible(packet, QAMMessageParser.MessageType, minDataLen, IsFixedLen))
-            {
-                QAMMessageParser commonParser = new QAMMessageParser(packet);
-
-                if (commonParser.SubMode == QAMMode)
-                {
-                    // QAM packet => validate the subtype
-                    bResult = true;
-                }
-            }
-            return bResult;
+            // The packet must have the caller's sub mode, minimum length and fixed-length rule,
+            // which is the QAM base check.
+            return QAMMessageParser.IsCompatible(packet, QAMMode, minDataLen, IsFixedLen);
         }
 
         public static bool IsFixedLength
